@@ -1,5 +1,6 @@
 // Stand-in for Xamarin.Essentials MainThread (the package's netstandard build throws here):
-// the main thread is Xamarin.Forms' one, as the platform (the host) provides it to Device.
+// the main thread is Xamarin.Forms' one, as the platform (the host) provides it to Device
+// (Device.IsInvokeRequired, Device.BeginInvokeOnMainThread).
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -8,15 +9,11 @@ namespace Xamarin.Essentials
 {
     public static class MainThread
     {
-        public static bool IsMainThread => !Device.IsInvokeRequired;
+        static bool IsMainThread => !Device.IsInvokeRequired;
 
-        public static void BeginInvokeOnMainThread(Action action)
-        {
-            if (IsMainThread)
-                action();
-            else
-                Device.BeginInvokeOnMainThread(action);
-        }
+        // Always queued, even from the main thread: callers (e.g. page constructors) rely on the
+        // action running after they return.
+        public static void BeginInvokeOnMainThread(Action action) => Device.BeginInvokeOnMainThread(action);
 
         public static Task InvokeOnMainThreadAsync(Action action)
         {
