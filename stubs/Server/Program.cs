@@ -64,8 +64,10 @@ public static class Api
 
     public static IResult Created(object obj = null) => Ok(obj, 201);
 
+    /// <summary>The client reads an error by Status.Code and never checks its Result, which is sent as a number so that
+    /// only the member name Success has to match on the client.</summary>
     public static IResult Error(int code, string message) =>
-        Results.Text(JsonSerializer.Serialize(new { Result = ResponseResult.Failure, Status = new { Code = code, Message = message }, MsgException = message }, ServerState.Json), "application/json");
+        Results.Text(JsonSerializer.Serialize(new { Result = (int)ResponseResult.Failure, Status = new { Code = code, Message = message }, MsgException = message }, ServerState.Json), "application/json");
 
     public static IResult NotFound(string what) => Error(500, $"{what} not found");
 

@@ -162,10 +162,10 @@ public static class UserEndpoints
 
         user.MapGet("/Notifications/{id:guid}", (ServerState s, Guid id, string PageNumber, string PageSize) => WithUser(s, id, u =>
         {
+            var (page, size) = (Math.Max(1, Api.Int(PageNumber)), Api.Int(PageSize) <= 0 ? 40 : Api.Int(PageSize));
             var ordered = u.Activities.OrderByDescending(a => a.CreatedDate).ToList();
-            var result = Api.Ok(Api.Page(ordered, Api.Int(PageNumber), Api.Int(PageSize) <= 0 ? 40 : Api.Int(PageSize)));
-            var page = Math.Max(1, Api.Int(PageNumber));
-            var size = Api.Int(PageSize) <= 0 ? 40 : Api.Int(PageSize);
+            // The page is answered as it was, then counts as read.
+            var result = Api.Ok(Api.Page(ordered, page, size));
             foreach (var a in ordered.Skip((page - 1) * size).Take(size)) a.IsReaded = true;
             return result;
         }));
