@@ -33,11 +33,10 @@ namespace Xamarin.Essentials
 
         public GeolocationRequest(GeolocationAccuracy accuracy)
         {
-            Accuracy = accuracy;
+            DesiredAccuracy = accuracy;
         }
 
-        // The app's code names this Accuracy.
-        public GeolocationAccuracy Accuracy { get; set; } = GeolocationAccuracy.Default;
+        public GeolocationAccuracy DesiredAccuracy { get; set; } = GeolocationAccuracy.Default;
 
         public TimeSpan Timeout { get; set; }
     }
