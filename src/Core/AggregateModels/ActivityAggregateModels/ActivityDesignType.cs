@@ -1,0 +1,9 @@
+namespace Bridario.MobileApp.Client.Core.AggregateModels.ActivityAggregateModels
+{
+    /// <summary>
+    /// Layout of an activity; no member is named by the client, the value travels as a number.
+    /// </summary>
+    public enum ActivityDesignType
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace Bridario.MobileApp.Client.Core.AggregateModels.ActivityAggregateModels
+{
+    /// <summary>
+    /// What tapping an activity (notification) does.
+    /// </summary>
+    public enum ActivityFunctionType
+    {
+        Call,
+        NewClientDemand,
+        ShowRate
+    }
+}

@@ -1,0 +1,14 @@
+namespace Bridario.MobileApp.Client.Core.AggregateModels.AppAggregateModels
+{
+    /// <summary>
+    /// Kind of an app document. Parsed by name from command parameters such as "Terms" and "Privacy".
+    /// </summary>
+    public enum DocumentType
+    {
+        None,
+        About,
+        Help_FAQ,
+        Privacy,
+        Terms
+    }
+}

@@ -1,0 +1,13 @@
+namespace Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate
+{
+    /// <summary>
+    /// State of the profile confirmation.
+    /// </summary>
+    public enum ProfileConfStatus
+    {
+        None,
+        InProcess,
+        NotConfirmed,
+        Confirmed
+    }
+}

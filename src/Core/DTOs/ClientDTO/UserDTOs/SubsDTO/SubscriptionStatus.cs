@@ -1,0 +1,12 @@
+namespace Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.SubsDTO
+{
+    /// <summary>
+    /// State of a user's subscription.
+    /// </summary>
+    public enum SubscriptionStatus
+    {
+        Trial,
+        Active,
+        Expired
+    }
+}
