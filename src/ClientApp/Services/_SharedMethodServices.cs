@@ -3,7 +3,6 @@ using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.ClientApp.Configs;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.Models;
-using Bridario.MobileApp.Client.Infrastructure.DataAccess;
 using Bridario.MobileApp.Client.Infrastructure.Cache;
 using System;
 using Bridario.MobileApp.Client.Infrastructure.Cache.Services;

@@ -10,7 +10,6 @@ using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.Core.DTOs.AppDTOs.AppUpdateDTOs;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Bridario.MobileApp.Client.AppToolKit.Controls.Themes;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
 {

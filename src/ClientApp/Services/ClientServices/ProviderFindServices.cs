@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
-using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.CommonDTOs;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Provider;
 using Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControllers;
 

@@ -4,8 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using ProfanityFilter.Interfaces;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
-using Bridario.MobileApp.Client.ClientApp.Managers;
-using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._SettingServices;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.Core.DTOs.ChatDTOs;
 using Bridario.MobileApp.Client.Infrastructure.API.Controllers.MessagingControllers;

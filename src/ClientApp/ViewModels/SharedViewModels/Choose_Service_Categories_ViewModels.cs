@@ -4,7 +4,6 @@ using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.ServiceCategoryAggregate;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.CanDo;
-using Bridario.MobileApp.Client.Core.ViewModels.Base;
 using Bridario.MobileApp.Client.ClientApp.Configs;
 using Bridario.MobileApp.Client.ClientApp.Models;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
@@ -23,7 +22,6 @@ using User = Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModel
 using Bridario.MobileApp.Client.ClientApp.Views.SharedPages;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Bridario.MobileApp.Client.ClientApp.Services.LanguageResource;
 using Xamarin.Essentials;
 
 namespace Bridario.MobileApp.Client.ClientApp.ViewModels.SharedViewModels

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 
 using Bridario.MobileApp.Client.ClientApp.Configs;
-using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseModels;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.Models;
 using Bridario.MobileApp.Client.Infrastructure.API.Models;

@@ -4,7 +4,6 @@ using Bridario.MobileApp.Client.AppToolKit.Services.DataServices;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.Core.AggregateModels.ActivityAggregateModels;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
-using Bridario.MobileApp.Client.Core.AggregateModels.ProviderAggregateModels;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Provider;
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,6 @@ using Bridario.MobileApp.Client.AppToolKit.Services.DataServices;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
 using Bridario.MobileApp.Client.ClientApp.Configs;
 using Bridario.MobileApp.Client.ClientApp.Enums;
-using Bridario.MobileApp.Client.ClientApp.Helpers;
 using Bridario.MobileApp.Client.ClientApp.Models;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;

@@ -5,11 +5,9 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletVi
     using Bridario.MobileApp.Client.AppToolKit.Enums;
     using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
     using Bridario.MobileApp.Client.AppToolKit.Services.DataServices;
-    using Bridario.MobileApp.Client.AppToolKit.Views.BottomSheetPages;
     using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
     using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePageViewModels.Widgets_ViewModels.HomePageDetail_ViewModels;
     using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.WalletDTO;
-    using Bridario.MobileApp.Client.Core.DTOs.SupportTicketDTOs;
     using System;
     using System.Linq;
     using System.Threading.Tasks;

@@ -4,7 +4,6 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletVi
     using Bridario.MobileApp.Client.AppToolKit.Enums;
     using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
     using Bridario.MobileApp.Client.AppToolKit.Services.DataServices;
-    using Bridario.MobileApp.Client.AppToolKit.Views.BottomSheetPages;
     using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
     using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
     using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePageViewModels.Widgets_ViewModels.HomePageDetail_ViewModels;

@@ -1,7 +1,6 @@
 using Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.AnnonceItem;
 using Bridario.MobileApp.Client.AppToolKit.Enums;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
-using Bridario.MobileApp.Client.AppToolKit.Services.AppServices.ResourceServices;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDemandDTO;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Provider;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;

@@ -7,7 +7,6 @@ using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserA
 using Bridario.MobileApp.Client.Core.DTOs.ClientDemandDTO;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.SubsDTO;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.WalletDTO;
-using Bridario.MobileApp.Client.Core.DTOs.Enums;
 using Bridario.MobileApp.Client.ClientApp.Configs;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;

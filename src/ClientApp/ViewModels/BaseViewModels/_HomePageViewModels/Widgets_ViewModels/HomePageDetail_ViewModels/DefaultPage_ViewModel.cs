@@ -1,7 +1,6 @@
 using Bridario.MobileApp.Client.AppToolKit.Controls;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Buttons;
 using Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.PromoItem;
-using Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.ServiceCategoryItem;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
 using Bridario.MobileApp.Client.AppToolKit.Enums;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
@@ -11,8 +10,6 @@ using Bridario.MobileApp.Client.ClientApp.Configs;
 using Bridario.MobileApp.Client.ClientApp.Models;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
-using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices._UserBody;
-using Bridario.MobileApp.Client.ClientApp.ServicesInterfaces;
 using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._1_Sign_In;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages;
@@ -27,7 +24,6 @@ using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.Servi
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.DTOs.AppDTOs.BannersDTOs;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.SubsDTO;
-using Bridario.MobileApp.Client.Core.DTOs.DemandDTOs;
 using Bridario.MobileApp.Client.Core.DTOs.PromoDTOs;
 using System;
 using System.Collections.Generic;

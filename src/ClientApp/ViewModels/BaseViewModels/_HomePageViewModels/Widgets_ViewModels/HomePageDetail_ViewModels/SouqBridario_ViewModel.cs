@@ -13,7 +13,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using static Bridario.MobileApp.Client.AppToolKit.Services.AppServices.LanguageServices;
-using static Bridario.MobileApp.Client.AppToolKit.Services.AppServices.WarningService;
 using static Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages.SouqBridarioPage;
 
 namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePageViewModels.Widgets_ViewModels.HomePageDetail_ViewModels
