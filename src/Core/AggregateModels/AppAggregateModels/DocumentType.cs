@@ -6,9 +6,9 @@ namespace Bridario.MobileApp.Client.Core.AggregateModels.AppAggregateModels
     public enum DocumentType
     {
         None,
-        About,
-        Help_FAQ,
+        Terms,
         Privacy,
-        Terms
+        About,
+        Help_FAQ
     }
 }

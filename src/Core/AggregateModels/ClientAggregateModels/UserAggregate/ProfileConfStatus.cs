@@ -6,8 +6,8 @@ namespace Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.U
     public enum ProfileConfStatus
     {
         None,
-        InProcess,
         NotConfirmed,
+        InProcess,
         Confirmed
     }
 }
