@@ -15,6 +15,7 @@ using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.Servi
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.CanDo;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 
 namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
 {

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 
 namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
 {

@@ -13,6 +13,7 @@ using Bridario.MobileApp.Client.Shared.Models;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     public static class AppDocsServices
     {
         /// <summary>

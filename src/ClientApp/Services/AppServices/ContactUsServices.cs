@@ -6,6 +6,7 @@ using Bridario.MobileApp.Client.Core.DTOs.AppDTOs.ContactUsDTOs;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     public class ContactUsServices
     {
         /// <summary>

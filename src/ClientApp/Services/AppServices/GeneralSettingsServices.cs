@@ -7,6 +7,7 @@ using Bridario.MobileApp.Client.Infrastructure.Cache;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     public static class GeneralSettingsServices
     {
         /// <summary>

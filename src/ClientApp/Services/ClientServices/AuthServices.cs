@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
     /// <summary>
     /// Client-side wrappers over the auth API; every method catches and tracks exceptions, so
     /// callers only see a false, "faild" or default result, never a throw.

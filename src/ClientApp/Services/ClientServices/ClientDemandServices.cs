@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
     /// <summary>
     /// Wrappers over the client demand API; each returns null or false when offline, on an
     /// unexpected status, or on an exception.

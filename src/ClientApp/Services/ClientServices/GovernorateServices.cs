@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
     /// <summary>
     /// Governorate list, read from the local cache first and loaded from the server only when
     /// missing or when a refresh is forced.

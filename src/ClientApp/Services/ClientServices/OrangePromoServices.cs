@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
     /// <summary>
     /// Promo code check against the server; a valid code marks the current user as an Orange user
     /// both in memory and in the cache.

@@ -11,6 +11,7 @@ using Bridario.MobileApp.Client.Shared.Models;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     /// <summary>
     /// Static wrappers over PromoController: each call first checks network access, then returns
     /// the payload only when the status code matches, and returns null (or false) on any other

@@ -8,6 +8,7 @@ using Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControllers
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     /// <summary>
     /// Provider lookups; each call returns null on no network, on a non-200 status or on an
     /// exception.

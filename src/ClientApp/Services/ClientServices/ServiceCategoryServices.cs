@@ -11,6 +11,7 @@ using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     /// <summary>
     /// Categories are resolved in order: in-memory AppConfigCurrentUser.Categories, then the local
     /// cache, then the server.

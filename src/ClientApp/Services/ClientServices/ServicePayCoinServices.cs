@@ -9,6 +9,7 @@ using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     public static class ServicePayCoinServices
     {
         /// <summary>

@@ -9,6 +9,7 @@ using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     /// <summary>
     /// Subscription offers and payment; failures return null, and exceptions are tracked instead of
     /// thrown.

@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     /// <summary>
     /// Static facade over WalletController: each call is skipped when the network is closed, and
     /// every failure, exception or unexpected status comes back as null, so callers must treat null

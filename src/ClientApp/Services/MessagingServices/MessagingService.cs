@@ -17,6 +17,7 @@ using Bridario.MobileApp.Client.Shared.Models;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.MessagingServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     public static class MessagingService
     {
         #region Methods

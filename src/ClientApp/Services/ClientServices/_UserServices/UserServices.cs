@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 
-using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
-
 using Bridario.MobileApp.Client.ClientApp.Configs;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseModels;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
@@ -20,6 +18,7 @@ using Bridario.MobileApp.Client.Infrastructure.API;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices
 {
+    using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
     /// <summary>
     /// Method to use in all User forms around the project
     /// </summary>

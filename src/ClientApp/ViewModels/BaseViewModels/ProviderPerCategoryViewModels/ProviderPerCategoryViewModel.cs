@@ -1,6 +1,7 @@
 using System;
 using Xamarin.Forms;
 using Bridario.MobileApp.Client.ClientApp.Services;
+using ClientServices = Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
 
 namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProviderPerCategoryViewModels
 {

@@ -5,6 +5,7 @@ using Bridario.MobileApp.Client.Core.DTOs.ChatDTOs;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 
 namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ChatRoomPage
 {

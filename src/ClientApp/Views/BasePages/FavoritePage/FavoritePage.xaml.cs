@@ -10,6 +10,7 @@ using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 
 namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.FavoritePage
 {

@@ -6,6 +6,7 @@ using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._2_Setup_Profile.Widge
 using System;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 
 namespace Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._2_Setup_Profile_ViewModels.Widgets_ViewModels
 {

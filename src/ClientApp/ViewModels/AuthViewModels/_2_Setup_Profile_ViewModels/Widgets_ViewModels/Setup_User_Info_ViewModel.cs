@@ -10,6 +10,7 @@ using System.Linq;
 using Xamarin.Forms;
 using Plugin.Media.Abstractions;
 using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._2_Setup_Profile;
+using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 
 namespace Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._2_Setup_Profile_ViewModels.Widgets_ViewModels
 {

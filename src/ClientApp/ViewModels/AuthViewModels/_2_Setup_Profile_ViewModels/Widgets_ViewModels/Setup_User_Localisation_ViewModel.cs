@@ -8,6 +8,7 @@ using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserA
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTO.Auth.SignUpOTP;
 using System;
 using Xamarin.Forms;
+using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 
 namespace Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._2_Setup_Profile_ViewModels.Widgets_ViewModels
 {

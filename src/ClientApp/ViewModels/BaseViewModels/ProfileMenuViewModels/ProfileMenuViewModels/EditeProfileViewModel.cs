@@ -20,6 +20,7 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.ProfileMenuViews;
 using Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
+using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 
 namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuViewModels.ProfileMenuViewModels
 {

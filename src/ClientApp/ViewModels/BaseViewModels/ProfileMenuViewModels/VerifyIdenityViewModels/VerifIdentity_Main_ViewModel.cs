@@ -11,6 +11,7 @@ using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserA
 using Bridario.MobileApp.Client.AppToolKit.Enums;
 using Bridario.MobileApp.Client.ClientApp.Services;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page;
+using ClientServices = Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
 
 namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuViewModels.VerifyIdenityViewModels
 {

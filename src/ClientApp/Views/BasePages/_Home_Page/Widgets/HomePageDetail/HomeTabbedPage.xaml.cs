@@ -5,6 +5,7 @@ using Xamarin.Forms.Xaml;
 using TabbedPage = Xamarin.Forms.TabbedPage;
 using TabbedPageAndrDroid = Xamarin.Forms.PlatformConfiguration.AndroidSpecific.TabbedPage;
 using AndroidToolbarPlacement = Xamarin.Forms.PlatformConfiguration.AndroidSpecific.ToolbarPlacement;
+using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 
 namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail
 {
