@@ -70,7 +70,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
                     // The 100 ms delay keeps IsBusy set briefly, so a quick second tap is ignored.
                     await Task.Delay(100);
                     IsBusy = false;
-                    TrackServices.TrackEvent($"The app langue changed to {langName}", nameof(LangSettingView), nameof(Lang_Tapped), isTrackFacebook: true);
+                    TrackServices.TrackEvent($"The app langue changed to {langName}", nameof(LangSettingView), nameof(Lang_Tapped), trackByAppCenter: true);
                 }
             }
             catch (Exception ex)

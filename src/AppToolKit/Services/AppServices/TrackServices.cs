@@ -32,7 +32,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
         }
 
         //if event is fail type
-        public static async void TrackException(Exception ex, string exceptionClass, string exceptionMethod)
+        public static async void TrackException(this Exception ex, string exceptionClass, string exceptionMethod)
         {
             try
             {

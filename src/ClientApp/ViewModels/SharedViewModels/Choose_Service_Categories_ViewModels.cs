@@ -223,7 +223,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.SharedViewModels
                         if (Choose_Service_Categories_Page.SaveCatCommandRef is not null)
                         {
                             Choose_Service_Categories_Page.SaveCatCommandRef.Execute(SelectedCategories);
-                            TrackServices.TrackEvent("Modifying the provider services", nameof(Choose_Service_Categories_ViewModels), nameof(ValidateCommand), trackUser: true);
+                            TrackServices.TrackEvent("Modifying the provider services", nameof(Choose_Service_Categories_ViewModels), nameof(ValidateCommand), trackByAppCenter: true);
                         }
                         else
                         {

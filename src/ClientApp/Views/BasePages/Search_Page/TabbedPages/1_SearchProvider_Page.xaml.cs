@@ -38,7 +38,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.Search_Page.Tabbed
             {
                 // A null sender or a failing command is logged here instead of escaping the async
                 // void handler.
-                AppServices.TrackServices.TrackException(exception: ex, pageName: nameof(SearchProvider_Page), methodName: nameof(provierScrollView_Scrolled));
+                AppServices.TrackServices.TrackException(ex: ex, exceptionClass: nameof(SearchProvider_Page), exceptionMethod: nameof(provierScrollView_Scrolled));
             }
         }
         
