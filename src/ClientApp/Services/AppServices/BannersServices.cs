@@ -30,7 +30,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
                     }
                 }
 
-                var result = await BannersController.GetAllBannersByTypeAsync(BannerType.HomePage);
+                var result = await BannersController.GetAllBannersByTypeAsync(BannerType.HomePage, 1, 20);
                 if (result != null && result.Object != null)
                 {
                     await CacheServices<object>.PostDataAsync(result.Object, DataTableName.BannersHomePage);
@@ -53,7 +53,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
             try
             {
                 var result = await BannersController
-                    .GetAllBannersByTypeAsync(BannerType.HomePage, targetTypeId: targetTypeId);
+                    .GetAllBannersByTypeAsync(BannerType.HomePage, 1, 20, targetTypeId);
                 if (result != null && result.Object != null)
                 {
                     return result.Object;

@@ -149,10 +149,8 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     if (response is SimpleErrorResponse)
                         return false;
-                    else if (response is GlobalResponse<SignInResponse>)
+                    else if (response is GlobalResponse<User>)
                     {
-                        // The type check above is for SignInResponse but the cast is to User; if
-                        // the types differ, the cast throws and the catch returns false.
                         var responseUser = ((GlobalResponse<User>)response).Object;
 
                         AppConfigCurrentUser.CurrentUser = responseUser;

@@ -22,7 +22,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     var response = await ProviderFindController.GetProviderProfileAsync(providerId, userId);
                     if (response != null && response.Status.Code == 200)
-                        return response.Object;
+                        return ((Infrastructure.API.Models.GlobalResponse<ProviderProfileResponse>)response).Object;
                 }
             }
             catch (Exception exc)
@@ -42,7 +42,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     var response = await ProviderFindController.FindProvidersByKeywordAsync(keyword, longitude, latitude);
                     if (response != null && response.Status.Code == 200)
-                        return response.Object;
+                        return ((Infrastructure.API.Models.GlobalResponse<List<ProviderItemResponse>>)response).Object;
                 }
             }
             catch (Exception exc)
@@ -60,7 +60,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     var response = await ProviderFindController.FindProvidersPerCategoryAsync(catId, longitude, latitude);
                     if (response != null && response.Status.Code == 200)
-                        return response.Object;
+                        return ((Infrastructure.API.Models.GlobalResponse<GerProvidersResponse>)response).Object;
                 }
             }
             catch (Exception exc)

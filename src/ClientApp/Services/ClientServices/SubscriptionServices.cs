@@ -23,7 +23,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     var response = await SubscriptionController.GetSubsOffersAsync();
                     if (response != null && response.Status.Code == 200)
-                        return response.Object;
+                        return ((Infrastructure.API.Models.GlobalResponse<List<GetSubscriptionOfferResponse>>)response).Object;
                 }
             }
             catch (Exception exc)
@@ -49,7 +49,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                         UserId = user.Id
                     });
                     if (response != null && response.Status.Code == 201)
-                        return response.Object;
+                        return ((Infrastructure.API.Models.GlobalResponse<PaySubsResponse>)response).Object;
                 }
             }
             catch (Exception exc)
@@ -76,7 +76,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                     });
                     if (response != null && response.Status.Code == 200)
                     {
-                        var paymentSubsInit = response.Object;
+                        var paymentSubsInit = ((Infrastructure.API.Models.GlobalResponse<InitPaymentSubsResponse>)response).Object;
                         // The cache is updated only when the payment status is Success; any other
                         // status is still returned to the caller for handling.
                         if(paymentSubsInit.Status == Core.DTOs.ClientDTO.UserDTOs.WalletDTO.PaymentStatus.Success)

@@ -27,7 +27,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     var user = await UserServices.GetUserAsync();
 
-                    var res = await WalletController.GetWalletTransactionsAsync(user.Id, pageNumber);
+                    var res = await WalletController.GetWalletTransactionsAsync(user.Id, pageNumber, 20);
 
                     // Only a 200 status is accepted; any other code, or a null response, falls
                     // through to the null return.
