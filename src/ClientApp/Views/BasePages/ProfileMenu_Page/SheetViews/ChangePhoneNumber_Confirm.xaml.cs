@@ -1,5 +1,4 @@
 using Bridario.MobileApp.Client.ClientApp.ViewModels;
-using Bridario.MobileApp.Client.ClientApp.Views.BasePages.MainPage_Page.SheetViews;
 using Xamarin.Forms;
 
 namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.SheetViews
