@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     /// <summary>
     /// Static facade over WalletController: each call is skipped when the network is closed, and
     /// every failure, exception or unexpected status comes back as null, so callers must treat null
@@ -27,7 +28,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     var user = await UserServices.GetUserAsync();
 
-                    var res = await WalletController.GetWalletTransactionsAsync(user.Id, pageNumber);
+                    var res = await WalletController.GetWalletTransactionsAsync(user.Id, pageNumber, 20);
 
                     // Only a 200 status is accepted; any other code, or a null response, falls
                     // through to the null return.
