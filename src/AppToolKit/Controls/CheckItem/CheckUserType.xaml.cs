@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Bridario.MobileApp.Client.AppToolKit.Enums;
+using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
 using Xamarin.Forms;

@@ -48,9 +48,9 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.Annonc
         {
             InitializeComponent();
 
-            unlockButton.Text = LanguageServices.Instance.Resources["Connect"];
+            unlockButton.Text = LanguageServices.Instance.Resources["Contact_Me"];
             chatButton.Text = LanguageServices.Instance.Resources["Chat"];
-            callButton.Text = LanguageServices.Instance.Resources["Contact_Me"];
+            callButton.Text = LanguageServices.Instance.Resources["Calls"];
         }
 
         #endregion
