@@ -51,7 +51,10 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls
                     ? new ScrollView { Content = view, VerticalScrollBarVisibility = ScrollBarVisibility.Never }
                     : view;
 
-                var cardHeight = Height > 0 ? Math.Min(height, Height) : height;
+                // A closed sheet has not been laid out yet, so the space it covers is read from
+                // the layout it sits in.
+                var available = Height > 0 ? Height : (Parent as VisualElement)?.Height ?? -1;
+                var cardHeight = available > 0 ? Math.Min(height, available) : height;
                 card.HeightRequest = cardHeight;
 
                 if (!IsOpen)
