@@ -253,7 +253,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                 await Application.Current.MainPage.Navigation.PushPopupAsync(new PopupView(new ConfirmView(
                                                               title: BaseViewModel.LangResourcesRef["SignUp"],
                                                               description: BaseViewModel.LangResourcesRef["you_want_feature_signup"],
-                                                              buttonText: BaseViewModel.LangResourcesRef["SignUp"],
+                                                              confirmTextButton: BaseViewModel.LangResourcesRef["SignUp"],
                                                               cancelAction: async () =>
                                                               {
                                                                   try
@@ -265,7 +265,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                                                                       TrackServices.TrackException(ex, "GlobalServices", "ConfirmView --> Cancel Action");
                                                                   }
                                                               },
-                                                              confirmAction: async () =>
+                                                              confirmMethod: async () =>
                                                               {
                                                                   try
                                                                   {

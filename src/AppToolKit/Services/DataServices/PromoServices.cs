@@ -166,9 +166,9 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.DataServices
                 else
                 {
                     await Xamarin.Forms.Application.Current.MainPage.Navigation.PushPopupAsync(new PopupView(new ConfirmView(
-                                                                                                header: LanguageServices.Instance.Resources["Profile_Completion"],
-                                                                                                body: LanguageServices.Instance.Resources["Before_creating_promo"],
-                                                                                                ConfirmLabel: LanguageServices.Instance.Resources["Complete"],
+                                                                                                title: LanguageServices.Instance.Resources["Profile_Completion"],
+                                                                                                description: LanguageServices.Instance.Resources["Before_creating_promo"],
+                                                                                                confirmTextButton: LanguageServices.Instance.Resources["Complete"],
                                                                                                 cancelAction: new Action(async () =>
                                                                                                 {
                                                                                                     try
@@ -180,7 +180,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.DataServices
                                                                                                         Client.AppToolKit.Services.AppServices.TrackServices.TrackException(ex, nameof(PromoServices), "AddPromoAsync --> Cancel Action");
                                                                                                     }
                                                                                                 }),
-                                                                                                confirmAction: new Action(async () =>
+                                                                                                confirmMethod: new Action(async () =>
                                                                                                 {
                                                                                                     try
                                                                                                     {

@@ -44,7 +44,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Expirati
                                                       Resources["You_continue_application_individual"],
                                                       Resources["Yes_Ill_come_back_later"],
                                                       Resources["Return_as_user"],
-                                                      confirmAction:
+                                                      topActionButton:
                                                              async () =>
                                                              {
                                                                  try
@@ -56,7 +56,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Expirati
                                                                      TrackServices.TrackException(ex, "TrialVersionExpired_ViewModel", "CancleCommand --> Confirm Action");
                                                                  }
                                                              },
-                                                      cancelAction:
+                                                      downActionButton:
                                                           async () =>
                                                           {
                                                               try

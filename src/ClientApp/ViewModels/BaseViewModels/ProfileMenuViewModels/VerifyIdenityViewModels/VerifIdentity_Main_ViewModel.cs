@@ -124,7 +124,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
 			{
 				await sheet.OpenSheetAsync(Dimensions.BOTTOM_SHEET_SIZE_OVER_SMALL,
 				new PickImageView(
-				OnImagePicked: async (MediaFile s) =>
+				ijectImage: async (MediaFile s) =>
 				{
 					try
 					{

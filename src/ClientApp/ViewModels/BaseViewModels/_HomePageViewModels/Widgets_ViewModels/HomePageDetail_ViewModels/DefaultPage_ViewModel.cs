@@ -840,9 +840,9 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 {
                     IsRunning = true;
                     IsBusy = true;
-                    // Categories open in parent mode. The 100 ms delay holds IsBusy after the
+                    // Categories open in browse mode. The 100 ms delay holds IsBusy after the
                     // push, so quick repeat taps are ignored.
-                    await Application.Current.MainPage.Navigation.PushAsync(new Choose_Service_Categories_Page(IsParent: true));
+                    await Application.Current.MainPage.Navigation.PushAsync(new Choose_Service_Categories_Page(isOnlyVisit: true));
                     await Task.Delay(100);
                     IsBusy = false;
                     IsRunning = false;
