@@ -52,7 +52,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.DataServices
             }
             catch (Exception ex)
             {
-                TrackServices.TrackException(ex, nameof(Client.ClientApp.ViewModels.ProfileMenu.BaseProfileMenu_ViewModels.MyPromo_ViewModel), "IsPromoEnableCommand");
+                TrackServices.TrackException(ex, nameof(Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuViewModels.MyPromoViewModels.MyPromo_ViewModel), "IsPromoEnableCommand");
 
                 await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["something_goes_wrong"],
                                                       infoType: Enums.InfoType.Error).ConfigureAwait(true);
@@ -139,7 +139,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.DataServices
             }
             catch (Exception ex)
             {
-                TrackServices.TrackException(ex, nameof(Client.ClientApp.ViewModels.ProfileMenu.BaseProfileMenu_ViewModels.MyPromo_ViewModel), "InitPromoStackAsync");
+                TrackServices.TrackException(ex, nameof(Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuViewModels.MyPromoViewModels.MyPromo_ViewModel), "InitPromoStackAsync");
             }
         }
 

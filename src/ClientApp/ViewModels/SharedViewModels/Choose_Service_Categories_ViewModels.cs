@@ -258,7 +258,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.SharedViewModels
                                          IsRunning = false;
                                          NavigationServices.RemoveAllPreviousNavigationStack(nameof(ProviderHomePage));
                                          
-                                         TrackServices.TrackEvent($@"User turned type as a {AppConfigAuth.User_Type}", nameof(BecomeProviderView), "new Choose_Service_Categories_Page Action", trackUser: true);
+                                         TrackServices.TrackEvent($@"User turned type as a {AppConfigAuth.User_Type}", nameof(AppToolKit.Controls.Views.BecomeProviderView), "new Choose_Service_Categories_Page Action", trackByAppCenter: true);
                                          await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["your_request_provider_successfully"], InfoType.Sucess);
                                      }
                                      else

@@ -15,7 +15,7 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageFlyout;
-using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages.ProfilePage;
+using static Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages.ProfilePage;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.ProfileMenuViews;
 using Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem;

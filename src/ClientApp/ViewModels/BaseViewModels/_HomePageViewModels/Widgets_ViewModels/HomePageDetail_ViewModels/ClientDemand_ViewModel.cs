@@ -71,7 +71,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 catch (Exception ex)
                 {
                     IsBusy = false;
-                    TrackServices.TrackException(ex, nameof(Annonce_ViewModel), nameof(RefreshCommand));
+                    TrackServices.TrackException(ex, nameof(ClientDemand_ViewModel), nameof(RefreshCommand));
                 }
             });
             #endregion
@@ -120,7 +120,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 catch (Exception ex)
                 {
                     IsRunning = false;
-                    TrackServices.TrackException(ex, nameof(Annonce_ViewModel), nameof(UnlockDemandCommand));
+                    TrackServices.TrackException(ex, nameof(ClientDemand_ViewModel), nameof(UnlockDemandCommand));
                 }
             });
             #endregion
@@ -275,7 +275,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 // Any failure shows the empty state rather than leaving a stale list.
                 IsEmpty = true;
                 IsProviderMoreRunning = false;
-                TrackServices.TrackException(ex, nameof(Annonce_ViewModel), nameof(Init));
+                TrackServices.TrackException(ex, nameof(ClientDemand_ViewModel), nameof(Init));
             }
         }
 
@@ -313,7 +313,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
             catch (Exception ex)
             {
                 IsEmpty = true;
-                TrackServices.TrackException(ex, nameof(Annonce_ViewModel), nameof(InitDemandsStack));
+                TrackServices.TrackException(ex, nameof(ClientDemand_ViewModel), nameof(InitDemandsStack));
             }
         }
         #endregion

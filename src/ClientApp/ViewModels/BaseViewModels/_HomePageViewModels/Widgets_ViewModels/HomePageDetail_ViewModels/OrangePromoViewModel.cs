@@ -13,8 +13,8 @@ using Bridario.MobileApp.Client.Shared.Models;
 using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
-using static Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.ServiceCategoryAggregate;
-using static Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
+using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.ServiceCategoryAggregate;
+using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 
 namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePageViewModels.Widgets_ViewModels.HomePageDetail_ViewModels
 {

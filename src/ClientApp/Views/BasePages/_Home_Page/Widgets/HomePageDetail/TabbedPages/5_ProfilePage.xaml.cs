@@ -8,7 +8,6 @@ using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
 using Bridario.MobileApp.Client.AppToolKit.Services.UtilityServices.Helpers;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
-using Bridario.MobileApp.Client.AppToolKit.Controls.Views.SubscriptionState;
 using Bridario.MobileApp.Client.AppToolKit.ExtApp;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Popups.InformationIndicatorPopup;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
