@@ -60,7 +60,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
                 // tap ignored.
                 IsBusy = false;
 
-                _ = TrackServices.TrackException(ex, "SimpleImage", nameof(Image_Tapped));
+                TrackServices.TrackException(ex, "SimpleImage", nameof(Image_Tapped));
             }
         }
 

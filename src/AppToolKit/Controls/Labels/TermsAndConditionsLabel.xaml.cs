@@ -86,7 +86,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Labels
             }
             catch (System.Exception ex)
             {
-                _ = TrackServices.TrackException(ex, "Terms And Conditions Label", nameof(OnPropertyChanged));
+                TrackServices.TrackException(ex, "Terms And Conditions Label", nameof(OnPropertyChanged));
             }
         }
 

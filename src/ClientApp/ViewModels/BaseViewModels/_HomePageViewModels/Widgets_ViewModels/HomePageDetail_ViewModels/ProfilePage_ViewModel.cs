@@ -341,7 +341,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                             // removed. After that, back navigation cannot return to the signed-in
                             // screens even if the cleanup below throws.
                             await Application.Current.MainPage.Navigation.PushAsync(new Sign_In_Page());
-                            _ = AppToolKit.Services.AppServices.NavigationServices.RemoveAllPreviousNavigationStack(nameof(Sign_In_Page));
+                            AppToolKit.Services.AppServices.NavigationServices.RemoveAllPreviousNavigationStack(nameof(Sign_In_Page));
                             // Guests have no server session, cached account data or push topic, so
                             // for them only the local user reset runs.
                             if (!AppConfigCurrentUser.IsTempAccount)
@@ -631,7 +631,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                             try
                             {
                                 await Application.Current.MainPage.Navigation.PushAsync(new Sign_In_Page());
-                                _ = AppToolKit.Services.AppServices.NavigationServices.RemoveAllPreviousNavigationStack(nameof(Sign_In_Page));
+                                AppToolKit.Services.AppServices.NavigationServices.RemoveAllPreviousNavigationStack(nameof(Sign_In_Page));
                                 // This check repeats the outer guest test. The outer branch has
                                 // already excluded guests.
                                 if (!AppConfigCurrentUser.IsTempAccount)
