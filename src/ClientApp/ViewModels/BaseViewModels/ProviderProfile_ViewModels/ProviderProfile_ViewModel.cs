@@ -783,7 +783,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                         Text = serviceName,
                         Icon = item.IconURI,
                         CornerRadius = 5,
-                        Command = new Command(async () => await ServiceCategoryServices.NavigateByCategoryAsync(item.Id))
+                        Command = new Command(async () => await AppToolKit.Services.DataServices.ServiceCategoryServices.NavigateByCategoryAsync(item.Id))
                     });
                 }
 

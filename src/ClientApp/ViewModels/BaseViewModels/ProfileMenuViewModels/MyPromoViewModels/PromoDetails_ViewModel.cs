@@ -303,7 +303,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
 
                     // The list item carries only summary data, so the full promotion is fetched
                     // again by id before its own detail page opens.
-                    GetPromoDetailedByIdResponse promo = await PromoServices.GetDetailedByIdAsync(promoItem.Promo.Id);
+                    GetPromoDetailedByIdResponse promo = await ClientApp.Services.ClientServices.PromoServices.GetDetailedByIdAsync(promoItem.Promo.Id);
 
                     if (promo != null)
                     {
