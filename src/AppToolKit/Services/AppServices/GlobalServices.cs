@@ -105,7 +105,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                 {
                     var location = await Geolocation.GetLocationAsync(new GeolocationRequest()
                     {
-                        Accuracy = GeolocationAccuracy.Medium,
+                        DesiredAccuracy = GeolocationAccuracy.Medium,
                         Timeout = TimeSpan.FromSeconds(5)
                     });
 
@@ -115,9 +115,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                         return (await Geocoding.GetPlacemarksAsync(location.Latitude, location.Longitude))
                            .FirstOrDefault()
                            .ToAddress(
-                               addressStatus: AddressStatus.Current,
-                               addressType: AddressType.Home,
-                               isSelected: true);
+                               status: AddressStatus.Current,
+                               type: AddressType.Home);
                 }
                 catch (PermissionException e)
                 {
