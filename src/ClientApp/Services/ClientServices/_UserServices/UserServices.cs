@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Bridario.MobileApp.Client.ClientApp.Configs;
-using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseModels;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.Models;
 using Bridario.MobileApp.Client.Infrastructure.API.Models;
