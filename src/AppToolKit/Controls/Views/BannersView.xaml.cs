@@ -62,7 +62,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
                 // launching throws, no click is recorded.
                 await Launcher.OpenAsync(new Uri(banner.PromoURI));
 
-                await BannersServices.StoreBannerStatisticsAsync(banner, viewCount: 1, view: 0, clicked: 1, clickCount: 0);
+                await BannersServices.StoreBannerStatisticsAsync(banner, newImprition: 1, newViews: 0, newClicks: 1, newSwipes: 0);
             }
             catch (Exception ex)
             {
@@ -80,8 +80,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
                 // ItemsSource is not a List.
                 List<GetAllBannersResponse> shownBanners = carouselView.ItemsSource as List<GetAllBannersResponse> ?? Banners;
 
-                await BannersServices.StoreBannerStatisticsAsync(shownBanners[e.CurrentPosition], viewCount: 1, view: 1, clicked: 0, clickCount: 0);
-                await BannersServices.StoreBannerStatisticsAsync(shownBanners[e.PreviousPosition], viewCount: 0, view: 0, clicked: 0, clickCount: 1);
+                await BannersServices.StoreBannerStatisticsAsync(shownBanners[e.CurrentPosition], newImprition: 1, newViews: 1, newClicks: 0, newSwipes: 0);
+                await BannersServices.StoreBannerStatisticsAsync(shownBanners[e.PreviousPosition], newImprition: 0, newViews: 0, newClicks: 0, newSwipes: 1);
             }
             catch (Exception ex)
             {
@@ -123,7 +123,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
 
                     // The carousel starts at position 0, so the first sorted banner's view is
                     // recorded here.
-                    await BannersServices.StoreBannerStatisticsAsync(shownBanners[0], viewCount: 1, view: 1, clicked: 0, clickCount: 0);
+                    await BannersServices.StoreBannerStatisticsAsync(shownBanners[0], newImprition: 1, newViews: 1, newClicks: 0, newSwipes: 0);
 
                     await this.FadeTo(1, 250);
                 }

@@ -98,15 +98,15 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.DataServices
 
                         // The current user is always passed as the first participant and the other
                         // party as the second.
-                        var chatRoom = await MessagingService.GetChatRoomByUsersAsync(    firstUserId: currentUser.Id,
-                                                                                          firstUserName: currentUser.FirstName + " " + currentUser.LastName,
-                                                                                          firstUserImgUrl: profilePicture,
-                                                                                          firstUserPhoneNumber: currentUser.PhoneNumber,
+                        var chatRoom = await MessagingService.GetChatRoomByUsersAsync(    user1Id: currentUser.Id,
+                                                                                          user1Name: currentUser.FirstName + " " + currentUser.LastName,
+                                                                                          user1Picture: profilePicture,
+                                                                                          user1PhoneNumber: currentUser.PhoneNumber,
 
-                                                                                          secondUserId: clientId,
-                                                                                          secondUserName: clientName,
-                                                                                          secondUserImgUrl: clientProfilePic,
-                                                                                          secondUserPhoneNumber: clientPhoneNumber).ConfigureAwait(true);
+                                                                                          user2Id: clientId,
+                                                                                          user2Name: clientName,
+                                                                                          user2Picture: clientProfilePic,
+                                                                                          user2PhoneNumber: clientPhoneNumber).ConfigureAwait(true);
 
                         if (chatRoom != null)
                         {
