@@ -9,7 +9,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Behaviors
     /// <summary>
     /// A content page that tracks tab activation and sets the status bar colour while it is shown.
     /// </summary>
-    public class LazyContentPageBehavior : ContentPage, LazyTabbedPageBehavior.IActiveAware
+    public class LazyContentPageBehavior : ContentPage, AppToolKit.Behaviors.LazyTabbedPageBehavior.IActiveAware
     {
         private bool _isActive;
         private string _Color;
