@@ -1,8 +1,5 @@
-using Bridario.MobileApp.Client.ClientApp.Views.BasePages.BasePopups;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
-using Bridario.MobileApp.Client.AppToolKit.Themes;
-using Bridario.MobileApp.Client.Core.Interfaces;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,4 +1,3 @@
-using Bridario.MobileApp.Client.AppToolKit.Resx;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,6 +1,5 @@
 using Bridario.MobileApp.Client.AppToolKit.Enums;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
-using Bridario.MobileApp.Client.AppToolKit.Theme;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePageViewModels.Widgets_ViewModels.HomePageDetail_ViewModels;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages;

@@ -2,7 +2,6 @@ using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
 using Bridario.MobileApp.Client.ClientApp.Services;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProviderPerCategoryViewModels;
-using Bridario.MobileApp.Client.ClientApp.Views.StackLayouts.Promo;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -5,7 +5,6 @@ using Bridario.MobileApp.Client.Core.DTOs.ClientDemandDTO;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using static Bridario.MobileApp.Client.ClientApp.Views.Misc.Especes.Base_PageSpeces;
 
 namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.MyAnnouncesViews
 {

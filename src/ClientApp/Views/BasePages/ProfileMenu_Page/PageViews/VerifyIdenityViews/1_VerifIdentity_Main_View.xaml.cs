@@ -4,10 +4,8 @@ using Plugin.Media.Abstractions;
 
 using Bridario.MobileApp.Client.ClientApp.Services;
 using Bridario.MobileApp.Client.ClientApp.Models;
-using Bridario.MobileApp.Client.AppToolKit.Control;
 using Xamarin.Essentials;
 using Xamarin.CommunityToolkit.UI.Views;
-using Bridario.MobileApp.Client.AppToolKit.ViewModels;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuViewModels.VerifyIdenityViewModels;
 using Bridario.MobileApp.Client.AppToolKit.Controls;
 

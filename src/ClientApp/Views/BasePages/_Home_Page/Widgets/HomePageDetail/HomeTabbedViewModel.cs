@@ -1,5 +1,4 @@
 using Bridario.MobileApp.Client.ClientApp.ViewModels;
-using Bridario.MobileApp.Client.ClientApp.Views.Widgets.HomePageDetail;
 
 namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail
 {
