@@ -109,8 +109,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                         Timeout = TimeSpan.FromSeconds(5)
                     });
 
-                    // FirstOrDefault may give null when no placemark is found; the result then
-                    // depends on how ToAddress treats null.
+                    // FirstOrDefault may give null when no placemark is found; ToAddress then
+                    // returns an address at 0,0 with no place names.
                     if (location != null)
                         return (await Geocoding.GetPlacemarksAsync(location.Latitude, location.Longitude))
                            .FirstOrDefault()
