@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
+using Bridario.MobileApp.Client.AppToolKit.Controls;
 using Bridario.MobileApp.Client.AppToolKit.Controls.CheckItem;
 using Bridario.MobileApp.Client.AppToolKit.Enums;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
