@@ -2,7 +2,6 @@ using Bridario.MobileApp.Client.AppToolKit.Assets.Themes;
 using Bridario.MobileApp.Client.AppToolKit.Enums;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.ClientApp.Configs;
-using Bridario.MobileApp.Client.ClientApp.Helpers.DBHelpers;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
 using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._1_Sign_In;
 using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._3_Sign_Up_Client;

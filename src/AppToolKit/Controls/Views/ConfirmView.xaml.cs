@@ -2,7 +2,6 @@ using Bridario.MobileApp.Client.AppToolKit.Controls.ListViews;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
 using Bridario.MobileApp.Client.ClientApp.ViewModels;
-using Bridario.MobileApp.Client.Infrastructure.Client.Utils;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -1,11 +1,6 @@
 using Bridario.MobileApp.Client.AppToolKit.Services;
-using Bridario.MobileApp.Client.ClientApp.Services.Application;
-using Bridario.MobileApp.Client.ClientApp.Services.UpdateService;
-using Bridario.MobileApp.Client.AppToolKit.Services.AppTrackingService.Analytics;
-using Bridario.MobileApp.Client.ClientApp.Services.UserWebServices;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.FavoritePage_ViewModel;
 using System;
-using Bridario.MobileApp.Client.ClientApp.ViewModels.LocalMessageReceiverViewModel;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
 using Xamarin.Forms;

@@ -1,6 +1,5 @@
 using Bridario.MobileApp.Client.AppToolKit.Controls;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletViewModels;
-using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletViewModels.AlertMessageViewModels;
 using Plugin.FirebasePushNotification;
 using SkiaSharp;
 using Xamarin.Forms;

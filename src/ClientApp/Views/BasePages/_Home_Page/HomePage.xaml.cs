@@ -1,7 +1,5 @@
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
-using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.ConfigurationAggregate;
-using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.ConfigurationAggregate;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.ProfilePageWidgets;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageFlyout;

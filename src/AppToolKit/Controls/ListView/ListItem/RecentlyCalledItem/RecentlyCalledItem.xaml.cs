@@ -1,6 +1,5 @@
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs;
-using Bridario.MobileApp.Client.Core.DTOs.ServerDTO.Common;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.AppToolKit.Utils;

@@ -1,6 +1,5 @@
 using Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.ChatRoomItem;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
-using Bridario.MobileApp.Client.AppToolKit.Models.ChatRoomPage;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePageViewModels.Widgets_ViewModels.HomePageDetail_ViewModels;

@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Popups;
 using Bridario.MobileApp.Client.AppToolKit.Controls;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
-using Bridario.MobileApp.Client.AppToolKit.Services.UtilityServices.Helpers;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Views.SubscriptionState;
@@ -19,7 +18,6 @@ using Bridario.MobileApp.Client.AppToolKit.Services.UtilityServices;
 using Xamarin.Essentials;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages;
 using Lottie.Forms;
-using Bridario.MobileApp.Client.ClientApp.ClientAppConstants._AppSettings;
 
 namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages
 {
