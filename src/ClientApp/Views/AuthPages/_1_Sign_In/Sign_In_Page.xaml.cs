@@ -469,7 +469,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.AuthPages._1_Sign_In
             /* ********** Separation "-----" ********** */
             separationLine = new Line
             {
-                Stroke = (Brush) Application.Current.Resources["Whisper"],
+                Stroke = new SolidColorBrush((Color) Application.Current.Resources["Whisper"]),
                 Aspect = Stretch.Fill
             };
 
