@@ -9,13 +9,10 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
-using Bridario.MobileApp.Client.ClientApp.Models.DataOutModels;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuViewModels.MyAnnouncesViewModels;
-using Bridario.MobileApp.Client.ClientApp.ViewModels.PagesContentViewModels.PageProfileMenuViewModels.PageMyAnnouncesViewModels;
 
 namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.MyAnnouncesViews
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class AddModifyClientDemand_Page : ContentPage
     {
         /// <summary>
