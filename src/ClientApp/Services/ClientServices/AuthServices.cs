@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using AppServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
     /// <summary>
     /// Client-side wrappers over the auth API; every method catches and tracks exceptions, so
     /// callers only see a false, "faild" or default result, never a throw.
@@ -149,10 +150,8 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     if (response is SimpleErrorResponse)
                         return false;
-                    else if (response is GlobalResponse<SignInResponse>)
+                    else if (response is GlobalResponse<User>)
                     {
-                        // The type check above is for SignInResponse but the cast is to User; if
-                        // the types differ, the cast throws and the catch returns false.
                         var responseUser = ((GlobalResponse<User>)response).Object;
 
                         AppConfigCurrentUser.CurrentUser = responseUser;

@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
-using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.CommonDTOs;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Provider;
 using Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControllers;
 
 namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
 {
+    using GlobalServices = Bridario.MobileApp.Client.AppToolKit.Services.AppServices.GlobalServices;
     /// <summary>
     /// Provider lookups; each call returns null on no network, on a non-200 status or on an
     /// exception.
@@ -22,7 +22,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     var response = await ProviderFindController.GetProviderProfileAsync(providerId, userId);
                     if (response != null && response.Status.Code == 200)
-                        return response.Object;
+                        return ((Infrastructure.API.Models.GlobalResponse<ProviderProfileResponse>)response).Object;
                 }
             }
             catch (Exception exc)
@@ -42,7 +42,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     var response = await ProviderFindController.FindProvidersByKeywordAsync(keyword, longitude, latitude);
                     if (response != null && response.Status.Code == 200)
-                        return response.Object;
+                        return ((Infrastructure.API.Models.GlobalResponse<List<ProviderItemResponse>>)response).Object;
                 }
             }
             catch (Exception exc)
@@ -60,7 +60,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     var response = await ProviderFindController.FindProvidersPerCategoryAsync(catId, longitude, latitude);
                     if (response != null && response.Status.Code == 200)
-                        return response.Object;
+                        return ((Infrastructure.API.Models.GlobalResponse<GerProvidersResponse>)response).Object;
                 }
             }
             catch (Exception exc)
