@@ -11,17 +11,6 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets
 {
     public partial class DefaultPage : ContentView
     {
-        public DefaultPage()
-        {
-            BindingContext = DefaultPage_ViewModel.INSTANCE;
-            InitializeComponent();
-
-            // Runs for the life of the view and is never awaited, so the constructor returns at
-            // once. Each await resumes on the UI context, which lets the placeholder be set
-            // directly.
-            InitLoop();
-        }
-
         private async void InitLoop()
         {
             string[] slist = { LanguageServices.Instance.Resources["TenthousandProvider"], LanguageServices.Instance.Resources["TowHundredService"] };

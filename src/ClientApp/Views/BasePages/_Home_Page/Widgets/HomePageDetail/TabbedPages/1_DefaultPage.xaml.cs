@@ -41,15 +41,16 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets
             ChangeBannerVisibilityCommand = new Command<bool>((v) => banners.IsVisible = v);
 
             AnimateText();
+
+            // Runs for the life of the view and is never awaited, so the constructor returns at
+            // once. Each await resumes on the UI context, which lets the placeholder be set
+            // directly.
+            InitLoop();
         }
 
         private async void AnimateText()
         {
 
-        }
-
-        private async void searchBar_TextChanged(object sender, TextChangedEventArgs e)
-        {
         }
 
 
