@@ -1,6 +1,6 @@
 // Stand-in for the LeoJHarris.FormsPlugin.Abstractions package (not served here): EnhancedEntry,
-// an Entry whose return key moves focus to NextEntry and whose ReturnKeyType sets the keyboard's
-// return key; and GoToNextEntryOnLengthBehaviour, which moves focus on once an entry holds
+// an Entry whose return key moves focus to NextEntry and runs KeyBoardAction, and whose
+// ReturnKeyType sets the keyboard's return key; and GoToNextEntryOnLengthBehaviour, which moves focus on once an entry holds
 // CharacterLength characters.
 using System;
 using Xamarin.Forms;
@@ -27,8 +27,14 @@ namespace LeoJHarris.FormsPlugin.Abstractions
 
         public EnhancedEntry()
         {
-            Completed += (s, e) => NextEntry?.Focus();
+            Completed += (s, e) =>
+            {
+                NextEntry?.Focus();
+                KeyBoardAction?.Execute(null);
+            };
         }
+
+        public Command KeyBoardAction { get; set; }
 
         public View NextEntry
         {
