@@ -1,0 +1,10 @@
+// The platform's network quality: a fast connection.
+using Bridario.MobileApp.Client.AppToolKit.DependencyServices;
+
+namespace Host.DependencyServices
+{
+    public sealed class NetworkServices : INetworkServices
+    {
+        public bool IsNetworkConnectionFast() => true;
+    }
+}
