@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -124,8 +125,13 @@ namespace Host.Forms
             }
         }
 
-        /// <summary>Waits for a page of type <typeparamref name="TPage"/> to be on top and returns it (null on timeout).</summary>
-        public static TPage WaitForPage<TPage>(TimeSpan? timeout = null) where TPage : Page =>
-            WaitFor(() => Screen.TopPage is TPage, timeout) ? Invoke(() => Screen.TopPage as TPage) : null;
+        /// <summary>Waits for a page of type <typeparamref name="TPage"/> to be shown (on top, or a
+        /// navigation, tabbed or flyout page that shows the top page) and returns it (null on timeout).</summary>
+        public static TPage WaitForPage<TPage>(TimeSpan? timeout = null) where TPage : Page
+        {
+            TPage found = null;
+            WaitFor(() => (found = Screen.TopPage as TPage ?? Screen.ShownPages.OfType<TPage>().LastOrDefault()) != null, timeout);
+            return found;
+        }
     }
 }
