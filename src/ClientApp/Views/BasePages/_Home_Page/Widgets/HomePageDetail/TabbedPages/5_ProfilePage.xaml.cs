@@ -5,21 +5,12 @@ using Xamarin.Forms.Xaml;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Popups;
 using Bridario.MobileApp.Client.AppToolKit.Controls;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
-using Bridario.MobileApp.Client.AppToolKit.Services.UtilityServices.Helpers;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
-using Bridario.MobileApp.Client.AppToolKit.Controls.Views.SubscriptionState;
-using Bridario.MobileApp.Client.AppToolKit.ExtApp;
-using Bridario.MobileApp.Client.AppToolKit.Controls.Popups.InformationIndicatorPopup;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
-using Bridario.MobileApp.Client.AppToolKit.ExtendedViews._Utilities.Helpers.Functional_Helpers;
-using Bridario.MobileApp.Client.AppToolKit.AppToolKitConstants;
-using Bridario.MobileApp.Client.AppToolKit.Controls.Popups.BottomSheetPopups;
-using Bridario.MobileApp.Client.AppToolKit.Services.UtilityServices;
 using Xamarin.Essentials;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages;
 using Lottie.Forms;
-using Bridario.MobileApp.Client.ClientApp.ClientAppConstants._AppSettings;
 
 namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages
 {
