@@ -12,33 +12,8 @@ using Xamarin.Forms.Xaml;
 namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProviderProfile_Page
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("ClientApp\\Views\\BasePages\\ProviderProfile_Page\\_ProviderProfile_Page.xaml")]
     public partial class ProviderProfile_Page : ContentPage
     {
-        [global::System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Xamarin.Forms.ContentPage profilePage;
-
-        [global::System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Xamarin.Forms.Label jobTitleLabel;
-
-        [global::System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Xamarin.Forms.Button callButton;
-
-        [global::System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Xamarin.Forms.Button chatButton;
-
-        [global::System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Xamarin.Forms.StackLayout skillsTagsContainer;
-
-        [global::System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Xamarin.Forms.StackLayout otherServContainer;        
-        
-        [global::System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Xamarin.Forms.StackLayout promoStack;
-
-        [global::System.CodeDom.Compiler.GeneratedCode("Xamarin.Forms.Build.Tasks.XamlG", "2.0.0.0")]
-        private Bridario.MobileApp.Client.AppToolKit.Controls.BottomSheet bottomSheet;
-
         public static StackLayout SkillsTagsContainerRef { get; set; } = null;
         public static StackLayout OtherServContainerRef { get; set; } = null;
         public static StackLayout PromoStackRef { get; set; } = null;
