@@ -8,7 +8,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls
 {
     /// <summary>
     /// Overlay placed as the last child of a page's Grid: OpenSheetAsync slides a card up from the
-    /// bottom with the given view inside, over a dimmed backdrop; tapping the backdrop, swiping the
+    /// bottom with the given view inside, over a backdrop; tapping the backdrop, swiping the
     /// handle down or CloseSheetAsync hides it again. While closed it is invisible and lets every
     /// touch through.
     /// </summary>
@@ -41,9 +41,10 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls
         /// <summary>
         /// Shows view in the sheet, whose card is height high (never more than the space the sheet
         /// covers). With isModuleScrollable the view is put in a ScrollView, so a module taller
-        /// than the card can be scrolled. Opening an open sheet replaces its view.
+        /// than the card can be scrolled. With dimBackground the page behind is darkened. Opening an
+        /// open sheet replaces its view.
         /// </summary>
-        public async Task OpenSheetAsync(double height, View view, bool isModuleScrollable = false)
+        public async Task OpenSheetAsync(double height, View view, bool isModuleScrollable = false, bool dimBackground = false)
         {
             try
             {
@@ -62,7 +63,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls
                     InputTransparent = false;
 
                     await Task.WhenAll(
-                        backdrop.FadeTo(BackdropOpacity, AnimationLength),
+                        backdrop.FadeTo(dimBackground ? BackdropOpacity : 0, AnimationLength),
                         card.TranslateTo(0, 0, AnimationLength, Easing.CubicOut));
                 }
             }
