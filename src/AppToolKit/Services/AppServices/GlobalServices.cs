@@ -105,19 +105,18 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                 {
                     var location = await Geolocation.GetLocationAsync(new GeolocationRequest()
                     {
-                        Accuracy = GeolocationAccuracy.Medium,
+                        DesiredAccuracy = GeolocationAccuracy.Medium,
                         Timeout = TimeSpan.FromSeconds(5)
                     });
 
-                    // FirstOrDefault may give null when no placemark is found; the result then
-                    // depends on how ToAddress treats null.
+                    // FirstOrDefault may give null when no placemark is found; ToAddress then
+                    // returns an address at 0,0 with no place names.
                     if (location != null)
                         return (await Geocoding.GetPlacemarksAsync(location.Latitude, location.Longitude))
                            .FirstOrDefault()
                            .ToAddress(
-                               addressStatus: AddressStatus.Current,
-                               addressType: AddressType.Home,
-                               isSelected: true);
+                               status: AddressStatus.Current,
+                               type: AddressType.Home);
                 }
                 catch (PermissionException e)
                 {
@@ -253,7 +252,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                 await Application.Current.MainPage.Navigation.PushPopupAsync(new PopupView(new ConfirmView(
                                                               title: BaseViewModel.LangResourcesRef["SignUp"],
                                                               description: BaseViewModel.LangResourcesRef["you_want_feature_signup"],
-                                                              buttonText: BaseViewModel.LangResourcesRef["SignUp"],
+                                                              confirmTextButton: BaseViewModel.LangResourcesRef["SignUp"],
                                                               cancelAction: async () =>
                                                               {
                                                                   try
@@ -265,7 +264,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                                                                       TrackServices.TrackException(ex, "GlobalServices", "ConfirmView --> Cancel Action");
                                                                   }
                                                               },
-                                                              confirmAction: async () =>
+                                                              confirmMethod: async () =>
                                                               {
                                                                   try
                                                                   {
