@@ -31,7 +31,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.S
         {
             // The view model supplies the bound Resources strings, the resend colour and the
             // resend command.
-            BindingContext = new ChangePhoneNumber_ConfirmViewModel();
+            BindingContext = new ChangePhoneNumber_ConfirmViewModel { PhoneNumber = PhoneNumber };
             phoneNumberLabel.Text = PhoneNumber;
             EnableTimer();
             OtpCode = string.Empty;
