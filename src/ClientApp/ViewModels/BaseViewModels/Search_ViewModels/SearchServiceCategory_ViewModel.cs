@@ -29,6 +29,16 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_V
             get { return isEmpty; }
             set { SetProperty(ref isEmpty, value); }
         }
+
+        private bool isProviderMoreRunning;
+        /// <summary>
+        /// True while a search runs (the page's activity indicator).
+        /// </summary>
+        public bool IsProviderMoreRunning
+        {
+            get { return isProviderMoreRunning; }
+            set { SetProperty(ref isProviderMoreRunning, value); }
+        }
         #endregion
 
         #region Constructor
@@ -41,6 +51,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_V
                     try
                     {
                         IsRunning = true;
+                        IsProviderMoreRunning = true;
 
                         if (Categories == null)
                         {
@@ -66,12 +77,14 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_V
                             IsEmpty = true;
                         }
                         IsRunning = false;
+                        IsProviderMoreRunning = false;
                     }
                     catch (Exception ex)
                     {
                         await AppServices.ToastServices.DisplayToastAsync(AppServices.LanguageServices.Instance.Resources["sorry_something_wrong_refresh"], InfoType.Error);
                         AppServices.TrackServices.TrackException(ex, "ChildCategoriesPage", "InitChildCatContainer");
                         IsRunning = false;
+                        IsProviderMoreRunning = false;
                     }
                 });
             });
