@@ -1,6 +1,5 @@
 // Stand-in for the custom switch control library (not served here): the pan event data the
-// profile page's handler reads. The page's XAML, which would place the switch, is not in the
-// checkout, so the control itself is not stood in for.
+// profile page's handler reads.
 using System;
 
 namespace Switch.Events
