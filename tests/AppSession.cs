@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
+using Bridario.MobileApp.Client.ClientApp.Configs;
+using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
+using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page;
+using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
+using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTO.Auth.SignUpOTP;
+using Host;
+using Host.Forms;
+using ServerApp = Server.ServerApp;
+using ServerState = Server.ServerState;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Bridario.MobileApp.Client.Tests
+{
+    static class TestRun
+    {
+        /// <summary>The device's storage of this run: a new folder, so no run sees another's cache.</summary>
+        [ModuleInitializer]
+        internal static void Init() =>
+            Environment.SetEnvironmentVariable("APP_DATA_DIR", Path.Combine(Path.GetTempPath(), "app-tests-" + Guid.NewGuid().ToString("N")));
+    }
+
+    /// <summary>
+    /// One run of the app as the README starts it: the server stand-in on a free loopback port, then the app
+    /// through the host (API_URL set to that server), started as a guest on an empty device. The tests of the
+    /// "app" collection share it and drive the app's own services and view models on its main thread.
+    /// </summary>
+    public sealed class AppSession : IAsyncLifetime
+    {
+        public ServerState State { get; } = new ServerState();
+        public Microsoft.AspNetCore.Builder.WebApplication Web { get; private set; }
+        public App App { get; private set; }
+
+        public async Task InitializeAsync()
+        {
+            Web = ServerApp.Build(new[] { "--urls", "http://127.0.0.1:0" }, State);
+            await Web.StartAsync();
+            Environment.SetEnvironmentVariable("API_URL", Web.Urls.First());
+            App = AppHost.Start();
+            Assert.NotNull(FormsPlatform.WaitForPage<HomePage>(TimeSpan.FromSeconds(60)));
+        }
+
+        public async Task DisposeAsync() => await Web.StopAsync();
+
+        /// <summary>Runs app code on the app's main thread and waits for it.</summary>
+        public Task<T> Run<T>(Func<Task<T>> action) => FormsPlatform.InvokeAsync(action);
+
+        public Task Run(Func<Task> action) => FormsPlatform.InvokeAsync(action);
+
+        /// <summary>The OTP code the server sent to a phone (its console stands in for the SMS gateway).</summary>
+        public string OtpOf(string phone)
+        {
+            lock (State.Sync) return State.SignInOtps[phone].Code;
+        }
+
+        public static string NewPhone() => "2" + new Random().Next(0, 10000000).ToString("D7");
+
+        /// <summary>Signs a new account up through the app's own services (OTP, then sign-up), as the sign-up
+        /// pages do, and leaves it signed in; returns the user as the server holds it.</summary>
+        public Task<User> SignUpAsync(UserType type, string firstName = "Amel") => Run(async () =>
+        {
+            var phone = NewPhone();
+            Assert.True(await AuthServices.RequestOTPAsync(phone));
+            Assert.True(await AuthServices.ConfirmOTPAsync(phone, OtpOf(phone), null, null));
+            Assert.True(await UserServices.SignUpAsync(new SignUpUserRequest
+            {
+                PhoneNumber = phone, FirstName = firstName, LastName = "Ben Salah", Type = type,
+                SelectedCategoriesId = type == UserType.User ? new List<int>() : new List<int> { 2 },
+                Address = new Address { Type = AddressType.Home, FullAddress = "Tunis", Country = "Tunisia", City = "Tunis", Latitude = 36.8, Longitude = 10.18 },
+            }));
+            return await UserServices.GetUserAsync(forceRefresh: true);
+        });
+    }
+
+    [CollectionDefinition("app")]
+    public class AppCollection : ICollectionFixture<AppSession> { }
+}
