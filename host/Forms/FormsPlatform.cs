@@ -96,7 +96,9 @@ namespace Host.Forms
 
         /// <summary>Waits until the main thread has had nothing to do for <paramref name="quiet"/>
         /// (default 300 ms); false if that did not happen within <paramref name="timeout"/> (default 30 s).
-        /// Work still out on the network or in a Task.Delay is not seen: wait for what it shows with WaitFor.</summary>
+        /// Work still out on the network or in a Task.Delay is not seen, and a page that animates or
+        /// loops without end (the home page types its search hint forever) never settles: wait for
+        /// what the work shows with WaitFor.</summary>
         public static bool WaitIdle(TimeSpan? quiet = null, TimeSpan? timeout = null)
         {
             var q = quiet ?? TimeSpan.FromMilliseconds(300);

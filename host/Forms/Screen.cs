@@ -2,7 +2,8 @@
 // works out which pages are shown (the top modal page, else the main page, down through navigation,
 // tabbed and flyout pages, and the popups over them), raises Disappearing on the pages that left
 // and Appearing on the pages that came (pages show when the renderer attaches them, after the
-// call that put them there), and prints the page that is on top when it changes.
+// call that put them there), and prints the page that is on top when it changes, with the pages
+// that hold it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,8 +49,12 @@ namespace Host.Forms
                 _top = top;
                 if (top != null)
                 {
+                    // The shown pages from the root down (navigation pages left out), or the popup.
                     var title = string.IsNullOrEmpty(top.Title) ? "" : $" \"{top.Title}\"";
-                    Console.WriteLine($"[page] {top.GetType().Name}{title}");
+                    var path = popups.Count > 0
+                        ? "popup " + top.GetType().Name
+                        : string.Join(" > ", shown.Where(p => !(p is NavigationPage)).Select(p => p.GetType().Name));
+                    Console.WriteLine($"[page] {path}{title}");
                 }
                 PageOnTop?.Invoke(top);
             }
@@ -66,9 +71,10 @@ namespace Host.Forms
                     AddShown(navigation.CurrentPage, shown);
                     break;
                 case FlyoutPage flyout:
+                    // An open flyout lies over the detail.
+                    AddShown(flyout.Detail, shown);
                     if (flyout.IsPresented)
                         AddShown(flyout.Flyout, shown);
-                    AddShown(flyout.Detail, shown);
                     break;
                 case IPageContainer<Page> container:
                     AddShown(container.CurrentPage, shown);
