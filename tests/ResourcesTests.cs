@@ -1,7 +1,5 @@
-using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Resources;
 using Bridario.MobileApp.Client.AppToolKit.Utils;
 using Xunit;
 
@@ -25,16 +23,6 @@ namespace Bridario.MobileApp.Client.Tests
                 return s == null || s.Length == 0;
             }).ToList();
             Assert.Empty(missing);
-        }
-
-        [Theory]
-        [InlineData("en", "English")]
-        [InlineData("fr", "Français")]
-        [InlineData("tn", "English")]
-        public void TextsComeInTheLanguageAsked(string culture, string currentLang)
-        {
-            var texts = new ResourceManager("Bridario.MobileApp.Client.AppToolKit.Assets.Languages.Lang", App);
-            Assert.Equal(currentLang, texts.GetString("current_lang", new CultureInfo(culture)));
         }
     }
 }

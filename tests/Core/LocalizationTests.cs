@@ -18,6 +18,8 @@ namespace Tests.Core
         {
             Assert.Equal("Verified identity", new LocalizedResources(typeof(Lang), CultureInfo.GetCultureInfo("EN"))["Verified_identity"]);
             Assert.Equal("Identité vérifiée", new LocalizedResources(typeof(Lang), CultureInfo.GetCultureInfo("FR"))["Verified_identity"]);
+            // TN has no texts of its own: it shows the neutral (English) ones.
+            Assert.Equal("Verified identity", new LocalizedResources(typeof(Lang), new CultureInfo("tn"))["Verified_identity"]);
         }
 
         [Fact]
