@@ -866,7 +866,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                     IsBusy = true;
                     // The promotions page wraps a SouqBridarioPage built with true in a titled
                     // lazy page.
-                    LazyContentPageBehavior promotionPage = new LazyContentPageBehavior(Resources["Promotions"]) { Content = new SouqBridarioPage(true) };
+                    LazyContentPageBehavior promotionPage = new LazyContentPageBehavior(Resources["Promotions"], "ThemeColor") { Content = new SouqBridarioPage(true) };
                     await Application.Current.MainPage.Navigation.PushAsync(promotionPage);
                     await Task.Delay(100);
                     IsBusy = false;
