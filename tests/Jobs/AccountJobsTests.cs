@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
+using Bridario.MobileApp.Client.ClientApp.Configs;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._1_Sign_In_VIewModels;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._2_Setup_Profile_ViewModels.Widgets_ViewModels;
+using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._1_Sign_In;
+using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._2_Setup_Profile;
+using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._2_Setup_Profile.Widgets;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page;
+using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
+using Host.Forms;
+using Xamarin.Forms;
+using Xunit;
+
+namespace Bridario.MobileApp.Client.Tests.Jobs
+{
+    /// <summary>The account jobs: sign in (phone + OTP, third party), sign up, guest, and the start-up routing.</summary>
+    [Collection("app")]
+    public class AccountJobsTests
+    {
+        readonly AppSession session;
+
+        public AccountJobsTests(AppSession session)
+        {
+            this.session = session;
+            Toasts.Listen();
+        }
+
+        /// <summary>The toasts the app shows (the toast stand-in prints "[toast] text").</summary>
+        static class Toasts
+        {
+            static readonly List<string> shown = new List<string>();
+
+            sealed class Tee : TextWriter
+            {
+                readonly TextWriter inner;
+                readonly StringBuilder line = new StringBuilder();
+                public Tee(TextWriter inner) => this.inner = inner;
+                public override Encoding Encoding => inner.Encoding;
+                public override void Write(char value)
+                {
+                    inner.Write(value);
+                    if (value != '\n') { line.Append(value); return; }
+                    var text = line.ToString().TrimEnd('\r');
+                    line.Clear();
+                    if (text.StartsWith("[toast] "))
+                        lock (shown) shown.Add(text.Substring(8));
+                }
+            }
+
+            static bool listening;
+
+            public static void Listen()
+            {
+                if (listening) return;
+                listening = true;
+                Console.SetOut(TextWriter.Synchronized(new Tee(Console.Out)));
+            }
+
+            public static int Count { get { lock (shown) return shown.Count; } }
+
+            public static bool ShownSince(int mark, string key) => FormsPlatform.WaitFor(() =>
+            {
+                var text = LanguageServices.Instance.Resources[key];
+                lock (shown) return shown.Skip(mark).Contains(text);
+            }, TimeSpan.FromSeconds(10));
+        }
+
+        static IEnumerable<Element> Descendants(Element root) =>
+            ((IElementController)root).LogicalChildren.SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        static void TypeOtp(Element view, string code) => FormsPlatform.Invoke(() =>
+        {
+            var names = new[] { "firstCase_Entry", "secondCase_Entry", "thirdCase_Entry", "fourthCase_Entry" };
+            for (int i = 0; i < 4; i++)
+                view.FindByName<Entry>(names[i]).Text = code.Length > i ? code[i].ToString() : "";
+        });
+
+        /// <summary>The page on top of the app's navigation stack.</summary>
+        static Page Top => FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.Last());
+
+        /// <summary>Lets the work a tap started run out (the main loop is rarely idle: timers tick).</summary>
+        static void Settle() => System.Threading.Thread.Sleep(700);
+
+        bool HasOtp(string phone)
+        {
+            lock (session.State.Sync) return session.State.SignInOtps.ContainsKey(phone);
+        }
+
+        /// <summary>The sign-in page as the app opens it on log-out: pushed, the stack below cleared, the session reset.</summary>
+        static Sign_In_Page OpenSignInPage(bool thirdPartySignUp = false) => FormsPlatform.InvokeAsync(async () =>
+        {
+            var page = thirdPartySignUp ? new Sign_In_Page(true) : new Sign_In_Page();
+            await Application.Current.MainPage.Navigation.PushAsync(page);
+            NavigationServices.RemoveAllPreviousNavigationStack(nameof(Sign_In_Page));
+            if (!thirdPartySignUp) AppConfigCurrentUser.RestCurrentUser();
+            return page;
+        }).Result;
+
+        /// <summary>Types the phone on the sign-in page (the page goes on by itself once the user stops typing);
+        /// returns the setup page that comes on top.</summary>
+        Setup_Profile_Page EnterPhone(Sign_In_Page page, string phone)
+        {
+            var vm = (Sign_In_ViewModel)page.BindingContext;
+            FormsPlatform.Invoke(() => vm.PhoneNumber = phone);
+            Assert.True(FormsPlatform.WaitFor(() => Top is Setup_Profile_Page), "no setup page");
+            var setup = (Setup_Profile_Page)Top;
+            Assert.True(FormsPlatform.WaitFor(() => HasOtp(phone)), "no code sent");
+            Assert.True(FormsPlatform.WaitFor(() => AppConfigAuth.IsUserExist != null));
+            return setup;
+        }
+
+        [Fact]
+        public void ExistingUserSignsInWithPhoneAndCodeAndLandsOnHisHome()
+        {
+            var user = session.SignUpAsync(UserType.User, "Sami").Result;
+            var page = OpenSignInPage();
+            Assert.False(FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id == user.Id));
+
+            var setup = EnterPhone(page, user.PhoneNumber);
+            TypeOtp(setup.FindByName<OTP_View>("otp_View"), session.OtpOf(user.PhoneNumber));
+
+            Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not on the home page");
+            Assert.True(FormsPlatform.WaitFor(() => AppConfigCurrentUser.CurrentUser.Id == user.Id && !AppConfigCurrentUser.IsTempAccount));
+            Assert.DoesNotContain(FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray()), p => p is Sign_In_Page || p is Setup_Profile_Page);
+        }
+
+        [Theory]
+        [InlineData("1234567", "you_have_correct_phone_number")]
+        [InlineData("", null)]
+        public void SignInRefusesAPhoneShorterThanEightDigits(string phone, string toast)
+        {
+            var page = OpenSignInPage();
+            var mark = Toasts.Count;
+            var vm = (Sign_In_ViewModel)page.BindingContext;
+            FormsPlatform.Invoke(() => { vm.PhoneNumber = phone; vm.GoToNextPage.Execute(null); });
+            Settle(); Settle();
+            if (toast != null) Assert.True(Toasts.ShownSince(mark, toast));
+            else Assert.Equal(mark, Toasts.Count);
+            Assert.Same(page, Top);
+        }
+
+        [Theory]
+        [InlineData(true, null)]
+        [InlineData(false, "must_fill_otp_code")]
+        public void AWrongOrShortCodeKeepsTheUserOnTheCodeStep(bool fullLength, string toast)
+        {
+            var user = session.SignUpAsync(UserType.User).Result;
+            var setup = EnterPhone(OpenSignInPage(), user.PhoneNumber);
+            var good = session.OtpOf(user.PhoneNumber);
+            var wrong = ((int.Parse(good) + 1) % 10000).ToString("D4");
+            var mark = Toasts.Count;
+            var otpView = setup.FindByName<OTP_View>("otp_View");
+            if (fullLength)
+                TypeOtp(otpView, wrong);
+            else
+                FormsPlatform.Invoke(() => { OTP_View.OtpCode = wrong.Substring(0, 3); ((OTP_ViewModel)otpView.BindingContext).GoToNextStep.Execute(null); });
+
+            if (toast != null) Assert.True(Toasts.ShownSince(mark, toast));
+            else Assert.True(FormsPlatform.WaitFor(() => Toasts.Count > mark), "no message for a wrong code");
+            Settle();
+            Assert.Same(setup, Top);
+            Assert.NotEqual(user.Id, FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id));
+            Assert.True(HasOtp(user.PhoneNumber), "the code was spent");
+        }
+
+        [Fact]
+        public void NotNowEntersAsAGuestOnTheClientHome()
+        {
+            var page = OpenSignInPage();
+            FormsPlatform.Invoke(() => ((Sign_In_ViewModel)page.BindingContext).NotNowCommand.Execute(null));
+            Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not on the home page");
+            Assert.True(FormsPlatform.Invoke(() => AppConfigCurrentUser.IsTempAccount && AppConfigCurrentUser.CurrentUser.Id == Guid.Empty
+                && AppConfigCurrentUser.CurrentUser.Type == UserType.User));
+            Assert.DoesNotContain(FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray()), p => p is Sign_In_Page);
+        }
+    }
+}
