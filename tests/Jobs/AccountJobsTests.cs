@@ -110,7 +110,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() => Top is Setup_Profile_Page), "no setup page");
             var setup = (Setup_Profile_Page)Top;
             Assert.True(FormsPlatform.WaitFor(() => HasOtp(phone)), "no code sent");
-            Assert.True(FormsPlatform.WaitFor(() => AppConfigAuth.IsUserExist != null));
+            Assert.True(FormsPlatform.WaitFor(() => !vm.IsBusy), "the code request did not end");
             return setup;
         }
 
@@ -166,6 +166,66 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Same(setup, Top);
             Assert.NotEqual(user.Id, FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id));
             Assert.True(HasOtp(user.PhoneNumber), "the code was spent");
+        }
+
+        static T StepModel<T>(Setup_Profile_Page setup, string view) => FormsPlatform.Invoke(() => (T)setup.FindByName<View>(view).BindingContext);
+
+        /// <summary>The wizard step is on screen and its slide-in has ended (the user can act on it).</summary>
+        static bool Shows(Setup_Profile_Page setup, string view)
+        {
+            var shown = FormsPlatform.Invoke(() => setup.FindByName<View>(view) is var v && v.IsVisible && v.Opacity >= 1);
+            if (shown) Settle();
+            return shown;
+        }
+
+        Server.User ServerUserByPhone(string phone)
+        {
+            lock (session.State.Sync) return session.State.FindByPhone(phone);
+        }
+
+        [Fact]
+        public void NewPhoneSignsUpThroughCodeNameLocationAndTypeAndLandsOnTheClientHome()
+        {
+            Environment.SetEnvironmentVariable("DEVICE_LOCATION", "35.8256,10.6369");
+            var phone = AppSession.NewPhone();
+            var setup = EnterPhone(OpenSignInPage(), phone);
+            Assert.False(AppConfigAuth.IsUserExist);
+            TypeOtp(setup.FindByName<OTP_View>("otp_View"), session.OtpOf(phone));
+            Assert.True(FormsPlatform.WaitFor(() => Shows(setup, "setup_User_Info")), "no name step");
+
+            var info = StepModel<Setup_User_Info_ViewModel>(setup, "setup_User_Info");
+            FormsPlatform.Invoke(() => { info.FirstName = "Ines"; info.LastName = "Trabelsi"; info.GoToNextStep.Execute(null); });
+            Assert.True(FormsPlatform.WaitFor(() => Shows(setup, "setup_User_Localisation")), "no location step");
+
+            FormsPlatform.Invoke(() => StepModel<Setup_User_Localisation_ViewModel>(setup, "setup_User_Localisation").GetCurrentLocationCommand.Execute(null));
+            Assert.True(FormsPlatform.WaitFor(() => Shows(setup, "setup_User_Type")), "no type step");
+            var created = ServerUserByPhone(phone);
+            Assert.NotNull(created);
+            Assert.Equal(("Ines", "Trabelsi"), (created.FirstName, created.LastName));
+            Assert.Contains(created.Addresses, a => a.City == "Sousse" || a.FullAddress.Contains("Sousse"));
+
+            var type = StepModel<Setup_User_Type_ViewModel>(setup, "setup_User_Type");
+            FormsPlatform.Invoke(() => { type.UserType = UserType.User; type.GoToNextStep.Execute(null); });
+            Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not on the home page");
+            Assert.True(FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id == created.Id && !AppConfigCurrentUser.IsTempAccount));
+            Assert.True(Xamarin.Essentials.Preferences.Get("IsFirstSignUp", false));
+        }
+
+        [Fact]
+        public void SignUpStepsRefuseBlankNamesAndAMissingType()
+        {
+            var mark = Toasts.Count;
+            FormsPlatform.Invoke(() =>
+            {
+                AppConfigAuth.InitAuthInfo();
+                var info = new Setup_User_Info_ViewModel { FirstName = "Ines", LastName = "  " };
+                info.GoToNextStep.Execute(null);
+                new Setup_User_Type_ViewModel().GoToNextStep.Execute(null);
+            });
+            Assert.True(Toasts.ShownSince(mark, "You_Must_Enter_First_Last_Name"));
+            Assert.True(Toasts.ShownSince(mark, "You_must_select_user_type"));
+            Assert.Equal("", AppConfigAuth.User_FirstName);
+            Assert.Equal(UserType.None, AppConfigAuth.User_Type);
         }
 
         [Fact]
