@@ -228,6 +228,72 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Equal(UserType.None, AppConfigAuth.User_Type);
         }
 
+        /// <summary>Runs a sign-in page command with the sign-in stand-ins answering the account given ("id;email;first;last"), or cancelling (null).</summary>
+        static void SignInWith(Sign_In_Page page, Func<Sign_In_ViewModel, Command> command, string account)
+        {
+            Environment.SetEnvironmentVariable("SIGNIN_ACCOUNT", account);
+            try
+            {
+                FormsPlatform.Invoke(() => command((Sign_In_ViewModel)page.BindingContext).Execute(null));
+                Settle(); Settle();
+            }
+            finally { Environment.SetEnvironmentVariable("SIGNIN_ACCOUNT", null); }
+        }
+
+        [Theory]
+        [InlineData("Facebook")]
+        [InlineData("Google")]
+        [InlineData("Apple")]
+        public void ThirdPartySignInOfAKnownAccountLandsOnTheHome(string provider)
+        {
+            var user = session.SignUpAsync(UserType.User).Result;
+            var id = Guid.NewGuid().ToString("N");
+            var email = id + "@mail.example";
+            lock (session.State.Sync)
+            {
+                var u = session.State.FindUser(user.Id);
+                if (provider == "Apple") u.AppelId = id; else u.Email = email;
+            }
+            var page = OpenSignInPage();
+            SignInWith(page, provider == "Facebook" ? vm => vm.FbLogginCommand : provider == "Google" ? vm => vm.GoogleLoginCommand : vm => vm.AppleLoginCommand,
+                $"{id};{email};Sami;Ben Ali");
+            Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not on the home page");
+            Assert.Equal(user.Id, FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id));
+        }
+
+        [Fact]
+        public void ThirdPartySignInOfANewAccountAsksThePhoneAndSignsUpWithTheAccountsNameAndEmail()
+        {
+            var id = Guid.NewGuid().ToString("N");
+            var email = id + "@mail.example";
+            var page = OpenSignInPage();
+            SignInWith(page, vm => vm.FbLogginCommand, $"{id};{email};Hela;Mansour");
+            Assert.True(FormsPlatform.WaitFor(() => Top is Sign_In_Page p && p != page), "no phone page");
+
+            Environment.SetEnvironmentVariable("DEVICE_LOCATION", "36.8065,10.1815");
+            var phone = AppSession.NewPhone();
+            var setup = EnterPhone((Sign_In_Page)Top, phone);
+            TypeOtp(setup.FindByName<OTP_View>("otp_View"), session.OtpOf(phone));
+            Assert.True(FormsPlatform.WaitFor(() => Shows(setup, "setup_User_Localisation")), "no location step");
+            FormsPlatform.Invoke(() => StepModel<Setup_User_Localisation_ViewModel>(setup, "setup_User_Localisation").GetCurrentLocationCommand.Execute(null));
+            Assert.True(FormsPlatform.WaitFor(() => Shows(setup, "setup_User_Type")), "no type step");
+
+            var created = ServerUserByPhone(phone);
+            Assert.NotNull(created);
+            Assert.Equal(("Hela", "Mansour", email), (created.FirstName, created.LastName, created.Email));
+        }
+
+        [Fact]
+        public void CancelledFacebookSignInSaysSoAndStaysOnTheSignInPage()
+        {
+            var page = OpenSignInPage();
+            var mark = Toasts.Count;
+            SignInWith(page, vm => vm.FbLogginCommand, null);
+            Assert.True(Toasts.ShownSince(mark, "sorry_fb_login_cancelled"));
+            Assert.Same(page, Top);
+            Assert.True(FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id == Guid.Empty));
+        }
+
         [Fact]
         public void NotNowEntersAsAGuestOnTheClientHome()
         {

@@ -317,6 +317,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._1_Sign_
                 }
                 else
                 {
+                    // Built first: its view model resets the sign-up details that are kept below.
+                    var alternatePage = new Sign_In_Page(true);
                     AppConfigAuth.User_PictureURI = authInfo.ProfilePicURI;
 
                     if (isAuthTypeEmail)
@@ -354,7 +356,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._1_Sign_
                         AppConfigAuth.IsThirdPartySignUp = false;
                     }
 
-                    await Application.Current.MainPage.Navigation.PushAsync(new Sign_In_Page(true));
+                    await Application.Current.MainPage.Navigation.PushAsync(alternatePage);
                 }
             }
             else
