@@ -10,7 +10,12 @@ using Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._2_Setup_Pro
 using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._1_Sign_In;
 using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._2_Setup_Profile;
 using Bridario.MobileApp.Client.ClientApp.Views.AuthPages._2_Setup_Profile.Widgets;
+using Bridario.MobileApp.Client.AppToolKit.Controls.Popups;
+using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Expiration_ViewModels;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ExpirationPages;
+using Host;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Host.Forms;
 using Xamarin.Forms;
@@ -72,6 +77,15 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
         static IEnumerable<Element> Descendants(Element root) =>
             ((IElementController)root).LogicalChildren.SelectMany(c => new[] { c }.Concat(Descendants(c)));
+
+        static void Click(Element view, string button) => FormsPlatform.Invoke(() => ((IButtonController)view.FindByName<Button>(button)).SendClicked());
+
+        static T ShownInPopup<T>() where T : Element
+        {
+            T found = null;
+            Assert.True(FormsPlatform.WaitFor(() => (found = FormsPlatform.TopPage is PopupView popup ? Descendants(popup).OfType<T>().FirstOrDefault() : null) != null), "no popup");
+            return found;
+        }
 
         static void TypeOtp(Element view, string code) => FormsPlatform.Invoke(() =>
         {
@@ -292,6 +306,62 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(Toasts.ShownSince(mark, "sorry_fb_login_cancelled"));
             Assert.Same(page, Top);
             Assert.True(FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id == Guid.Empty));
+        }
+
+        /// <summary>Signs an existing account in with its phone and code, as J1 does; the routing then runs.</summary>
+        void SignInByPhone(string phone)
+        {
+            var setup = EnterPhone(OpenSignInPage(), phone);
+            TypeOtp(setup.FindByName<OTP_View>("otp_View"), session.OtpOf(phone));
+            Assert.True(FormsPlatform.WaitFor(() => !(Top is Setup_Profile_Page)), "still on the code step");
+            Settle();
+        }
+
+        void SetWallet(Guid id, int coins, string status)
+        {
+            lock (session.State.Sync)
+            {
+                var u = session.State.FindUser(id);
+                u.Wallet.TotalCoins = coins;
+                u.SubscriptionStatus.Status = Enum.Parse<Server.SubscriptionStatus>(status);
+            }
+        }
+
+        [Theory]
+        [InlineData(0, "Trial", true)]
+        [InlineData(500, "Expired", true)]
+        [InlineData(500, "Trial", false)]
+        [InlineData(0, "Active", false)]
+        public void ProviderSignInGoesToTheExpiredPageOnATrialWithoutCoinsOrAnExpiredPlan(int coins, string status, bool blocked)
+        {
+            var provider = session.SignUpAsync(UserType.Provider).Result;
+            SetWallet(provider.Id, coins, status);
+            SignInByPhone(provider.PhoneNumber);
+            var stack = FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray());
+            Assert.IsType(blocked ? typeof(TrialVersionExpired_Page) : typeof(ProviderHomePage), stack.Last());
+        }
+
+        [Fact]
+        public void TheExpiredPageComesBackOnTheNextStartAndLaterKeepsTheProviderThereUntilHeReturnsAsUser()
+        {
+            var provider = session.SignUpAsync(UserType.Provider).Result;
+            AppConfigCurrentUser.RestCurrentUser();
+            AppHost.Start();
+            Assert.True(FormsPlatform.WaitFor(() => Top is TrialVersionExpired_Page, TimeSpan.FromSeconds(60)), "the expired page did not come");
+            var page = (TrialVersionExpired_Page)Top;
+            Assert.Single(FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray()));
+            var vm = (TrialVersionExpired_ViewModel)page.BindingContext;
+
+            FormsPlatform.Invoke(() => vm.CancleCommand.Execute(null));
+            Click(ShownInPopup<ConfirmViewVertical>(), "confirmBtn");
+            Assert.True(FormsPlatform.WaitFor(() => !(FormsPlatform.TopPage is PopupView)), "the popup stayed");
+            Settle();
+            Assert.Same(page, Top);
+
+            FormsPlatform.Invoke(() => vm.CancleCommand.Execute(null));
+            Click(ShownInPopup<ConfirmViewVertical>(), "cancelBtn");
+            Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not on the client home");
+            lock (session.State.Sync) Assert.Equal(Server.UserType.User, session.State.FindUser(provider.Id).Type);
         }
 
         [Fact]
