@@ -14,7 +14,16 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProviderPerCategory_Pa
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProviderPerCategory_Page.TabbedPages;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.CanDo;
+using Bridario.MobileApp.Client.AppToolKit.Controls;
+using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProviderProfile_ViewModels;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProviderProfile_Page;
+using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.ServiceCategoryAggregate;
+using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs;
+using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Picture;
 using Host.Forms;
+using ProviderDataServices = Bridario.MobileApp.Client.AppToolKit.Services.DataServices.ProviderServices;
+using ServerState = Server.ServerState;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
@@ -39,13 +48,47 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 await nav.PopAsync(false);
         }).Wait();
 
-        /// <summary>A provider of Plumbing (child category 2): signed up, then its services set as the sign-up's category step does.</summary>
-        User SignUpProvider(string firstName = "Sami") => session.Run(async () =>
+        /// <summary>A provider of Plumbing (child category 2): signed up, its services set as the sign-up's category step
+        /// does, and its profile (photo, description) filled as the edit-profile page does.</summary>
+        User SignUpProvider(string firstName = "Sami", string description = "Fast and clean plumbing") => session.Run(async () =>
         {
             var user = await session.SignUpAsync(UserType.Provider, firstName);
             Assert.True(await UserServices.PutCanDoAsync(new PutCanDoRequest { UserId = user.Id, NewCanDoCatIds = new List<int> { 2 }, UserType = UserType.Provider }));
+            Assert.True(await UserServices.PutUserInfoAsync(new PutUserInfoRequest
+            {
+                Id = user.Id, FirstName = firstName, LastName = "Ben Salah", SkillsDescription = description, ProfileCompletedPerPercent = 0.8,
+                NewProfilePicture = new PutPicturesItemRequest { Type = PictureType.ProfilePicture, Image = Convert.FromBase64String(Png) },
+            }));
             return user;
         }).Result;
+
+        const string Png = "iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEUlEQVR4nGPQiDqBFTEMLQkAFKhSgZfuVK8AAAAASUVORK5CYII=";
+
+        /// <summary>Opens a provider's profile as a provider card does; returns the page and its view model.</summary>
+        (ProviderProfile_Page page, ProviderProfile_ViewModel vm) OpenProfile(Guid providerId, bool fromCategory = true)
+        {
+            var category = fromCategory ? session.Run(async () => (await ServiceCategoryServices.GetServiceCategoriesAsync(false)).First(c => c.Id == 2)).Result : null;
+            session.Run(() => ProviderDataServices.GoToProviderProfileAsync(providerId, category)).Wait();
+            var page = FormsPlatform.WaitForPage<ProviderProfile_Page>();
+            Assert.NotNull(page);
+            var vm = FormsPlatform.Invoke(() => (ProviderProfile_ViewModel)page.BindingContext);
+            Assert.True(FormsPlatform.WaitFor(() => vm.ProfileId == providerId && vm.IsNotMyProfile), "the profile is not shown");
+            return (page, vm);
+        }
+
+        static BottomSheet SheetOf(Page page) => FormsPlatform.Invoke(() => page.FindByName<BottomSheet>("bottomSheet"));
+
+        static T InSheet<T>(Page page) where T : Element
+        {
+            T found = null;
+            Assert.True(FormsPlatform.WaitFor(() => (found = All(page.FindByName<BottomSheet>("bottomSheet")).OfType<T>().FirstOrDefault()) != null), typeof(T).Name + " not shown");
+            return found;
+        }
+
+        T Server<T>(Func<ServerState, T> read)
+        {
+            lock (session.State.Sync) return read(session.State);
+        }
 
         /// <summary>A client, signed in as the sign-up pages leave it.</summary>
         User SignUpClient() => session.Run(async () =>
@@ -86,6 +129,42 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() =>
                 (list = All(providers).OfType<IndependentProvider_Page>().First().BindingContext as IndependentProviderViewModel)?.ProviderList?
                     .Any(p => p.Id == provider.Id) == true), "the provider is not listed");
+        }
+    
+        [Fact]
+        public void ProfileShowsTheProvidersDataWithCurseWordsMasked()
+        {
+            var provider = SignUpProvider("Sami", "Fast plumbing, no bullshit");
+            SignUpClient();
+
+            var (_, vm) = OpenProfile(provider.Id);
+
+            Assert.Equal("Sami Ben Salah", vm.Name);
+            Assert.Equal("Fast plumbing, no ********", vm.Description);
+            Assert.Contains("Plumbing", vm.OtherServices.Select(c => c.Name));
+            Assert.Equal(1, Server(s => s.FindUser(provider.Id).Statistics.TotalVisitProfile));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void TracedCallIsRecordedAndTheFollowUpStoresWhetherTheProviderWasGot(bool got)
+        {
+            var provider = SignUpProvider();
+            var client = SignUpClient();
+            var (profile, vm) = OpenProfile(provider.Id);
+
+            FormsPlatform.Invoke(() => vm.CallCommand.Execute(null));
+            var followUp = FormsPlatform.WaitForPage<CallFollowUpPage>();
+            Assert.NotNull(followUp);
+            var call = Server(s => s.Calls.Single(c => c.CalledWhoUserId == provider.Id));
+            Assert.Equal(client.Id, call.CalledByWhoId);
+            Assert.Equal(1, Server(s => s.FindUser(provider.Id).Statistics.TotalCalls));
+
+            var followVm = FormsPlatform.Invoke(() => (CallFollowUp_ViewModel)followUp.BindingContext);
+            FormsPlatform.Invoke(() => (got ? followVm.GotProviderSuccessCommand : followVm.GotProviderFailureCommand).Execute(null));
+            Assert.True(FormsPlatform.WaitFor(() => !(FormsPlatform.TopPage is CallFollowUpPage) && (FormsPlatform.TopPage == profile) == got));
+            Assert.True(FormsPlatform.WaitFor(() => Server(s => call.MatchingStatus) == (got ? global::Server.MatchingStatus.Matched : global::Server.MatchingStatus.NotMatchedYet)));
         }
     }
 }
