@@ -80,6 +80,8 @@ public static class UserEndpoints
                 u.AppelId = string.IsNullOrWhiteSpace(body.AppleId) ? verified.AppleId : body.AppleId;
                 u.Type = body.Type == UserType.None ? UserType.User : body.Type;
                 var picture = body.Picture is { Length: > 0 } ? s.StoreFile(body.Picture, "profile") : body.PictureURI;
+                // No photo given (it is optional): the backend's default picture, as the app expects every user to have one.
+                if (string.IsNullOrWhiteSpace(picture)) picture = s.Url("files/icon-grey.png");
                 if (!string.IsNullOrWhiteSpace(picture))
                     u.Pictures.Add(new Picture { Id = s.NextId(), Type = PictureType.ProfilePicture, URI = picture });
                 if (body.Address != null)

@@ -20,7 +20,11 @@ using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProviderProf
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProviderProfile_Page;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.ServiceCategoryAggregate;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs;
-using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Picture;
+using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Rate;
+using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
+using Bridario.MobileApp.Client.AppToolKit.Controls.Views.Rate;
+using Bridario.MobileApp.Client.AppToolKit.Controls.RateViews;
+using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Host.Forms;
 using ProviderDataServices = Bridario.MobileApp.Client.AppToolKit.Services.DataServices.ProviderServices;
 using ServerState = Server.ServerState;
@@ -49,7 +53,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         }).Wait();
 
         /// <summary>A provider of Plumbing (child category 2): signed up, its services set as the sign-up's category step
-        /// does, and its profile (photo, description) filled as the edit-profile page does.</summary>
+        /// does, and its description filled as the edit-profile page does.</summary>
         User SignUpProvider(string firstName = "Sami", string description = "Fast and clean plumbing") => session.Run(async () =>
         {
             var user = await session.SignUpAsync(UserType.Provider, firstName);
@@ -57,12 +61,9 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(await UserServices.PutUserInfoAsync(new PutUserInfoRequest
             {
                 Id = user.Id, FirstName = firstName, LastName = "Ben Salah", SkillsDescription = description, ProfileCompletedPerPercent = 0.8,
-                NewProfilePicture = new PutPicturesItemRequest { Type = PictureType.ProfilePicture, Image = Convert.FromBase64String(Png) },
             }));
             return user;
         }).Result;
-
-        const string Png = "iVBORw0KGgoAAAANSUhEUgAAAAgAAAAICAIAAABLbSncAAAAEUlEQVR4nGPQiDqBFTEMLQkAFKhSgZfuVK8AAAAASUVORK5CYII=";
 
         /// <summary>Opens a provider's profile as a provider card does; returns the page and its view model.</summary>
         (ProviderProfile_Page page, ProviderProfile_ViewModel vm) OpenProfile(Guid providerId, bool fromCategory = true)
@@ -83,6 +84,40 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             T found = null;
             Assert.True(FormsPlatform.WaitFor(() => (found = All(page.FindByName<BottomSheet>("bottomSheet")).OfType<T>().FirstOrDefault()) != null), typeof(T).Name + " not shown");
             return found;
+        }
+
+        static void Click(Button button) => FormsPlatform.Invoke(() => ((IButtonController)button).SendClicked());
+
+        static string Text(string key) => LanguageServices.Instance.Resources[key];
+
+        /// <summary>Toast texts shown from now on (the toast stand-in prints them to the console).</summary>
+        static List<string> WatchToasts()
+        {
+            lock (Toasts)
+            {
+                if (!(Console.Out is ToastWriter))
+                    Console.SetOut(new ToastWriter(Console.Out));
+                Toasts.Clear();
+                return Toasts;
+            }
+        }
+
+        static bool Toasted(string key) => FormsPlatform.WaitFor(() => { lock (Toasts) return Toasts.Contains(Text(key)); });
+
+        static readonly List<string> Toasts = new List<string>();
+
+        sealed class ToastWriter : TextWriter
+        {
+            readonly TextWriter inner;
+            public ToastWriter(TextWriter inner) => this.inner = inner;
+            public override System.Text.Encoding Encoding => inner.Encoding;
+            public override void Write(char value) => inner.Write(value);
+            public override void WriteLine(string value)
+            {
+                if (value != null && value.StartsWith("[toast] "))
+                    lock (Toasts) Toasts.Add(value.Substring(8));
+                inner.WriteLine(value);
+            }
         }
 
         T Server<T>(Func<ServerState, T> read)
@@ -165,6 +200,70 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             FormsPlatform.Invoke(() => (got ? followVm.GotProviderSuccessCommand : followVm.GotProviderFailureCommand).Execute(null));
             Assert.True(FormsPlatform.WaitFor(() => !(FormsPlatform.TopPage is CallFollowUpPage) && (FormsPlatform.TopPage == profile) == got));
             Assert.True(FormsPlatform.WaitFor(() => Server(s => call.MatchingStatus) == (got ? global::Server.MatchingStatus.Matched : global::Server.MatchingStatus.NotMatchedYet)));
+        }
+    
+        [Fact]
+        public void RateIsPostedWithItsStarsAndShownAmongTheComments()
+        {
+            var provider = SignUpProvider();
+            var client = SignUpClient();
+            var (page, vm) = OpenProfile(provider.Id);
+            var toasts = WatchToasts();
+
+            FormsPlatform.Invoke(() => vm.AddRateCommand.Execute(SheetOf(page)));
+            var view = InSheet<AddRateView>(page);
+            FormsPlatform.Invoke(() =>
+            {
+                view.FindByName<RattingBar>("qualityServStars").SelectedStarValue = 5;
+                view.FindByName<RattingBar>("serviceCostsStars").SelectedStarValue = 2;
+                view.FindByName<RattingBar>("ponctualityServStars").SelectedStarValue = 4;
+                view.FindByName<RattingBar>("politenessServStars").SelectedStarValue = 3;
+                view.FindByName<Editor>("descrptionEditor").Text = "On time";
+            });
+            Click(view.FindByName<Button>("submitButton"));
+
+            Assert.True(Toasted("rate_added_successfully"));
+            var rate = Server(s => s.Rates.Single(r => r.RatedForId == provider.Id));
+            Assert.Equal((client.Id, 5d, 2d, 4d, 3d, "On time"),
+                (rate.RatedById, (double)rate.ServiceQualityRate, (double)rate.PriceQualityRate, (double)rate.PunctualityRate, (double)rate.PolitnessRate, rate.Description));
+            Assert.True(FormsPlatform.Invoke(() => vm.ClientComments.Any(c => c.Description == "On time") && !vm.IsRateButtonVisible));
+        }
+
+        [Fact]
+        public void OwnRateCanBeViewedModifiedAndDeleted()
+        {
+            var provider = SignUpProvider();
+            var client = SignUpClient();
+            Assert.True(session.Run(() => UserServices.PostRateAsync(new PostRateRequest
+            {
+                RatedById = client.Id, RatedForId = provider.Id, ServiceQualityRate = 5, PriceQualityRate = 2, PunctualityRate = 4, PolitnessRate = 3, Description = "Good",
+            })).Result);
+            var (page, vm) = OpenProfile(provider.Id);
+            var mine = FormsPlatform.Invoke(() => vm.ClientComments.Single());
+            var toasts = WatchToasts();
+
+            FormsPlatform.Invoke(() => vm.ShowRateDetailsCommand.Execute(mine));
+            var details = InSheet<GetRateViewDetails>(page);
+            Assert.Equal(("Hela Ben Salah", "Good", 5), FormsPlatform.Invoke(() => (details.FindByName<Span>("clientNameLabel").Text,
+                details.FindByName<Label>("descriptionRateLabel").Text, details.FindByName<RattingBar>("qualityServStars").SelectedStarValue)));
+            session.Run(() => SheetOf(page).CloseSheetAsync(true)).Wait();
+
+            FormsPlatform.Invoke(() => vm.ModifyRateCommand.Execute(mine));
+            var edit = InSheet<AddRateView>(page);
+            FormsPlatform.Invoke(() => edit.FindByName<Editor>("descrptionEditor").Text = "Very good");
+            Click(edit.FindByName<Button>("submitButton"));
+            Assert.True(Toasted("rate_updated_successfully"));
+            var rate = Server(s => s.Rates.Single(r => r.RatedForId == provider.Id));
+            Assert.Equal(("Very good", 5d, 2d), (rate.Description, (double)rate.ServiceQualityRate, (double)rate.PriceQualityRate));
+
+            Assert.True(FormsPlatform.WaitFor(() => !All(SheetOf(page)).OfType<AddRateView>().Any()));
+
+            session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false)).Wait();
+            (page, vm) = OpenProfile(provider.Id);
+            FormsPlatform.Invoke(() => vm.ModifyRateCommand.Execute(vm.ClientComments.Single()));
+            Click(InSheet<AddRateView>(page).FindByName<Button>("removeButton"));
+            Assert.True(Toasted("rate_deleted_successfully"));
+            Assert.False(Server(s => s.Rates.Any(r => r.RatedForId == provider.Id)));
         }
     }
 }

@@ -70,9 +70,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views.Rate
 
             descrptionEditor.Text = rateItem.Description;
 
-            // Both the quality and cost bars are filled from PriceQualityRate; the (int) cast
-            // drops any fraction, so 3.7 shows as 3 stars.
-            qualityServStars.SelectedStarValue = (int)rateItem.PriceQualityRate;
+            // The (int) cast drops any fraction, so 3.7 shows as 3 stars.
+            qualityServStars.SelectedStarValue = (int)rateItem.ServiceQualityRate;
             serviceCostsStars.SelectedStarValue = (int)rateItem.PriceQualityRate;
             ponctualityServStars.SelectedStarValue = (int)rateItem.PunctualityRate;
             politenessServStars.SelectedStarValue = (int)rateItem.PolitnessRate;
