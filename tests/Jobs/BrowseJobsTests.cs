@@ -25,6 +25,10 @@ using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Views.Rate;
 using Bridario.MobileApp.Client.AppToolKit.Controls.RateViews;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePageViewModels.Widgets_ViewModels.HomePageDetail_ViewModels;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.FavoritePage;
+using Bridario.MobileApp.Client.AppToolKit.Controls.Popups;
+using FavouritesVm = Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.FavoritePage_ViewModel.FavoritePage_ViewModel;
 using Host.Forms;
 using ProviderDataServices = Bridario.MobileApp.Client.AppToolKit.Services.DataServices.ProviderServices;
 using ServerState = Server.ServerState;
@@ -90,35 +94,43 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
         static string Text(string key) => LanguageServices.Instance.Resources[key];
 
-        /// <summary>Toast texts shown from now on (the toast stand-in prints them to the console).</summary>
-        static List<string> WatchToasts()
+        /// <summary>Console lines from now on: the toast and device stand-ins print what they show or do there.</summary>
+        static void WatchConsole()
         {
-            lock (Toasts)
+            lock (Lines)
             {
-                if (!(Console.Out is ToastWriter))
-                    Console.SetOut(new ToastWriter(Console.Out));
-                Toasts.Clear();
-                return Toasts;
+                if (!(Console.Out is LineWriter))
+                    Console.SetOut(new LineWriter(Console.Out));
+                Lines.Clear();
             }
         }
 
-        static bool Toasted(string key) => FormsPlatform.WaitFor(() => { lock (Toasts) return Toasts.Contains(Text(key)); });
+        static bool Printed(string line) => FormsPlatform.WaitFor(() => { lock (Lines) return Lines.Any(l => l.StartsWith(line)); });
 
-        static readonly List<string> Toasts = new List<string>();
+        static bool Toasted(string key) => Printed("[toast] " + Text(key));
 
-        sealed class ToastWriter : TextWriter
+        static readonly List<string> Lines = new List<string>();
+
+        sealed class LineWriter : TextWriter
         {
             readonly TextWriter inner;
-            public ToastWriter(TextWriter inner) => this.inner = inner;
+            public LineWriter(TextWriter inner) => this.inner = inner;
             public override System.Text.Encoding Encoding => inner.Encoding;
             public override void Write(char value) => inner.Write(value);
             public override void WriteLine(string value)
             {
-                if (value != null && value.StartsWith("[toast] "))
-                    lock (Toasts) Toasts.Add(value.Substring(8));
+                lock (Lines) Lines.Add(value ?? "");
                 inner.WriteLine(value);
             }
         }
+
+        /// <summary>The home tab's view model (the home page's search, favourites and banners).</summary>
+        static DefaultPage_ViewModel HomeVm() => FormsPlatform.Invoke(() =>
+        {
+            Element e = DefaultPage.CatStackRef;
+            while (!(e is DefaultPage)) e = e.Parent;
+            return (DefaultPage_ViewModel)((DefaultPage)e).BindingContext;
+        });
 
         T Server<T>(Func<ServerState, T> read)
         {
@@ -208,7 +220,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var provider = SignUpProvider();
             var client = SignUpClient();
             var (page, vm) = OpenProfile(provider.Id);
-            var toasts = WatchToasts();
+            WatchConsole();
 
             FormsPlatform.Invoke(() => vm.AddRateCommand.Execute(SheetOf(page)));
             var view = InSheet<AddRateView>(page);
@@ -240,7 +252,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             })).Result);
             var (page, vm) = OpenProfile(provider.Id);
             var mine = FormsPlatform.Invoke(() => vm.ClientComments.Single());
-            var toasts = WatchToasts();
+            WatchConsole();
 
             FormsPlatform.Invoke(() => vm.ShowRateDetailsCommand.Execute(mine));
             var details = InSheet<GetRateViewDetails>(page);
@@ -264,6 +276,104 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Click(InSheet<AddRateView>(page).FindByName<Button>("removeButton"));
             Assert.True(Toasted("rate_deleted_successfully"));
             Assert.False(Server(s => s.Rates.Any(r => r.RatedForId == provider.Id)));
+        }
+    
+        [Theory]
+        [InlineData("Spam", "", "report_submited_successfully", true)]
+        [InlineData("Other", "Rude on the phone", "report_submited_successfully", true)]
+        [InlineData("Other", " ", "choose_others_add_description", false)]
+        [InlineData(null, "Rude on the phone", "must_select_atleast_motives", false)]
+        public void ReportNeedsAReasonAndADescriptionForOtherAlone(string reason, string description, string toast, bool sent)
+        {
+            var provider = SignUpProvider();
+            SignUpClient();
+            var (page, vm) = OpenProfile(provider.Id);
+            WatchConsole();
+
+            FormsPlatform.Invoke(() => vm.ReportAbuseCommand.Execute(SheetOf(page)));
+            Click(InSheet<ConfirmView>(page).FindByName<Button>("confirmBtn"));
+            var form = InSheet<ReportAbuseView>(page);
+            FormsPlatform.Invoke(() =>
+            {
+                if (reason != null)
+                    form.FindByName<CheckBox>(reason + "_CheckBox").IsChecked = true;
+                form.FindByName<Editor>("descrptionEditor").Text = description;
+            });
+            Click(FormsPlatform.Invoke(() => All(form).OfType<SimpleButton>().Single()));
+
+            Assert.True(Toasted(toast));
+            Assert.Equal(sent, Server(s => s.Reports.Any(r => r.ToString().Contains(provider.Id.ToString()))));
+            Assert.Equal(sent, FormsPlatform.WaitFor(() => !All(SheetOf(page)).OfType<ReportAbuseView>().Any(), TimeSpan.FromSeconds(sent ? 30 : 1)));
+        }
+
+        [Fact]
+        public void SharingSendsTheProvidersNumberAndIsRecorded()
+        {
+            var provider = SignUpProvider();
+            SignUpClient();
+            var (_, vm) = OpenProfile(provider.Id);
+            WatchConsole();
+
+            FormsPlatform.Invoke(() => vm.ShareProfileCommand.Execute(null));
+
+            Assert.True(Printed($"[Device] Share: le numéro du prestataire Sami Ben Salah est {provider.PhoneNumber}"));
+            Assert.True(FormsPlatform.WaitFor(() => Server(s => s.Shares.Any(r => r.ToString().Contains(provider.Id.ToString())))));
+        }
+
+        [Fact]
+        public void FavouredProviderIsListedAmongTheFavouritesAndCanBeRemovedThere()
+        {
+            var provider = SignUpProvider();
+            var client = SignUpClient();
+            var (_, vm) = OpenProfile(provider.Id);
+            WatchConsole();
+
+            FormsPlatform.Invoke(() => vm.FavouriteCommand.Execute(null));
+            Assert.True(Toasted("provider_favourised_successfully"));
+            Assert.Equal(new[] { provider.Id }, Server(s => s.FindUser(client.Id).FavouriteProviders.ToArray()));
+
+            session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false)).Wait();
+            FormsPlatform.Invoke(() => HomeVm().GoToFavouritePageCommand.Execute(null));
+            var favourites = FormsPlatform.WaitForPage<FavoritePage>();
+            Assert.NotNull(favourites);
+            var list = FormsPlatform.Invoke(() => (FavouritesVm)favourites.BindingContext);
+            Assert.True(FormsPlatform.WaitFor(() => list.FarouriteProviderList?.Any(p => p.ProviderId == provider.Id && p.ProviderName == "Sami Ben Salah") == true));
+
+            FormsPlatform.Invoke(() => list.RemoveFavouriteProviderCommand.Execute(list.FarouriteProviderList.Single()));
+            Assert.True(Toasted("provider_unfavourised_successfully"));
+            Assert.Empty(Server(s => s.FindUser(client.Id).FavouriteProviders));
+            Assert.True(FormsPlatform.Invoke(() => list.IsEmpty));
+        }
+
+        [Theory]
+        [InlineData("favourite")]
+        [InlineData("share")]
+        [InlineData("call")]
+        [InlineData("rate")]
+        [InlineData("report")]
+        public void GuestGetsTheSignUpPopupInsteadOfActingOnAProfile(string action)
+        {
+            var provider = SignUpProvider();
+            session.Run(() => Bridario.MobileApp.Client.ClientApp.Services.GlobalServices.SignInAsTempUserAsync()).Wait();
+            var (page, vm) = OpenProfile(provider.Id);
+
+            FormsPlatform.Invoke(() =>
+            {
+                switch (action)
+                {
+                    case "favourite": vm.FavouriteCommand.Execute(null); break;
+                    case "share": vm.ShareProfileCommand.Execute(null); break;
+                    case "call": vm.CallCommand.Execute(null); break;
+                    case "rate": vm.AddRateCommand.Execute(SheetOf(page)); break;
+                    case "report": vm.ReportAbuseCommand.Execute(SheetOf(page)); break;
+                }
+            });
+
+            Assert.True(FormsPlatform.WaitFor(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is PopupView popup
+                && All(popup).OfType<Label>().Any(l => l.Text == Text("you_want_feature_signup"))), "no sign-up popup");
+            Assert.False(FormsPlatform.Invoke(() => SheetOf(page).IsOpen));
+            Assert.False(Server(s => s.Calls.Any(c => c.CalledWhoUserId == provider.Id) || s.Users.Any(u => u.FavouriteProviders.Contains(provider.Id))
+                || s.Shares.Concat(s.Reports).Any(r => r.ToString().Contains(provider.Id.ToString()))));
         }
     }
 }
