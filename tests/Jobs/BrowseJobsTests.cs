@@ -29,6 +29,9 @@ using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePageVie
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.FavoritePage;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Popups;
 using FavouritesVm = Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.FavoritePage_ViewModel.FavoritePage_ViewModel;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_ViewModels;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Search_Page;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Search_Page.TabbedPages;
 using Host.Forms;
 using ProviderDataServices = Bridario.MobileApp.Client.AppToolKit.Services.DataServices.ProviderServices;
 using ServerState = Server.ServerState;
@@ -154,6 +157,15 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 tap.SendTapped(view);
         }
 
+        /// <summary>Whether a provider comes in a list, scrolling down it (5 more each time) as long as needed.</summary>
+        static bool Listed(Func<IEnumerable<Guid>> ids, Command more, Guid id) => FormsPlatform.WaitFor(() =>
+        {
+            if (ids()?.Contains(id) == true)
+                return true;
+            more.Execute(null);
+            return false;
+        });
+
         static CategoryButton Tile(Element container, string name) =>
             All(container).OfType<CategoryButton>().FirstOrDefault(b => b.FindByName<Label>("catNameLabel").Text == name);
 
@@ -172,10 +184,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             FormsPlatform.Invoke(() => Tap(Tile(children, "Plumbing")));
             var providers = FormsPlatform.WaitForPage<ProviderPerCategoryPage>();
             Assert.NotNull(providers);
-            IndependentProviderViewModel list = null;
-            Assert.True(FormsPlatform.WaitFor(() =>
-                (list = All(providers).OfType<IndependentProvider_Page>().First().BindingContext as IndependentProviderViewModel)?.ProviderList?
-                    .Any(p => p.Id == provider.Id) == true), "the provider is not listed");
+            var list = FormsPlatform.Invoke(() => (IndependentProviderViewModel)All(providers).OfType<IndependentProvider_Page>().Single().BindingContext);
+            Assert.True(Listed(() => list.ProviderList?.Select(p => p.Id), IndependentProviderViewModel.ProviderMoreCommandRef, provider.Id), "the provider is not listed");
         }
     
         [Fact]
@@ -374,6 +384,63 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.False(FormsPlatform.Invoke(() => SheetOf(page).IsOpen));
             Assert.False(Server(s => s.Calls.Any(c => c.CalledWhoUserId == provider.Id) || s.Users.Any(u => u.FavouriteProviders.Contains(provider.Id))
                 || s.Shares.Concat(s.Reports).Any(r => r.ToString().Contains(provider.Id.ToString()))));
+        }
+    
+        /// <summary>Opens the search page from the home search bar as typing then the keyboard's search key do; returns its provider tab's view model once searched.</summary>
+        (Search_Page page, SearchProvider_ViewModel providers) Search(string keyword)
+        {
+            FormsPlatform.Invoke(() => HomeVm().SearchBarText = keyword);
+            FormsPlatform.Invoke(() => HomeVm().GoToSearchPageCommand.Execute(null));
+            var page = FormsPlatform.WaitForPage<Search_Page>();
+            Assert.NotNull(page);
+            FormsPlatform.Invoke(() => ((SearchViewModel)page.BindingContext).SearchCommand.Execute(null));
+            return (page, FormsPlatform.Invoke(() => (SearchProvider_ViewModel)All(page).OfType<SearchProvider_Page>().Single().BindingContext));
+        }
+
+        [Fact]
+        public void HomeQuickSearchOffersMatchingCategoriesAndTheSearchPageFindsProviders()
+        {
+            var provider = SignUpProvider();
+            SignUpClient();
+            var home = HomeVm();
+
+            FormsPlatform.Invoke(() => All(DefaultPage.CatStackRef.Parent.Parent).OfType<Entry>().First(e => e.StyleId == "searchBar").Text = "plomb");
+            Assert.True(FormsPlatform.WaitFor(() => home.IsSearchResultsVisible && home.SearchResults.Select(r => r.Id).SequenceEqual(new[] { 2 })));
+            FormsPlatform.Invoke(() => { home.SearchSelectedItem = home.SearchResults[0]; home.SearchItemTappedCommand.Execute(null); });
+            var plumbing = FormsPlatform.WaitForPage<ProviderPerCategoryPage>();
+            Assert.Equal(2, plumbing?.CurrentCat.Id);
+            session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false)).Wait();
+
+            var (page, providers) = Search("plomb");
+            Assert.True(FormsPlatform.WaitFor(() => Tile(page, "Plumbing") != null && Tile(page, "Electricity") == null));
+            Assert.True(Listed(() => providers.ProviderList.Select(p => p.Id), SearchProvider_ViewModel.ProviderMoreCommandRef, provider.Id), "the provider is not found");
+        }
+    
+        [Fact]
+        public void SearchingTheSameWordOnANewSearchPageFindsTheProvidersAgain()
+        {
+            var provider = SignUpProvider();
+            SignUpClient();
+            var (_, first) = Search("plumbing");
+            Assert.True(Listed(() => first.ProviderList.Select(p => p.Id), SearchProvider_ViewModel.ProviderMoreCommandRef, provider.Id));
+            session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false)).Wait();
+
+            var (_, again) = Search("plumbing");
+            Assert.True(Listed(() => again.ProviderList.Select(p => p.Id), SearchProvider_ViewModel.ProviderMoreCommandRef, provider.Id), "the second search shows nothing");
+        }
+
+        [Fact]
+        public void GuestGetsTheSignUpPopupWhenOpeningAProviderFoundBySearch()
+        {
+            var provider = SignUpProvider();
+            session.Run(() => Bridario.MobileApp.Client.ClientApp.Services.GlobalServices.SignInAsTempUserAsync()).Wait();
+            var (page, providers) = Search("sami");
+            Assert.True(Listed(() => providers.ProviderList.Select(p => p.Id), SearchProvider_ViewModel.ProviderMoreCommandRef, provider.Id));
+
+            FormsPlatform.Invoke(() => providers.GetProviderProfileCommand.Execute(providers.ProviderList.First(p => p.Id == provider.Id)));
+
+            Assert.True(FormsPlatform.WaitFor(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is PopupView), "no sign-up popup");
+            Assert.False(FormsPlatform.WaitFor(() => FormsPlatform.Screen.ShownPages.OfType<ProviderProfile_Page>().Any(), TimeSpan.FromSeconds(1)));
         }
     }
 }

@@ -76,10 +76,10 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_V
         /// Others
         private List<ProviderItemResponse> AllProviderList { get; set; }
         /// <summary>
-        /// Static, so the duplicate-keyword check in FindProvidersAsync carries over between
-        /// instances.
+        /// Per page, so the duplicate-keyword check in FindProvidersAsync does not leave a new
+        /// search page empty.
         /// </summary>
-        private static string LastSearchKeyword { get; set; }
+        private string LastSearchKeyword { get; set; }
         private Address Address { get; set; }
         #endregion
 
