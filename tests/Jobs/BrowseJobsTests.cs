@@ -32,6 +32,9 @@ using FavouritesVm = Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewMode
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_ViewModels;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Search_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Search_Page.TabbedPages;
+using Bridario.MobileApp.Client.Core.DTOs.AppDTOs.BannersDTOs;
+using Bridario.MobileApp.Client.Infrastructure.Cache;
+using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 using Host.Forms;
 using ProviderDataServices = Bridario.MobileApp.Client.AppToolKit.Services.DataServices.ProviderServices;
 using ServerState = Server.ServerState;
@@ -441,6 +444,30 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
             Assert.True(FormsPlatform.WaitFor(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is PopupView), "no sign-up popup");
             Assert.False(FormsPlatform.WaitFor(() => FormsPlatform.Screen.ShownPages.OfType<ProviderProfile_Page>().Any(), TimeSpan.FromSeconds(1)));
+        }
+    
+        [Fact]
+        public void HomeBannersOpenTheirLinkWhenTappedAndTheClickReachesTheServerWhenTheAppSleeps()
+        {
+            var bannersView = FormsPlatform.Invoke(() => All(DefaultPage.CatStackRef.Parent.Parent).OfType<BannersView>().Single());
+            var carousel = FormsPlatform.Invoke(() => bannersView.FindByName<CarouselView>("carouselView"));
+            Assert.True(FormsPlatform.WaitFor(() => (carousel.ItemsSource as IEnumerable<GetAllBannersResponse>)?.Select(b => b.PromoURI).OrderBy(u => u)
+                .SequenceEqual(new[] { "https://example.org/offer-one", "https://example.org/offer-two" }) == true && bannersView.IsVisible), "home banners not shown");
+            var clicked = Server(s => s.Seed.Banners.Single(b => b.PromoURI.EndsWith("offer-one")).TotalClicked);
+            WatchConsole();
+
+            FormsPlatform.Invoke(() =>
+            {
+                var item = (View)carousel.ItemTemplate.CreateContent();
+                item.BindingContext = ((IEnumerable<GetAllBannersResponse>)carousel.ItemsSource).Single(b => b.PromoURI.EndsWith("offer-one"));
+                Tap(All(item).OfType<View>().First(v => v.GestureRecognizers.Count > 0));
+            });
+            Assert.True(Printed("[Device] Launcher: opening https://example.org/offer-one"));
+            Assert.True(FormsPlatform.WaitFor(() => CacheServices<List<IncrementBannerStatItem>>.GetDataAsync(DataTableName.BannersStatistics).Result?
+                .Any(b => b.TotalClicked == 1) == true), "the click is not stored");
+            FormsPlatform.Invoke(() => Application.Current.SendSleep());
+
+            Assert.True(FormsPlatform.WaitFor(() => Server(s => s.Seed.Banners.Single(b => b.PromoURI.EndsWith("offer-one")).TotalClicked) == clicked + 1));
         }
     }
 }
