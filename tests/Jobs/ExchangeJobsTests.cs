@@ -1,15 +1,26 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
 using System.Linq;
 using System.Threading.Tasks;
+using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.AppToolKit.Services.DataServices;
+using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
 using Bridario.MobileApp.Client.ClientApp.Configs;
+using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuViewModels.ProfileMenuViewModels;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.ProfileMenuViews;
+using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Address;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ChatRoom_ViewModels;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ChatRoomPage;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Infrastructure.Socket.Chat.Models;
 using Host.Forms;
 using Microsoft.AspNetCore.SignalR.Client;
+using Xamarin.Forms;
 using Xunit;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
@@ -21,7 +32,11 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
     {
         readonly AppSession session;
 
-        public ExchangeJobsTests(AppSession session) { this.session = session; var w = new System.IO.StreamWriter("/tmp/jobs-c-console.txt", true) { AutoFlush = true }; Console.SetOut(w); } // DEBUG
+        public ExchangeJobsTests(AppSession session)
+        {
+            this.session = session;
+            Toasts.Clear();
+        }
 
         /// <summary>A new account, signed in as the sign-up pages leave it (they end the guest mode).</summary>
         async Task<User> SignUpAsync(UserType type, string firstName = "Amel")
@@ -29,6 +44,20 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var user = await session.SignUpAsync(type, firstName);
             FormsPlatform.Invoke(() => AppConfigCurrentUser.IsTempAccount = false);
             return user;
+        }
+
+        static string Text(string key) => LanguageServices.Instance.Resources[key];
+
+        /// <summary>Every element under one, through the logical tree (pages, layouts, views, sheet contents).</summary>
+        static IEnumerable<Element> Tree(Element e) =>
+            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
+
+        static T Find<T>(Element root, Func<T, bool> match = null) where T : Element =>
+            FormsPlatform.Invoke(() => Tree(root).OfType<T>().FirstOrDefault(v => match == null || match(v)));
+
+        static Server.Address[] AddressesOf(AppSession session, Guid userId)
+        {
+            lock (session.State.Sync) return session.State.FindUser(userId).Addresses.ToArray();
         }
 
         [Fact]
@@ -69,6 +98,97 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 "the client's room shows no message of the provider");
             lock (session.State.Sync)
                 Assert.Equal(4, session.State.ChatRooms.Single(r => r.Id == roomId).Messages.Count);
+        }
+
+        [Fact]
+        public async Task QuickSwitchMakesTheTappedSavedAddressTheCurrentOne()
+        {
+            var user = await SignUpAsync(UserType.User);
+            var home = AddressesOf(session, user.Id).Single();
+            Assert.True(await session.Run(() => UserServices.PutUserAddressesAsync(new PutAddressesRequest
+            {
+                UserId = user.Id,
+                Addresses = new List<PutAddressItemRequest>
+                {
+                    new PutAddressItemRequest { Id = home.Id, Type = AddressType.Home, Status = AddressStatus.Current, FullAddress = home.FullAddress, Latitude = home.Latitude, Longitude = home.Longitude },
+                    new PutAddressItemRequest { Type = AddressType.Work, Status = AddressStatus.NotCurrent, FullAddress = "Sousse", Latitude = 35.83, Longitude = 10.6 },
+                },
+            })));
+            var ended = false;
+            var view = FormsPlatform.Invoke(() => new ChangeAddressView(() => ended = true));
+            var work = view.FindByName<Frame>("workContainer");
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => view.FindByName<Label>("workFullAdderssLabel").Text) == "Sousse"));
+            FormsPlatform.Invoke(() => Tree(work).OfType<View>().SelectMany(v => v.GestureRecognizers).OfType<TapGestureRecognizer>().First().SendTapped(work));
+            Assert.True(Toasts.WaitFor(Text("Current_address_updated_successfully")), "no success toast");
+            Assert.True(ended);
+            Assert.Equal(Server.AddressStatus.Current, AddressesOf(session, user.Id).Single(a => a.Type == Server.AddressType.Work).Status);
+            Assert.Equal(Server.AddressStatus.NotCurrent, AddressesOf(session, user.Id).Single(a => a.Type == Server.AddressType.Home).Status);
+        }
+
+        [Fact]
+        public async Task ManagedAddressesPickedOnTheMapAreSavedAndHomeIsRequired()
+        {
+            var user = await SignUpAsync(UserType.User);
+            var page = await session.Run(async () =>
+            {
+                var p = new ProfileMenuPage("EditeAddress");
+                await Application.Current.MainPage.Navigation.PushAsync(p);
+                return p;
+            });
+            Assert.True(FormsPlatform.WaitFor(() => Find<ManageAddressesView>(page) != null), "no address view");
+            var view = Find<ManageAddressesView>(page);
+            var vm = FormsPlatform.Invoke(() => (ManageAddressesViewModel)view.BindingContext);
+            Assert.True(FormsPlatform.WaitFor(() => vm.OtherAddress != null));
+            Assert.Equal("Tunis", vm.HomeAddress.FullAddress);
+
+            // Work: tap the slot, tap Sousse on the map, submit.
+            FormsPlatform.Invoke(() => vm.OpenBottomSheetCommand.Execute(view.FindByName<Frame>("workContainer")));
+            var map = FormsPlatform.WaitFor(() => Find<MapView>(page) != null) ? Find<MapView>(page) : null;
+            Assert.NotNull(map);
+            FormsPlatform.Invoke(() => Find<Xamarin.Forms.Maps.Map>(map).SendMapClicked(new Xamarin.Forms.Maps.Position(35.83, 10.6)));
+            FormsPlatform.WaitIdle();
+            FormsPlatform.Invoke(() => Find<Button>(map, b => b.Text == Text("Submit")).SendClicked());
+            Assert.True(FormsPlatform.WaitFor(() => vm.WorkAddress.FullAddress != Text("address_not_defined")));
+
+            FormsPlatform.Invoke(() => vm.ValidateCommand.Execute(null));
+            Assert.True(Toasts.WaitFor(Text("Current_address_updated_successfully")), "no success toast");
+            var saved = AddressesOf(session, user.Id);
+            Assert.Equal(new[] { Server.AddressType.Home, Server.AddressType.Work }, saved.Select(a => a.Type));
+            Assert.Equal(35.83, saved[1].Latitude, 2);
+
+            // Home reset: nothing is sent.
+            FormsPlatform.Invoke(() => vm.ResetAddressCommand.Execute(view.FindByName<Frame>("residenceContainer")));
+            FormsPlatform.Invoke(() => vm.ValidateCommand.Execute(null));
+            Assert.True(Toasts.WaitFor(Text("home_add_required")), "no home-required toast");
+            Assert.Equal(2, AddressesOf(session, user.Id).Length);
+        }
+    }
+
+    /// <summary>The toasts the app showed (the toast stand-in prints them to the console as "[toast] text").</summary>
+    static class Toasts
+    {
+        static readonly ConcurrentQueue<string> shown = new();
+
+        static Toasts() => Console.SetOut(new Recorder(Console.Out));
+
+        public static void Clear() => shown.Clear();
+
+        public static bool WaitFor(string text) => FormsPlatform.WaitFor(() => shown.Contains(text));
+
+        sealed class Recorder(TextWriter inner) : TextWriter
+        {
+            readonly StringBuilder line = new();
+
+            public override Encoding Encoding => inner.Encoding;
+
+            public override void Write(char value)
+            {
+                inner.Write(value);
+                if (value != '\n') { line.Append(value); return; }
+                var text = line.ToString().TrimEnd('\r');
+                line.Clear();
+                if (text.StartsWith("[toast] ")) shown.Enqueue(text.Substring(8));
+            }
         }
     }
 }
