@@ -79,7 +79,8 @@ public static class UserEndpoints
                 u.Email = string.IsNullOrWhiteSpace(body.Email) ? verified.Email : body.Email;
                 u.AppelId = string.IsNullOrWhiteSpace(body.AppleId) ? verified.AppleId : body.AppleId;
                 u.Type = body.Type == UserType.None ? UserType.User : body.Type;
-                var picture = body.Picture is { Length: > 0 } ? s.StoreFile(body.Picture, "profile") : body.PictureURI;
+                // Without a picture of his own, the account gets the default avatar (the app reads a profile picture of every user).
+                var picture = body.Picture is { Length: > 0 } ? s.StoreFile(body.Picture, "profile") : string.IsNullOrWhiteSpace(body.PictureURI) ? s.Url("files/icon-grey.png") : body.PictureURI;
                 if (!string.IsNullOrWhiteSpace(picture))
                     u.Pictures.Add(new Picture { Id = s.NextId(), Type = PictureType.ProfilePicture, URI = picture });
                 if (body.Address != null)
