@@ -32,48 +32,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         public AccountJobsTests(AppSession session)
         {
             this.session = session;
-            Toasts.Listen();
         }
 
-        /// <summary>The toasts the app shows (the toast stand-in prints "[toast] text").</summary>
-        static class Toasts
-        {
-            static readonly List<string> shown = new List<string>();
-
-            sealed class Tee : TextWriter
-            {
-                readonly TextWriter inner;
-                readonly StringBuilder line = new StringBuilder();
-                public Tee(TextWriter inner) => this.inner = inner;
-                public override Encoding Encoding => inner.Encoding;
-                public override void Write(char value)
-                {
-                    inner.Write(value);
-                    if (value != '\n') { line.Append(value); return; }
-                    var text = line.ToString().TrimEnd('\r');
-                    line.Clear();
-                    if (text.StartsWith("[toast] "))
-                        lock (shown) shown.Add(text.Substring(8));
-                }
-            }
-
-            static bool listening;
-
-            public static void Listen()
-            {
-                if (listening) return;
-                listening = true;
-                Console.SetOut(TextWriter.Synchronized(new Tee(Console.Out)));
-            }
-
-            public static int Count { get { lock (shown) return shown.Count; } }
-
-            public static bool ShownSince(int mark, string key) => FormsPlatform.WaitFor(() =>
-            {
-                var text = LanguageServices.Instance.Resources[key];
-                lock (shown) return shown.Skip(mark).Contains(text);
-            }, TimeSpan.FromSeconds(10));
-        }
 
         static IEnumerable<Element> Descendants(Element root) =>
             ((IElementController)root).LogicalChildren.SelectMany(c => new[] { c }.Concat(Descendants(c)));

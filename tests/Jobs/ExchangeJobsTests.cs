@@ -119,7 +119,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var work = view.FindByName<Frame>("workContainer");
             Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => view.FindByName<Label>("workFullAdderssLabel").Text) == "Sousse"));
             FormsPlatform.Invoke(() => Tree(work).OfType<View>().SelectMany(v => v.GestureRecognizers).OfType<TapGestureRecognizer>().First().SendTapped(work));
-            Assert.True(Toasts.WaitFor(Text("Current_address_updated_successfully")), "no success toast");
+            Assert.True(Toasts.WaitFor("Current_address_updated_successfully"), "no success toast");
             Assert.True(ended);
             Assert.Equal(Server.AddressStatus.Current, AddressesOf(session, user.Id).Single(a => a.Type == Server.AddressType.Work).Status);
             Assert.Equal(Server.AddressStatus.NotCurrent, AddressesOf(session, user.Id).Single(a => a.Type == Server.AddressType.Home).Status);
@@ -151,7 +151,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() => vm.WorkAddress.FullAddress != Text("address_not_defined")));
 
             FormsPlatform.Invoke(() => vm.ValidateCommand.Execute(null));
-            Assert.True(Toasts.WaitFor(Text("Current_address_updated_successfully")), "no success toast");
+            Assert.True(Toasts.WaitFor("Current_address_updated_successfully"), "no success toast");
             var saved = AddressesOf(session, user.Id);
             Assert.Equal(new[] { Server.AddressType.Home, Server.AddressType.Work }, saved.Select(a => a.Type));
             Assert.Equal(35.83, saved[1].Latitude, 2);
@@ -159,36 +159,9 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             // Home reset: nothing is sent.
             FormsPlatform.Invoke(() => vm.ResetAddressCommand.Execute(view.FindByName<Frame>("residenceContainer")));
             FormsPlatform.Invoke(() => vm.ValidateCommand.Execute(null));
-            Assert.True(Toasts.WaitFor(Text("home_add_required")), "no home-required toast");
+            Assert.True(Toasts.WaitFor("home_add_required"), "no home-required toast");
             Assert.Equal(2, AddressesOf(session, user.Id).Length);
         }
     }
 
-    /// <summary>The toasts the app showed (the toast stand-in prints them to the console as "[toast] text").</summary>
-    static class Toasts
-    {
-        static readonly ConcurrentQueue<string> shown = new();
-
-        static Toasts() => Console.SetOut(new Recorder(Console.Out));
-
-        public static void Clear() => shown.Clear();
-
-        public static bool WaitFor(string text) => FormsPlatform.WaitFor(() => shown.Contains(text));
-
-        sealed class Recorder(TextWriter inner) : TextWriter
-        {
-            readonly StringBuilder line = new();
-
-            public override Encoding Encoding => inner.Encoding;
-
-            public override void Write(char value)
-            {
-                inner.Write(value);
-                if (value != '\n') { line.Append(value); return; }
-                var text = line.ToString().TrimEnd('\r');
-                line.Clear();
-                if (text.StartsWith("[toast] ")) shown.Enqueue(text.Substring(8));
-            }
-        }
-    }
 }

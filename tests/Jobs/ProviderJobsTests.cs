@@ -16,51 +16,6 @@ using Xunit;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
-    /// <summary>What the user is told: the toasts the app shows (the toast stand-in prints them to the console).</summary>
-    static class Toasts
-    {
-        static readonly List<string> shown = new List<string>();
-
-        sealed class Tee : TextWriter
-        {
-            readonly TextWriter inner;
-            readonly StringBuilder line = new StringBuilder();
-            public Tee(TextWriter inner) => this.inner = inner;
-            public override Encoding Encoding => inner.Encoding;
-
-            public override void Write(char value)
-            {
-                inner.Write(value);
-                lock (shown)
-                {
-                    if (value != '\n') { line.Append(value); return; }
-                    var text = line.ToString().TrimEnd('\r');
-                    line.Clear();
-                    if (text.StartsWith("[toast] ")) shown.Add(text.Substring(8));
-                }
-            }
-        }
-
-        static Toasts() => Console.SetOut(TextWriter.Synchronized(new Tee(Console.Out)));
-
-        public static string Text(string key) => FormsPlatform.Invoke(() => (string)LanguageServices.Instance.Resources[key]);
-
-        /// <summary>Forgets the toasts shown so far.</summary>
-        public static void Clear() { lock (shown) shown.Clear(); }
-
-        /// <summary>Waits until the toast of the resource <paramref name="key"/> has been shown.</summary>
-        public static bool WaitFor(string key, int seconds = 10)
-        {
-            var text = Text(key);
-            return FormsPlatform.WaitFor(() => { lock (shown) return shown.Contains(text); }, TimeSpan.FromSeconds(seconds));
-        }
-
-        public static bool Shown(string key)
-        {
-            var text = Text(key);
-            lock (shown) return shown.Contains(text);
-        }
-    }
 
     /// <summary>The provider's jobs (J24-J30): becoming a provider, services, profile, promos, identity, wallet, subscription.</summary>
     [Collection("app")]
