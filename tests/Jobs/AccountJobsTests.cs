@@ -15,6 +15,7 @@ using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Expiration_ViewModels;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ExpirationPages;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages;
 using Host;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Host.Forms;
@@ -182,7 +183,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             FormsPlatform.Invoke(() => { type.UserType = UserType.User; type.GoToNextStep.Execute(null); });
             Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not on the home page");
             Assert.True(FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id == created.Id && !AppConfigCurrentUser.IsTempAccount));
-            Assert.True(Xamarin.Essentials.Preferences.Get("IsFirstSignUp", false));
+            Assert.True(FormsPlatform.WaitFor(() => Descendants(DefaultPage.BottomSheetRef).OfType<SignUpCompleteView>().Any()), "no sign-up complete sheet");
         }
 
         [Fact]

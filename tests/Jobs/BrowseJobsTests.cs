@@ -52,9 +52,10 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
         public BrowseJobsTests(AppSession session) => this.session = session;
 
-        /// <summary>Back to the home page with no popup, as the user leaves each job.</summary>
+        /// <summary>Back to the home page with no popup and no call left to rate at the next start, as the user leaves each job.</summary>
         public void Dispose() => session.Run(async () =>
         {
+            await UserServices.ClearPreviewsCalledProviderAsync();
             while (PopupNavigation.Instance.PopupStack.Count > 0)
                 await PopupNavigation.Instance.PopAsync(false);
             var nav = Application.Current.MainPage.Navigation;
@@ -227,6 +228,34 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() => Server(s => call.MatchingStatus) == (got ? global::Server.MatchingStatus.Matched : global::Server.MatchingStatus.NotMatchedYet)));
         }
     
+        [Fact]
+        public void ProviderGotByACallIsOfferedForRatingAtTheNextStartAndTheRateClosesTheOffer()
+        {
+            var provider = SignUpProvider();
+            var client = SignUpClient();
+            var (_, vm) = OpenProfile(provider.Id);
+            FormsPlatform.Invoke(() => vm.CallCommand.Execute(null));
+            var followUp = FormsPlatform.WaitForPage<CallFollowUpPage>();
+            FormsPlatform.Invoke(() => ((CallFollowUp_ViewModel)followUp.BindingContext).GotProviderSuccessCommand.Execute(null));
+            Assert.True(FormsPlatform.WaitFor(() => !(FormsPlatform.TopPage is CallFollowUpPage)));
+
+            AppConfigCurrentUser.RestCurrentUser();
+            Host.AppHost.Start();
+            var offer = FormsPlatform.WaitForPage<PreviewsProvidersPage>(TimeSpan.FromSeconds(60));
+            Assert.NotNull(offer);
+            UserProfilePeekView peek = null;
+            Assert.True(FormsPlatform.WaitFor(() => (peek = All(PreviewsProvidersPage.Stack).OfType<UserProfilePeekView>().SingleOrDefault()) != null));
+            FormsPlatform.Invoke(() => Tap(peek.Content));
+            var view = InSheet<AddRateView>(offer);
+            FormsPlatform.Invoke(() => view.FindByName<RattingBar>("qualityServStars").SelectedStarValue = 4);
+            Click(view.FindByName<Button>("submitButton"));
+
+            Assert.True(FormsPlatform.WaitFor(() => !(FormsPlatform.TopPage is PreviewsProvidersPage)), "the offer stayed");
+            Assert.Equal(client.Id, Server(s => s.Rates.Single(r => r.RatedForId == provider.Id).RatedById));
+            Assert.Equal(global::Server.MatchingStatus.Matched, Server(s => s.Calls.Single(c => c.CalledWhoUserId == provider.Id).MatchingStatus));
+            Assert.Null(session.Run(() => UserServices.GetPreviewsCalledProviderAsync()).Result);
+        }
+
         [Fact]
         public void RateIsPostedWithItsStarsAndShownAmongTheComments()
         {
