@@ -90,9 +90,16 @@ public static class AppEndpoints
             {
                 var user = s.FindUser(body.UserId);
                 if (user == null) return Api.NotFound("User");
-                var valid = s.Seed.OrangePromoCodes.Any(c => string.Equals(c, (body.Code ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
-                if (valid) user.IsOrangeUser = true;
-                return Api.Ok(new { ResponseMsg = valid ? "Code accepted" : "Invalid code", IsValid = valid });
+                var code = s.Seed.OrangePromoCodes.FirstOrDefault(c => string.Equals(c.Code, (body.Code ?? "").Trim(), StringComparison.OrdinalIgnoreCase));
+                var refused = code == null ? "Invalid code"
+                    : code.ExpiresOn < DateTime.UtcNow ? "Promo code expired"
+                    : s.OrangeCodeUsers.TryGetValue(code.Code, out var taker) && taker != user.Id ? "Promo code Already Used" : null;
+                if (refused == null)
+                {
+                    user.IsOrangeUser = true;
+                    s.OrangeCodeUsers[code.Code] = user.Id;
+                }
+                return Api.Ok(new { ResponseMsg = refused ?? "Code accepted", IsValid = refused == null });
             }
         });
 

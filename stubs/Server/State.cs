@@ -174,8 +174,11 @@ public class Seed
     public List<SalesAgent> SalesAgents { get; set; } = new();
     public List<Banner> Banners { get; set; } = new();
     public Settings Settings { get; set; } = new();
-    public List<string> OrangePromoCodes { get; set; } = new();
+    public List<OrangePromoCode> OrangePromoCodes { get; set; } = new();
 }
+
+/// <summary>A code Orange hands its customers (My Orange app): good until ExpiresOn, for one account.</summary>
+public record OrangePromoCode(string Code, DateTime ExpiresOn);
 
 // ---- accounts (the User shape of the client, never with a null collection or sub-object) ----
 public class Address
@@ -400,6 +403,8 @@ public class ServerState
     public readonly List<JsonElement> Reports = new();
     public readonly List<JsonElement> Shares = new();
     public readonly List<JsonElement> ContactUsMessages = new();
+    /// <summary>Orange codes already taken, with the account that took each.</summary>
+    public readonly Dictionary<string, Guid> OrangeCodeUsers = new(StringComparer.OrdinalIgnoreCase);
     public readonly List<Demand> Demands = new();
     public readonly HashSet<(Guid ProviderId, int DemandId)> Unlocks = new();
     public readonly List<Promo> Promos = new();

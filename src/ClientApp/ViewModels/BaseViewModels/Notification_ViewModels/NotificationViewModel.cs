@@ -46,10 +46,10 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Notifica
         Command notifTappedCommand;
 
         /// <summary>
-        /// Server page already appended to AllNotificationList; page 0 comes from
+        /// Server page already appended to AllNotificationList; page 1 comes from
         /// InitNotificationList.
         /// </summary>
-        int CurrentPage { get; set; } = 0;
+        int CurrentPage { get; set; } = 1;
         User User { get; set; } = null;
 
         public NotificationViewModel()
@@ -76,7 +76,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Notifica
                     IsProviderMoreRunning = false;
 
                     // Fetch another server page once twenty or fewer cached items remain unshown.
-                    // For example, with 30 cached and 10 shown, 20 remain and page 1 is requested.
+                    // For example, with 30 cached and 10 shown, 20 remain and page 2 is requested.
                     var hasMoreItem = ((AllNotificationList.Count() - NotificationList.Count() <= 20));
 
                     if (hasMoreItem == true)
@@ -235,7 +235,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Notifica
         }
 
         /// <summary>
-        /// Loads page 0 and shows its first ten items. A forced refresh shows IsRunning; the first
+        /// Loads page 1 and shows its first ten items. A forced refresh shows IsRunning; the first
         /// load shows IsProviderMoreRunning.
         /// </summary>
         private async Task InitNotificationList(bool isForceRefresh)
@@ -256,7 +256,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Notifica
 
                 if (User != null)
                 {
-                    var result = await UserServices.GetNotificationsAsync(User.Id, 0, isForceRefresh);
+                    var result = await UserServices.GetNotificationsAsync(User.Id, 1, isForceRefresh);
 
 
                     if (result is not null && result.Data is not null && result.Data.Count > 0)

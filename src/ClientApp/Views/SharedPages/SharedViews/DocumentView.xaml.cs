@@ -12,17 +12,13 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.SharedPages.SharedViews
     {
 
         /// <summary>
-        /// A null appDoc leaves the label empty. Only the default Description is shown here,
-        /// whatever the language.
+        /// A null appDoc leaves the label empty; otherwise the text of the current language is shown.
         /// </summary>
         public DocumentView(GetAppDocsResponse appDoc)
         {
             InitializeComponent();
 
-            if (appDoc != null)
-            {
-                TermeLabel.Text = appDoc.Description;
-            }
+            Init(appDoc);
         }
 
         /// <summary>
