@@ -1,7 +1,8 @@
 // Stand-in for the Matcha.BackgroundService package (not served here): a working in-process
 // scheduler. Tasks are added first; StartBackgroundService starts every task added since the last
 // start, each on its own timer: it waits one Interval, runs StartJob, and goes on while StartJob
-// answers true.
+// answers true. WaitInterval is how a task waits out its Interval (a real delay); a test may
+// replace it to let the time pass at once, the intervals staying as the app set them.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
@@ -12,6 +13,8 @@ namespace Matcha.BackgroundService
     {
         static readonly object gate = new object();
         static readonly List<Func<IPeriodicTask>> pending = new List<Func<IPeriodicTask>>();
+
+        public static Func<IPeriodicTask, Task> WaitInterval { get; set; } = task => WaitAsync(task.Interval);
 
         public static void Add<T>(Func<T> schedule) where T : IPeriodicTask
         {
@@ -44,7 +47,7 @@ namespace Matcha.BackgroundService
             var name = task.GetType().Name;
             while (true)
             {
-                await WaitAsync(task.Interval).ConfigureAwait(false);
+                await WaitInterval(task).ConfigureAwait(false);
 
                 bool again;
                 try

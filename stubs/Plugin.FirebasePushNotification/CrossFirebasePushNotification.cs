@@ -23,6 +23,8 @@ namespace Plugin.FirebasePushNotification
 
         void Subscribe(string topic);
 
+        void Unsubscribe(string topic);
+
         void UnsubscribeAll();
     }
 
@@ -62,6 +64,13 @@ namespace Plugin.FirebasePushNotification
             lock (topics)
                 topics.Add(topic);
             Console.WriteLine($"[Push] subscribed to {topic}");
+        }
+
+        public void Unsubscribe(string topic)
+        {
+            lock (topics)
+                topics.Remove(topic);
+            Console.WriteLine($"[Push] unsubscribed from {topic}");
         }
 
         public void UnsubscribeAll()

@@ -34,7 +34,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
         }
 
         /// <summary>
-        /// Builds the same topic name as Subscribe but never passes it to the plugin.
+        /// Builds the same topic name as Subscribe and unsubscribes the device from it.
         /// </summary>
         public static void Unsubscribe(FirebaseNotifListenType type, Guid id = new Guid())
         {
@@ -48,6 +48,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
 
                     TrackServices.TrackEvent("Subscribing the firebase notificatino room: " + typeS, nameof(FirebaseServices), nameof(Subscribe));
                 }
+
+                CrossFirebasePushNotification.Current.Unsubscribe(typeS);
             }
             catch (Exception ex)
             {

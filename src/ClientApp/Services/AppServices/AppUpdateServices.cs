@@ -81,7 +81,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
 
         /// <summary>
         /// Compares single characters of the version strings by position, so 0 is the first
-        /// character and 2 is the third, not version parts.
+        /// character, 2 the third and 4 the fifth, not version parts.
         /// </summary>
         public static async Task<bool> IsThereNewUpdateAsync()
         {
@@ -99,7 +99,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
                     {
                         return true;
                     }
-                    else if (update.Version[2] > VersionTracking.CurrentVersion[2])
+                    else if (update.Version[4] > VersionTracking.CurrentVersion[4])
                     {
                         return true;
                     }
