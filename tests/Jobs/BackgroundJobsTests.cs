@@ -143,12 +143,16 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         {
             var category = Server(s => s.Seed.Categories.First(c => c.ParentId != null)).Id;
             var before = Server(s => s.CategoryClicks.GetValueOrDefault((category, DateTime.UtcNow.Date)));
-            FormsPlatform.Invoke(() => CategoryTaps.NavigateByCategoryAsync(category));
-            FormsPlatform.Invoke(() => CategoryTaps.NavigateByCategoryAsync(category));
             int Counted() => Cached<List<PostCategoryDailyClicksItemResponse>>(DataTableName.ServiceCategoryDailyClicks)?
                 .Where(c => c.CategoryId == category && c.Date.Date == DateTime.UtcNow.Date).Sum(c => c.TotalClicksPerDay) ?? 0;
-            Assert.True(Until(() => Counted() >= 2), "the taps were not counted");
             var counted = Counted();
+            for (int i = 0; i < 2; i++)
+            {
+                FormsPlatform.Invoke(() => CategoryTaps.NavigateByCategoryAsync(category));
+                Assert.True(Until(() => Counted() == counted + 1), "the tap was not counted");
+                counted++;
+                Dispose();
+            }
 
             RunJobs(t => t is PostCategoryDailyClicksJob, () =>
                 Assert.True(Until(() => Server(s => s.CategoryClicks.GetValueOrDefault((category, DateTime.UtcNow.Date))) == before + counted), "not uploaded"));
