@@ -12,6 +12,7 @@ namespace Bridario.MobileApp.Client.Tests
     public static class Toasts
     {
         static readonly List<string> shown = new List<string>();
+        internal static readonly List<string> Lines = new List<string>();
 
         sealed class Tee : TextWriter
         {
@@ -28,6 +29,7 @@ namespace Bridario.MobileApp.Client.Tests
                     if (value != '\n') { line.Append(value); return; }
                     var text = line.ToString().TrimEnd('\r');
                     line.Clear();
+                    lock (Lines) Lines.Add(text);
                     if (text.StartsWith("[toast] ")) shown.Add(text.Substring(8));
                 }
             }
@@ -59,5 +61,21 @@ namespace Bridario.MobileApp.Client.Tests
             var text = Text(key);
             return FormsPlatform.WaitFor(() => { lock (shown) return shown.Skip(mark).Contains(text); }, TimeSpan.FromSeconds(seconds));
         }
+    }
+
+    /// <summary>Console lines that the device stand-ins print (opened links, shares, store review...).</summary>
+    public static class Printed
+    {
+        static int mark;
+
+        /// <summary>Looks only at the lines printed from now on.</summary>
+        public static void Watch()
+        {
+            lock (Toasts.Lines) mark = Toasts.Lines.Count;
+        }
+
+        /// <summary>Waits until a line starting with <paramref name="start"/> has been printed since Watch.</summary>
+        public static bool Shows(string start, int seconds = 10) =>
+            FormsPlatform.WaitFor(() => { lock (Toasts.Lines) return Toasts.Lines.Skip(mark).Any(l => l.StartsWith(start)); }, TimeSpan.FromSeconds(seconds));
     }
 }

@@ -101,35 +101,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
         static string Text(string key) => LanguageServices.Instance.Resources[key];
 
-        /// <summary>Console lines from now on: the toast and device stand-ins print what they show or do there.</summary>
-        static void WatchConsole()
-        {
-            lock (Lines)
-            {
-                if (!(Console.Out is LineWriter))
-                    Console.SetOut(new LineWriter(Console.Out));
-                Lines.Clear();
-            }
-        }
-
-        static bool Printed(string line) => FormsPlatform.WaitFor(() => { lock (Lines) return Lines.Any(l => l.StartsWith(line)); });
-
-        static bool Toasted(string key) => Printed("[toast] " + Text(key));
-
-        static readonly List<string> Lines = new List<string>();
-
-        sealed class LineWriter : TextWriter
-        {
-            readonly TextWriter inner;
-            public LineWriter(TextWriter inner) => this.inner = inner;
-            public override System.Text.Encoding Encoding => inner.Encoding;
-            public override void Write(char value) => inner.Write(value);
-            public override void WriteLine(string value)
-            {
-                lock (Lines) Lines.Add(value ?? "");
-                inner.WriteLine(value);
-            }
-        }
+        static bool Toasted(string key) => Printed.Shows("[toast] " + Text(key));
 
         /// <summary>The home tab's view model (the home page's search, favourites and banners).</summary>
         static DefaultPage_ViewModel HomeVm() => FormsPlatform.Invoke(() =>
@@ -262,7 +234,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var provider = SignUpProvider();
             var client = SignUpClient();
             var (page, vm) = OpenProfile(provider.Id);
-            WatchConsole();
+            Printed.Watch();
 
             FormsPlatform.Invoke(() => vm.AddRateCommand.Execute(SheetOf(page)));
             var view = InSheet<AddRateView>(page);
@@ -294,7 +266,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             })).Result);
             var (page, vm) = OpenProfile(provider.Id);
             var mine = FormsPlatform.Invoke(() => vm.ClientComments.Single());
-            WatchConsole();
+            Printed.Watch();
 
             FormsPlatform.Invoke(() => vm.ShowRateDetailsCommand.Execute(mine));
             var details = InSheet<GetRateViewDetails>(page);
@@ -330,7 +302,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var provider = SignUpProvider();
             SignUpClient();
             var (page, vm) = OpenProfile(provider.Id);
-            WatchConsole();
+            Printed.Watch();
 
             FormsPlatform.Invoke(() => vm.ReportAbuseCommand.Execute(SheetOf(page)));
             Click(InSheet<ConfirmView>(page).FindByName<Button>("confirmBtn"));
@@ -354,11 +326,11 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var provider = SignUpProvider();
             SignUpClient();
             var (_, vm) = OpenProfile(provider.Id);
-            WatchConsole();
+            Printed.Watch();
 
             FormsPlatform.Invoke(() => vm.ShareProfileCommand.Execute(null));
 
-            Assert.True(Printed($"[Device] Share: le numéro du prestataire Sami Ben Salah est {provider.PhoneNumber}"));
+            Assert.True(Printed.Shows($"[Device] Share: le numéro du prestataire Sami Ben Salah est {provider.PhoneNumber}"));
             Assert.True(FormsPlatform.WaitFor(() => Server(s => s.Shares.Any(r => r.ToString().Contains(provider.Id.ToString())))));
         }
 
@@ -368,7 +340,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var provider = SignUpProvider();
             var client = SignUpClient();
             var (_, vm) = OpenProfile(provider.Id);
-            WatchConsole();
+            Printed.Watch();
 
             FormsPlatform.Invoke(() => vm.FavouriteCommand.Execute(null));
             Assert.True(Toasted("provider_favourised_successfully"));
@@ -483,7 +455,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() => (carousel.ItemsSource as IEnumerable<GetAllBannersResponse>)?.Select(b => b.PromoURI).OrderBy(u => u)
                 .SequenceEqual(new[] { "https://example.org/offer-one", "https://example.org/offer-two" }) == true && bannersView.IsVisible), "home banners not shown");
             var clicked = Server(s => s.Seed.Banners.Single(b => b.PromoURI.EndsWith("offer-one")).TotalClicked);
-            WatchConsole();
+            Printed.Watch();
 
             FormsPlatform.Invoke(() =>
             {
@@ -491,7 +463,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 item.BindingContext = ((IEnumerable<GetAllBannersResponse>)carousel.ItemsSource).Single(b => b.PromoURI.EndsWith("offer-one"));
                 Tap(All(item).OfType<View>().First(v => v.GestureRecognizers.Count > 0));
             });
-            Assert.True(Printed("[Device] Launcher: opening https://example.org/offer-one"));
+            Assert.True(Printed.Shows("[Device] Launcher: opening https://example.org/offer-one"));
             Assert.True(FormsPlatform.WaitFor(() => CacheServices<List<IncrementBannerStatItem>>.GetDataAsync(DataTableName.BannersStatistics).Result?
                 .Any(b => b.TotalClicked == 1) == true), "the click is not stored");
             FormsPlatform.Invoke(() => Application.Current.SendSleep());

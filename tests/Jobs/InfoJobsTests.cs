@@ -64,39 +64,6 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 HomeTabbedPage.Current.CurrentPage = HomeTabbedPage.Current.Children[0];
         }).Wait();
 
-        /// <summary>Console lines the device stand-ins print (store review, opened links).</summary>
-        static class Printed
-        {
-            static readonly List<string> lines = new List<string>();
-            static bool watching;
-
-            sealed class Tee : TextWriter
-            {
-                readonly TextWriter inner;
-                public Tee(TextWriter inner) => this.inner = inner;
-                public override Encoding Encoding => inner.Encoding;
-                public override void Write(char value) => inner.Write(value);
-                public override void WriteLine(string value)
-                {
-                    lock (lines) lines.Add(value ?? "");
-                    inner.WriteLine(value);
-                }
-            }
-
-            public static void Watch()
-            {
-                lock (lines)
-                {
-                    if (!watching) Console.SetOut(TextWriter.Synchronized(new Tee(Console.Out)));
-                    watching = true;
-                    lines.Clear();
-                }
-            }
-
-            public static bool Shows(string start, int seconds = 10) =>
-                FormsPlatform.WaitFor(() => { lock (lines) return lines.Any(l => l.StartsWith(start)); }, TimeSpan.FromSeconds(seconds));
-        }
-
         static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 
         static T Shown<T>(Element root, Func<T, bool> match = null) where T : Element
