@@ -10,7 +10,17 @@ using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuV
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.ProfileMenuViews;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
+using Bridario.MobileApp.Client.AppToolKit.Controls.CheckItem;
+using Bridario.MobileApp.Client.AppToolKit.Controls.CheckItem.ServiceCategoriesCheckItem;
+using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePageViewModels.Widgets_ViewModels.HomePageDetail_ViewModels;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.SharedViewModels;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages;
+using Bridario.MobileApp.Client.ClientApp.Views.SharedPages;
 using Host.Forms;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 
@@ -19,7 +29,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
     /// <summary>The provider's jobs (J24-J30): becoming a provider, services, profile, promos, identity, wallet, subscription.</summary>
     [Collection("app")]
-    public class ProviderJobsTests
+    public class ProviderJobsTests : IDisposable
     {
         readonly AppSession session;
 
@@ -27,6 +37,64 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         {
             this.session = session;
             Toasts.Clear();
+        }
+
+        /// <summary>Back to the home tab of the home page, no sheet or popup open.</summary>
+        public void Dispose() => session.Run(async () =>
+        {
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+                await PopupNavigation.Instance.PopAsync(false);
+            if (ProfilePage.BottomSheetRef?.IsOpen == true)
+                await ProfilePage.BottomSheetRef.CloseSheetAsync();
+            var nav = Application.Current.MainPage.Navigation;
+            while (nav.NavigationStack.Count > 1 && !(nav.NavigationStack.Last() is HomePage))
+                await nav.PopAsync(false);
+            if (HomeTabbedPage.Current != null)
+                HomeTabbedPage.Current.CurrentPage = HomeTabbedPage.Current.Children[0];
+        }).Wait();
+
+        /// <summary>The page on top of the app's navigation stack.</summary>
+        static Page Top => FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.Last());
+
+        static IEnumerable<Element> All(Element root) =>
+            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
+
+        static void Tap(Element root) => FormsPlatform.Invoke(() =>
+        {
+            var view = All(root).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
+        });
+
+        static void Click(Element root) => FormsPlatform.Invoke(() => ((IButtonController)All(root).OfType<Button>().First()).SendClicked());
+
+        static T Shown<T>(Func<Element> root) where T : Element
+        {
+            T found = null;
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => (found = All(root()).OfType<T>().FirstOrDefault()) != null)), typeof(T).Name + " not shown");
+            return found;
+        }
+
+        /// <summary>A user signed up as the sign-up pages leave him (no longer a guest).</summary>
+        User SignUp(UserType type)
+        {
+            var user = session.SignUpAsync(type).Result;
+            FormsPlatform.Invoke(() => AppConfigCurrentUser.IsTempAccount = false);
+            return user;
+        }
+
+        /// <summary>Opens the home page's profile tab and pulls it to refresh, as the user sees it for his account.</summary>
+        static ProfilePage_ViewModel OpenProfileTab(Guid userId)
+        {
+            var vm = FormsPlatform.Invoke(() =>
+            {
+                var tabs = HomeTabbedPage.Current;
+                tabs.CurrentPage = tabs.Children[4];
+                var vm = (ProfilePage_ViewModel)((ContentPage)tabs.Children[4]).Content.BindingContext;
+                vm.RefreshCommand.Execute(null);
+                return vm;
+            });
+            Assert.True(FormsPlatform.WaitFor(() => vm.Id == userId && vm.ChangeUserTypeText != null), "the profile tab does not show the user");
+            return vm;
         }
 
         Server.User ServerUser(Guid id)
@@ -85,6 +153,40 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Equal(toast == "Update_saved_successfully" ? firstName : "Amel", ServerUser(user.Id).FirstName);
             if (FormsPlatform.TopPage is ProfileMenuPage)
                 await session.Run(() => Application.Current.MainPage.Navigation.PopAsync());
+        }
+
+        // J24: a client becomes a provider (type, services, profile) from his profile tab, then returns to client mode.
+        [Fact]
+        public void ClientBecomesAProviderThenReturnsToClientMode()
+        {
+            var user = SignUp(UserType.User);
+            var vm = OpenProfileTab(user.Id);
+            FormsPlatform.Invoke(() => vm.ChangeUserTypeCommand.Execute(ProfilePage.BottomSheetRef));
+            var choice = Shown<BecomeProviderView>(() => ProfilePage.BottomSheetRef);
+            Tap(choice.FindByName<CheckUserType>("providerButton"));
+            Click(choice);
+            var categories = FormsPlatform.WaitForPage<Choose_Service_Categories_Page>();
+            Tap(Shown<ChildCategoryCheckItem>(() => Choose_Service_Categories_Page.ChildCatContainerRef));
+            FormsPlatform.Invoke(() => ((Choose_Service_Categories_ViewModels)categories.BindingContext).ValidateCommand.Execute(null));
+            Assert.NotNull(FormsPlatform.WaitForPage<ProfileMenuPage>());
+            var profile = FormsPlatform.Invoke(() => (EditeProfileViewModel)EditeProfileView.ProfilePictureImg.BindingContext);
+            Assert.True(FormsPlatform.WaitFor(() => profile.Id == user.Id && profile.SkillsKeyWords != null), "the profile form is empty");
+            FormsPlatform.Invoke(() =>
+            {
+                profile.SkillsDescription = "Plumbing and heating";
+                profile.Certafication = "CAP plumber";
+                profile.SetYearsExperienceCommand.Execute("3-5");
+                profile.ValidateCommand.Execute(null);
+            });
+            Assert.True(Toasts.WaitFor("your_request_provider_successfully"));
+            Assert.Equal((Server.UserType.Provider, 2), (ServerUser(user.Id).Type, ServerUser(user.Id).ServiceCanDo.Single().ServiceCategoryId));
+            Assert.True(FormsPlatform.WaitFor(() => Top is HomePage && vm.IsProvider), "not back on the home page as a provider");
+
+            FormsPlatform.Invoke(() => vm.ChangeUserTypeCommand.Execute(ProfilePage.BottomSheetRef));
+            Click(Shown<ConfirmView>(() => ProfilePage.BottomSheetRef).FindByName<Button>("confirmBtn"));
+            Assert.True(Toasts.WaitFor("You_turned_user_successfully"));
+            Assert.Equal(Server.UserType.User, ServerUser(user.Id).Type);
+            Assert.False(vm.IsProvider);
         }
     }
 }
