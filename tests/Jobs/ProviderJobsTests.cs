@@ -19,6 +19,8 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages;
 using Bridario.MobileApp.Client.ClientApp.Views.SharedPages;
+using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
+using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.CanDo;
 using Host.Forms;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -81,6 +83,28 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             FormsPlatform.Invoke(() => AppConfigCurrentUser.IsTempAccount = false);
             return user;
         }
+
+        /// <summary>A provider with his services set, as the sign-up's category step leaves him.</summary>
+        User SignUpProvider(params int[] services)
+        {
+            var user = SignUp(UserType.Provider);
+            Assert.True(session.Run(() => UserServices.PutCanDoAsync(new PutCanDoRequest { UserId = user.Id, NewCanDoCatIds = services.ToList(), UserType = UserType.Provider })).Result);
+            return user;
+        }
+
+        /// <summary>Opens "My services" from the profile tab; returns the picker's view model once it shows the first father's children.</summary>
+        static Choose_Service_Categories_ViewModels OpenMyServices(ProfilePage_ViewModel profile)
+        {
+            FormsPlatform.Invoke(() => profile.EditServicesCommand.Execute(null));
+            var page = FormsPlatform.WaitForPage<Choose_Service_Categories_Page>();
+            Shown<ChildCategoryCheckItem>(() => Choose_Service_Categories_Page.ChildCatContainerRef);
+            return FormsPlatform.Invoke(() => (Choose_Service_Categories_ViewModels)page.BindingContext);
+        }
+
+        static void TapCategory(int id) =>
+            Tap(FormsPlatform.Invoke(() => All(Choose_Service_Categories_Page.ChildCatContainerRef).OfType<ChildCategoryCheckItem>().Single(c => c.Category.Id == id)));
+
+        List<int> ServicesOf(Guid id) => ServerUser(id).ServiceCanDo.Select(c => c.ServiceCategoryId).OrderBy(c => c).ToList();
 
         /// <summary>Opens the home page's profile tab and pulls it to refresh, as the user sees it for his account.</summary>
         static ProfilePage_ViewModel OpenProfileTab(Guid userId)
@@ -187,6 +211,32 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(Toasts.WaitFor("You_turned_user_successfully"));
             Assert.Equal(Server.UserType.User, ServerUser(user.Id).Type);
             Assert.False(vm.IsProvider);
+        }
+
+        // J25: a provider adds a service to the one he has: both are saved, the picker closes.
+        [Fact]
+        public void ProviderAddsAServiceToHisServices()
+        {
+            var user = SignUpProvider(2);
+            var picker = OpenMyServices(OpenProfileTab(user.Id));
+            TapCategory(3);
+            FormsPlatform.Invoke(() => picker.ValidateCommand.Execute(null));
+            Assert.True(Toasts.WaitFor("services_updated_sucessfully"));
+            Assert.Equal(new List<int> { 2, 3 }, ServicesOf(user.Id));
+            Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "the picker stayed open");
+        }
+
+        // J25 rule: a provider keeps at least one service.
+        [Fact]
+        public void ProviderCannotDropHisLastService()
+        {
+            var user = SignUpProvider(2);
+            var picker = OpenMyServices(OpenProfileTab(user.Id));
+            TapCategory(2);
+            FormsPlatform.Invoke(() => picker.ValidateCommand.Execute(null));
+            Assert.True(Toasts.WaitFor("must_select_least_cat"));
+            Assert.Equal(new List<int> { 2 }, ServicesOf(user.Id));
+            Assert.IsType<Choose_Service_Categories_Page>(Top);
         }
     }
 }
