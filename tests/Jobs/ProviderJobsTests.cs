@@ -21,6 +21,11 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.Hom
 using Bridario.MobileApp.Client.ClientApp.Views.SharedPages;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.CanDo;
+using Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuViewModels.MyPromoViewModels;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.MyPromoViews;
+using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs;
+using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.VerifyIdenity;
 using Host.Forms;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -51,6 +56,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var nav = Application.Current.MainPage.Navigation;
             while (nav.NavigationStack.Count > 1 && !(nav.NavigationStack.Last() is HomePage))
                 await nav.PopAsync(false);
+            Environment.SetEnvironmentVariable("MEDIA_FILE", null);
             if (HomeTabbedPage.Current != null)
                 HomeTabbedPage.Current.CurrentPage = HomeTabbedPage.Current.Children[0];
         }).Wait();
@@ -105,6 +111,51 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Tap(FormsPlatform.Invoke(() => All(Choose_Service_Categories_Page.ChildCatContainerRef).OfType<ChildCategoryCheckItem>().Single(c => c.Category.Id == id)));
 
         List<int> ServicesOf(Guid id) => ServerUser(id).ServiceCanDo.Select(c => c.ServiceCategoryId).OrderBy(c => c).ToList();
+
+        /// <summary>The picture the device's camera and gallery give (MEDIA_FILE names it while a test picks one).</summary>
+        byte[] Picture()
+        {
+            Assert.True(session.State.TryGetFile("icon-grey.png", out var bytes, out _));
+            return bytes;
+        }
+
+        void PictureOnDevice()
+        {
+            var path = Path.Combine(Path.GetTempPath(), "media-" + Guid.NewGuid().ToString("N") + ".png");
+            File.WriteAllBytes(path, Picture());
+            Environment.SetEnvironmentVariable("MEDIA_FILE", path);
+        }
+
+        /// <summary>Picks the device's picture from the gallery in the picker the app opened in <paramref name="sheet"/>.</summary>
+        static void PickFromGallery(Func<Element> sheet)
+        {
+            var picker = Shown<PickImageView>(sheet);
+            FormsPlatform.Invoke(() =>
+            {
+                var item = All(picker).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(t => (string)t.CommandParameter == "Gallery"));
+                item.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(item);
+            });
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => !All(sheet()).OfType<PickImageView>().Any())), "the picker stayed open");
+        }
+
+        /// <summary>A provider who may create promos: his service set, his profile complete and his identity sent.</summary>
+        User SignUpPromoter()
+        {
+            var user = SignUpProvider(2);
+            session.Run(async () =>
+            {
+                Assert.True(await UserServices.PutUserInfoAsync(new PutUserInfoRequest { Id = user.Id, FirstName = "Amel", LastName = "Ben Salah", ProfileCompletedPerPercent = 0.8 }));
+                Assert.True(await UserServices.PostIdenityRequestAsync(new PostIdenityReqRequest { UserId = user.Id, Picture1URI = Picture(), Picture2URI = Picture() }));
+            }).Wait();
+            return user;
+        }
+
+        /// <summary>Opens "My promos" from the profile tab.</summary>
+        static MyPromo_ViewModel OpenMyPromos(ProfilePage_ViewModel profile)
+        {
+            FormsPlatform.Invoke(() => profile.GoToMyPromoCommand.Execute(null));
+            return FormsPlatform.Invoke(() => (MyPromo_ViewModel)Shown<MyPromo_Page>(() => Top).BindingContext);
+        }
 
         /// <summary>Opens the home page's profile tab and pulls it to refresh, as the user sees it for his account.</summary>
         static ProfilePage_ViewModel OpenProfileTab(Guid userId)
@@ -224,6 +275,39 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(Toasts.WaitFor("services_updated_sucessfully"));
             Assert.Equal(new List<int> { 2, 3 }, ServicesOf(user.Id));
             Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "the picker stayed open");
+        }
+
+        // J27: a provider adds a promo from "My promos" (2 pictures, name, prices, description, category, place): its details open.
+        [Fact]
+        public void ProviderAddsAPromo()
+        {
+            var user = SignUpPromoter();
+            var promos = OpenMyPromos(OpenProfileTab(user.Id));
+            FormsPlatform.Invoke(() => promos.GoToAddNewPromo.Execute(null));
+            var page = FormsPlatform.WaitForPage<AddModifyPromo_Page>();
+            var vm = FormsPlatform.Invoke(() => (AddPromo_ViewModel)page.BindingContext);
+            PictureOnDevice();
+            foreach (var slot in new[] { "pic_0", "pic_1" })
+            {
+                FormsPlatform.Invoke(() => vm.ChangeGalleryPicCommand.Execute(page.FindByName<GalleryItem>(slot)));
+                PickFromGallery(() => AddModifyPromo_Page.BottomSheetRef);
+            }
+            FormsPlatform.Invoke(() => { vm.PromoName = "Boiler service"; vm.RegularPrice = 80; vm.PromoPrice = 60; vm.Description = "Yearly boiler check"; });
+            Tap(Shown<CheckButtonWithImage>(() => AddModifyPromo_Page.CatStack));
+            FormsPlatform.Invoke(() => vm.AddAddressCommand.Execute(null));
+            var map = Shown<Xamarin.Forms.Maps.Map>(() => AddModifyPromo_Page.BottomSheetRef);
+            FormsPlatform.Invoke(() => map.SendMapClicked(new Xamarin.Forms.Maps.Position(35.83, 10.6)));
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => map.Pins.Count) == 1), "the map shows no pin");
+            FormsPlatform.Invoke(() => All(AddModifyPromo_Page.BottomSheetRef).OfType<Button>().First(b => b.Text == Toasts.Text("Submit")).SendClicked());
+            Assert.True(FormsPlatform.WaitFor(() => vm.FullAddress != null && !vm.IsBusy), "no place chosen");
+            FormsPlatform.Invoke(() => vm.ValidateCommand.Execute(null));
+
+            Assert.NotNull(FormsPlatform.WaitForPage<PromoDetails_Page>());
+            Server.Promo promo;
+            lock (session.State.Sync) promo = session.State.Promos.Single(p => p.UserId == user.Id);
+            Assert.Equal(("Boiler service", 80.0, 60.0, 2, 2), (promo.PromoName, promo.RegularPrice, promo.Price, promo.CategoryId, promo.Pictures.Count));
+            Assert.Equal(35.83, promo.AddressLatitude, 2);
+            Assert.DoesNotContain(FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray()), p => p is AddModifyPromo_Page);
         }
 
         // J25 rule: a provider keeps at least one service.
