@@ -26,6 +26,9 @@ using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuV
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.MyPromoViews;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.VerifyIdenity;
+using Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.PromoItem;
+using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
+using Bridario.MobileApp.Client.Core.DTOs.PromoDTOs;
 using Host.Forms;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -308,6 +311,35 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Equal(("Boiler service", 80.0, 60.0, 2, 2), (promo.PromoName, promo.RegularPrice, promo.Price, promo.CategoryId, promo.Pictures.Count));
             Assert.Equal(35.83, promo.AddressLatitude, 2);
             Assert.DoesNotContain(FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray()), p => p is AddModifyPromo_Page);
+        }
+
+        // J27: a provider hides his promo in "My promos", opens it and modifies it: the server holds the change, the new details show.
+        [Fact]
+        public void ProviderHidesAndModifiesHisPromo()
+        {
+            var user = SignUpPromoter();
+            var posted = session.Run(() => PromoServices.PostPromoAsync(new PostPromoRequest
+            {
+                UserId = user.Id, PromoName = "Boiler service", RegularPrice = 80, Price = 60, Description = "Yearly boiler check", FullAddress = "Tunis",
+                AddressLatitude = 36.8, AddressLongitude = 10.18, PromoServiceCategoryId = 2,
+                Pictures = new List<PostPromoPictureRequest> { new PostPromoPictureRequest { Picture = Picture(), Order = 0 }, new PostPromoPictureRequest { Picture = Picture(), Order = 1 } },
+            })).Result;
+            OpenMyPromos(OpenProfileTab(user.Id));
+            var item = Shown<PromoItem>(() => MyPromo_Page.PromoStack);
+            FormsPlatform.Invoke(() => item.FindByName<Xamarin.Forms.Switch>("visibilitySwitch").IsToggled = false);
+            Assert.True(Toasts.WaitFor("Updated_successfully"));
+            Tap(item);
+            var details = FormsPlatform.WaitForPage<PromoDetails_Page>();
+            FormsPlatform.Invoke(() => ((PromoDetails_ViewModel)details.BindingContext).ModifyPromoCommand.Execute(null));
+            var vm = FormsPlatform.Invoke(() => (AddPromo_ViewModel)FormsPlatform.WaitForPage<AddModifyPromo_Page>().BindingContext);
+            Assert.Equal("Boiler service", vm.PromoName);
+            FormsPlatform.Invoke(() => { vm.PromoName = "Boiler repair"; vm.PromoPrice = 50; vm.ValidateCommand.Execute(null); });
+
+            Assert.True(FormsPlatform.WaitFor(() => Top is PromoDetails_Page && Top != details), "the new details did not open");
+            Server.Promo promo;
+            lock (session.State.Sync) promo = session.State.Promos.Single(p => p.Id == posted.Id);
+            Assert.Equal(("Boiler repair", 50.0, false, 2, 2), (promo.PromoName, promo.Price, promo.IsVisible, promo.CategoryId, promo.Pictures.Count));
+            Assert.Single(FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray()), p => p is PromoDetails_Page || p is AddModifyPromo_Page);
         }
 
         // J25 rule: a provider keeps at least one service.

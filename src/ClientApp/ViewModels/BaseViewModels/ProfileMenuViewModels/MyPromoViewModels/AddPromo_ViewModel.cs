@@ -304,6 +304,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                                    FullAddress = this.FullAddress,
                                    AddressLatitude = this.AddressLatitude,
                                    AddressLongitude = addressLongitude,
+                                   PromoServiceCategoryId = this.ChosenCategoryId,
                                    OldPictures = this.OldPromoList,
                                    NewPictures = this.PromoPictures,
                                    UserLatitude = DefaultAddress.Latitude,
