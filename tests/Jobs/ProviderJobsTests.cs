@@ -29,6 +29,7 @@ using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.VerifyIdenity;
 using Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.PromoItem;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
 using Bridario.MobileApp.Client.Core.DTOs.PromoDTOs;
+using Bridario.MobileApp.Client.AppToolKit.Controls.Popups;
 using Host.Forms;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -157,7 +158,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         static MyPromo_ViewModel OpenMyPromos(ProfilePage_ViewModel profile)
         {
             FormsPlatform.Invoke(() => profile.GoToMyPromoCommand.Execute(null));
-            return FormsPlatform.Invoke(() => (MyPromo_ViewModel)Shown<MyPromo_Page>(() => Top).BindingContext);
+            var page = Shown<MyPromo_Page>(() => Top);
+            return FormsPlatform.Invoke(() => (MyPromo_ViewModel)page.BindingContext);
         }
 
         /// <summary>Opens the home page's profile tab and pulls it to refresh, as the user sees it for his account.</summary>
@@ -171,7 +173,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 vm.RefreshCommand.Execute(null);
                 return vm;
             });
-            Assert.True(FormsPlatform.WaitFor(() => vm.Id == userId && vm.ChangeUserTypeText != null), "the profile tab does not show the user");
+            // Its busy guard drops taps while an earlier one still runs (a page pushed, then a short pause).
+            Assert.True(FormsPlatform.WaitFor(() => vm.Id == userId && vm.ChangeUserTypeText != null && !vm.IsBusy), "the profile tab does not show the user");
             return vm;
         }
 
@@ -340,6 +343,27 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             lock (session.State.Sync) promo = session.State.Promos.Single(p => p.Id == posted.Id);
             Assert.Equal(("Boiler repair", 50.0, false, 2, 2), (promo.PromoName, promo.Price, promo.IsVisible, promo.CategoryId, promo.Pictures.Count));
             Assert.Single(FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray()), p => p is PromoDetails_Page || p is AddModifyPromo_Page);
+        }
+
+        // J27 gate: no promo before the profile is 70 % complete and the identity sent; "Complete" leads to what is missing.
+        [Theory]
+        [InlineData(0.5, true, typeof(ProfileMenuPage))]
+        [InlineData(0.8, false, typeof(VerifyIdentityPage))]
+        public void AddingAPromoFirstAsksForWhatIsMissing(double completed, bool identitySent, Type next)
+        {
+            var user = SignUpProvider(2);
+            session.Run(async () =>
+            {
+                Assert.True(await UserServices.PutUserInfoAsync(new PutUserInfoRequest { Id = user.Id, FirstName = "Amel", LastName = "Ben Salah", ProfileCompletedPerPercent = completed }));
+                if (identitySent)
+                    Assert.True(await UserServices.PostIdenityRequestAsync(new PostIdenityReqRequest { UserId = user.Id, Picture1URI = Picture(), Picture2URI = Picture() }));
+            }).Wait();
+            var promos = OpenMyPromos(OpenProfileTab(user.Id));
+            FormsPlatform.Invoke(() => promos.GoToAddNewPromo.Execute(null));
+            var confirm = Shown<ConfirmView>(() => FormsPlatform.TopPage as PopupView ?? (Element)new ContentView());
+            Assert.Equal(Toasts.Text("Before_creating_promo"), FormsPlatform.Invoke(() => confirm.FindByName<Label>("descriptionLabel").Text));
+            Click(confirm.FindByName<Button>("confirmBtn"));
+            Assert.True(FormsPlatform.WaitFor(() => next.IsInstanceOfType(Top)), "went to " + Top);
         }
 
         // J25 rule: a provider keeps at least one service.
