@@ -30,6 +30,9 @@ using Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.PromoItem;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
 using Bridario.MobileApp.Client.Core.DTOs.PromoDTOs;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Popups;
+using Bridario.MobileApp.Client.AppToolKit.Controls;
+using VerifIdentity_Main_ViewModel = Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuViewModels.VerifyIdenityViewModels.VerifIdentity_Main_ViewModel;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.VerifyIdenityViews;
 using Host.Forms;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -364,6 +367,35 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Equal(Toasts.Text("Before_creating_promo"), FormsPlatform.Invoke(() => confirm.FindByName<Label>("descriptionLabel").Text));
             Click(confirm.FindByName<Button>("confirmBtn"));
             Assert.True(FormsPlatform.WaitFor(() => next.IsInstanceOfType(Top)), "went to " + Top);
+        }
+
+        // J28: a provider sends both sides of his ID card from the profile tab: the server has them, the verify button goes.
+        [Fact]
+        public void ProviderSendsHisIdCardForVerification()
+        {
+            var user = SignUpProvider(2);
+            var profile = OpenProfileTab(user.Id);
+            Assert.True(profile.IsVerifyIdenityButtonRequired);
+            FormsPlatform.Invoke(() => profile.GoToVerifIdentiyCommand.Execute(null));
+            var page = FormsPlatform.WaitForPage<VerifyIdentityPage>();
+            Click(page.FindByName<VerifIdentity_Intro_View>("introView"));
+            var main = page.FindByName<VerifIdentity_Main_View>("mainView");
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => main.IsVisible && main.Opacity == 1)), "the main step is not shown");
+            var vm = FormsPlatform.Invoke(() => (VerifIdentity_Main_ViewModel)main.BindingContext);
+            var sheet = main.FindByName<BottomSheet>("bottomSheet");
+            PictureOnDevice();
+            foreach (var side in new[] { vm.GetRectoImageCommand, vm.GetVersoImageCommand })
+            {
+                FormsPlatform.Invoke(() => side.Execute(sheet));
+                PickFromGallery(() => sheet);
+            }
+            Click(main);
+            var confirm = page.FindByName<VerifIdentity_Confirm_View>("confirmView");
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => confirm.IsVisible)), "the confirm step is not shown");
+            Assert.Equal(Server.IdentityStatus.InProcess, ServerUser(user.Id).IdentityStatus);
+            Click(confirm);
+            Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "the page stayed open");
+            Assert.False(profile.IsVerifyIdenityButtonRequired);
         }
 
         // J25 rule: a provider keeps at least one service.
