@@ -33,6 +33,9 @@ using Bridario.MobileApp.Client.AppToolKit.Controls.Popups;
 using Bridario.MobileApp.Client.AppToolKit.Controls;
 using VerifIdentity_Main_ViewModel = Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileMenuViewModels.VerifyIdenityViewModels.VerifIdentity_Main_ViewModel;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.VerifyIdenityViews;
+using Bridario.MobileApp.Client.AppToolKit.Controls.Frames;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletViewModels;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Wallet_Pages;
 using Host.Forms;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -79,6 +82,9 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var view = All(root).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
             view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
         });
+
+        /// <summary>Pulls the page's list down to refresh it.</summary>
+        static void Pull(Element page) => FormsPlatform.Invoke(() => All(page).OfType<RefreshView>().First().IsRefreshing = true);
 
         static void Click(Element root) => FormsPlatform.Invoke(() => ((IButtonController)All(root).OfType<Button>().First()).SendClicked());
 
@@ -172,9 +178,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             {
                 var tabs = HomeTabbedPage.Current;
                 tabs.CurrentPage = tabs.Children[4];
-                var vm = (ProfilePage_ViewModel)((ContentPage)tabs.Children[4]).Content.BindingContext;
-                vm.RefreshCommand.Execute(null);
-                return vm;
+                Pull(tabs.Children[4]);
+                return (ProfilePage_ViewModel)((ContentPage)tabs.Children[4]).Content.BindingContext;
             });
             // Its busy guard drops taps while an earlier one still runs (a page pushed, then a short pause).
             Assert.True(FormsPlatform.WaitFor(() => vm.Id == userId && vm.ChangeUserTypeText != null && !vm.IsBusy), "the profile tab does not show the user");
@@ -396,6 +401,36 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Click(confirm);
             Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "the page stayed open");
             Assert.False(profile.IsVerifyIdenityButtonRequired);
+        }
+
+        // J29: a provider opens his balance, buys the 50-coin pack and the billing service is paid: Done credits the coins.
+        [Fact]
+        public void ProviderBuysACoinPack()
+        {
+            var user = SignUpProvider(2);
+            FormsPlatform.Invoke(() => OpenProfileTab(user.Id).GoToMyTransactionsCommand.Execute(null));
+            var wallet = FormsPlatform.WaitForPage<TransactionsPage>();
+            var balance = FormsPlatform.Invoke(() => (TransactionsPageViewModel)wallet.BindingContext);
+            Assert.True(FormsPlatform.WaitFor(() => !balance.IsProviderMoreRunning && balance.IsEmpty), "the empty history is not shown");
+            FormsPlatform.Invoke(() => balance.PayCoinsCommand.Execute(null));
+            var offers = FormsPlatform.WaitForPage<CoinPackOfferPage>();
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => All(CoinPackOfferPage.PacksStack).OfType<ICointCheckBox>().Count()) == 3), "the packs are not shown");
+            Tap(FormsPlatform.Invoke(() => All(CoinPackOfferPage.PacksStack).OfType<ICointCheckBox>().Single(p => p.CoinPackOffer.TotalCoin == 50)));
+            FormsPlatform.Invoke(() => ((CoinPackOffer_ViewModel)offers.BindingContext).GetCheckOutPageCommand.Execute(null));
+            var checkout = Assert.IsType<CoinsCheckOutPage>(FormsPlatform.WaitForPage<CoinsCheckOutPage>());
+            var bill = FormsPlatform.Invoke(() => (CoinsCheckOut_ViewModel)checkout.BindingContext);
+            Assert.True(FormsPlatform.WaitFor(() => bill.FullName == "Amel Ben Salah"), "the bill is not filled");
+            Assert.Equal((20.0, 50), (bill.Price, bill.TotalCoins));
+            FormsPlatform.Invoke(() => bill.ConfirmCommand.Execute(null));
+            var payment = FormsPlatform.WaitForPage<PaymentCoinPage>();
+            Assert.NotNull(payment);
+            Assert.True(session.State.MarkPaymentPaid(PaymentCoinPage.PayCoinRes.Id));
+            FormsPlatform.Invoke(() => ((PaymentCoin_ViewModel)payment.BindingContext).DoneCommand.Execute(null));
+
+            Assert.True(FormsPlatform.WaitFor(() => Top == wallet), "not back on the balance page");
+            Assert.Equal(50, ServerUser(user.Id).Wallet.TotalCoins);
+            Pull(wallet);
+            Assert.True(FormsPlatform.WaitFor(() => balance.TotalCoins == 50 && balance.Transactions.Count == 1), "the balance page does not show the pack");
         }
 
         // J25 rule: a provider keeps at least one service.
