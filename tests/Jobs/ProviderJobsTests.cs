@@ -36,6 +36,9 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageV
 using Bridario.MobileApp.Client.AppToolKit.Controls.Frames;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletViewModels;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Wallet_Pages;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Subscription_ViewModels;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.SubscriptionPages;
+using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.SubsDTO;
 using Host.Forms;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
@@ -431,6 +434,37 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Equal(50, ServerUser(user.Id).Wallet.TotalCoins);
             Pull(wallet);
             Assert.True(FormsPlatform.WaitFor(() => balance.TotalCoins == 50 && balance.Transactions.Count == 1), "the balance page does not show the pack");
+        }
+
+        // J30: a provider on trial picks the half-year plan, the billing service is paid: Done starts it, his profile shows it.
+        [Fact]
+        public void ProviderSubscribesToAPlan()
+        {
+            var user = SignUpProvider(2);
+            var profile = OpenProfileTab(user.Id);
+            Assert.Equal(SubscriptionStatus.Trial, profile.SubscriptionStatus.Status);
+            FormsPlatform.Invoke(() => profile.BuySubscriptionCommand.Execute(null));
+            var page = FormsPlatform.WaitForPage<SubscriptionPage>();
+            var plans = FormsPlatform.Invoke(() => (SubscriptionViewModel)page.BindingContext);
+            Assert.True(FormsPlatform.WaitFor(() => plans.Subscriptions?.Count == 2), "the plans are not shown");
+            // Swiped to the second plan: the platform's carousel sets the item it shows.
+            FormsPlatform.Invoke(() => All(page).OfType<CarouselView>().Single().CurrentItem = plans.Subscriptions[1]);
+            FormsPlatform.Invoke(() => plans.GetCheckOutPageCommand.Execute(null));
+            var checkout = FormsPlatform.WaitForPage<SubsCheckOutPage>();
+            Assert.NotNull(checkout);
+            var bill = FormsPlatform.Invoke(() => (SubsCheckOut_ViewModel)checkout.BindingContext);
+            Assert.True(FormsPlatform.WaitFor(() => bill.FullName == "Amel Ben Salah"), "the bill is not filled");
+            Assert.Equal((25.0, 6), (bill.Price, SubsCheckOutPage.SubsPackOfferRef.PackPeriodPerMonth));
+            FormsPlatform.Invoke(() => bill.ConfirmCommand.Execute(null));
+            var payment = FormsPlatform.WaitForPage<PaymentSubsPage>();
+            Assert.NotNull(payment);
+            Assert.True(session.State.MarkPaymentPaid(PaymentSubsPage.PaySubsRes.Id));
+            FormsPlatform.Invoke(() => ((PaymentSubs_ViewModel)payment.BindingContext).DoneCommand.Execute(null));
+
+            Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not back on the home page");
+            Assert.Equal(Server.SubscriptionStatus.Active, ServerUser(user.Id).SubscriptionStatus.Status);
+            Pull(HomeTabbedPage.Current.Children[4]);
+            Assert.True(FormsPlatform.WaitFor(() => profile.SubscriptionStatus.Status == SubscriptionStatus.Active), "the profile does not show the plan");
         }
 
         // J25 rule: a provider keeps at least one service.
