@@ -279,6 +279,43 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.Invoke(() => card.FindByName<Xamarin.Forms.Switch>("visibilitySwitch").IsToggled));
         }
 
+        // ---- J21, J23: the demand lists go on page after page as the user scrolls down ----
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ScrollingDownAddsTheNextDemandsBelowTheFirstOnes(bool providersFeed)
+        {
+            var client = SignUp(UserType.User, "Hela");
+            var posted = Enumerable.Range(0, 31).Select(i => PostDemand(client.Id, 5, "Maths lesson " + i)).ToList();
+            Func<StackLayout> stack = () => MyClientDemands_Page.AnnounceStack;
+            if (providersFeed)
+            {
+                var provider = SignUp(UserType.Provider, "Sami");
+                session.Run(async () =>
+                {
+                    Assert.True(await UserServices.PutCanDoAsync(new PutCanDoRequest { UserId = provider.Id, NewCanDoCatIds = new List<int> { 5 }, UserType = UserType.Provider }));
+                    await UserServices.GetUserAsync(forceRefresh: true);
+                    await Application.Current.MainPage.Navigation.PushAsync(new ContentPage { Content = new SouqBridarioTabPage() });
+                }).Wait();
+                stack = () => ClientDemandPage.DemandStack;
+            }
+            else
+                OpenMyDemands();
+            bool Shows(GetClientDemandDetailedResponse d) => FormsPlatform.Invoke(() => stack().Children.OfType<ClientDemandItem>().Any(c => c.ClientDemand.Id == d.Id));
+            Shown<ClientDemandItem>(() => stack(), c => c.ClientDemand.Id == posted.Last().Id);
+            Assert.False(Shows(posted[0]));
+
+            var scroll = FormsPlatform.Invoke(() => (ScrollView)stack().Parent.Parent);
+            for (int i = 1; i <= 10 && !Shows(posted[0]); i++)
+            {
+                FormsPlatform.Invoke(() => ((IScrollViewController)scroll).SetScrolledPosition(0, 100000 + i));
+                FormsPlatform.WaitFor(() => Shows(posted[0]), TimeSpan.FromSeconds(2));
+            }
+            Assert.True(Shows(posted[0]), "the next page never came");
+            Assert.True(Shows(posted.Last()), "the first page is gone");
+        }
+
         // ---- J31: contact a sales agent ----
 
         [Fact]

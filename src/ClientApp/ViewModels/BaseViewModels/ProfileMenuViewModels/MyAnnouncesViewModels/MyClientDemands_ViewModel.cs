@@ -186,6 +186,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                     IsRefreshing = false;
 
                     // Refresh reloads page 1 into the cleared stack.
+                    PageIndex = 1;
                     Init();
 
                 }

@@ -57,8 +57,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                     {
                         IsBusy = true;
                         IsRefreshing = true;
-                        // Refresh always reloads page 1, but PageIndex is not reset here, so a
-                        // later load-more continues from the old index.
+                        // Refresh reloads page 1, so a later load-more goes on from there.
+                        PageIndex = 1;
                         await Init(1);
                         // Brief yield so the pull-to-refresh indicator is seen to end before
                         // IsBusy drops.
@@ -247,9 +247,9 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
 
                 if (res != null)
                 {
-                    // The stack is cleared for every page, including later ones, so load-more
-                    // replaces rather than appends.
-                    ClientDemandPage.DemandStack?.Children.Clear();
+                    // Page 1 starts the list again; later pages are appended below it.
+                    if (pageIndex == 1)
+                        ClientDemandPage.DemandStack?.Children.Clear();
 
                     HasNextPage = res.HasNextPage;
 

@@ -29,7 +29,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.P
                 // 375 leaves 25. It fires again on every scroll event inside that band.
                 if (provideScrollView.ContentSize.Height - provideScrollView.Height - e.ScrollY <= 30)
                 {
-                    MyPromo_ViewModel.ProviderMoreCommandRef.Execute(null);
+                    MyClientDemands_ViewModel.ProviderMoreCommandRef.Execute(null);
                 }
             }
             catch (Exception exception)
