@@ -120,6 +120,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 Assert.True(await AuthServices.ConfirmOTPAsync(provider.PhoneNumber, session.OtpOf(provider.PhoneNumber), null, null));
             }).Wait();
             var home = HomeVm();
+            Assert.True(FormsPlatform.WaitFor(() => !home.IsBusy));
             FormsPlatform.Invoke(() => home.RefreshCommand.Execute(null));
             Assert.True(FormsPlatform.WaitFor(() => home.NotifCount == 1 && home.IsNewNotifAvailable && !home.IsBusy), "no unread badge");
 
@@ -212,6 +213,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var vm = FormsPlatform.Invoke(() => (SouqBridario_ViewModel)Tree(page).OfType<SouqBridarioPage>().Single().BindingContext);
             var gardening = session.Run(async () => (await ServiceCategoryServices.GetServiceCategoriesAsync(false)).First(c => c.Id == 8)).Result;
 
+            Assert.True(FormsPlatform.WaitFor(() => !vm.IsProviderMoreRunning && !vm.IsBusy));
             FormsPlatform.Invoke(() => vm.ChooseCategoryIdCommand.Execute(null));
             Assert.NotNull(FormsPlatform.WaitForPage<Choose_Service_Categories_Page>());
             FormsPlatform.Invoke(() => Choose_Service_Categories_Page.SaveOneCatCommandRef.Execute(gardening));
