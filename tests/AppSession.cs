@@ -65,7 +65,7 @@ namespace Bridario.MobileApp.Client.Tests
         public static string NewPhone() => "2" + new Random().Next(0, 10000000).ToString("D7");
 
         /// <summary>Signs a new account up through the app's own services (OTP, then sign-up), as the sign-up
-        /// pages do, and leaves it signed in; returns the user as the server holds it.</summary>
+        /// pages do, and leaves it signed in (no longer a guest); returns the user as the server holds it.</summary>
         public Task<User> SignUpAsync(UserType type, string firstName = "Amel") => Run(async () =>
         {
             var phone = NewPhone();
@@ -77,6 +77,7 @@ namespace Bridario.MobileApp.Client.Tests
                 SelectedCategoriesId = type == UserType.User ? new List<int>() : new List<int> { 2 },
                 Address = new Address { Type = AddressType.Home, FullAddress = "Tunis", Country = "Tunisia", City = "Tunis", Latitude = 36.8, Longitude = 10.18 },
             }));
+            AppConfigCurrentUser.IsTempAccount = false;
             return await UserServices.GetUserAsync(forceRefresh: true);
         });
     }

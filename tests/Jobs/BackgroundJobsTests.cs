@@ -44,12 +44,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 await nav.PopAsync(false);
         }).Wait();
 
-        User SignUp() => session.Run(async () =>
-        {
-            var user = await session.SignUpAsync(UserType.User);
-            AppConfigCurrentUser.IsTempAccount = false;
-            return user;
-        }).Result;
+        User SignUp() => session.SignUpAsync(UserType.User).Result;
 
         T Server<T>(Func<Server.ServerState, T> read)
         {

@@ -117,12 +117,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         }
 
         /// <summary>A client, signed in as the sign-up pages leave it.</summary>
-        User SignUpClient() => session.Run(async () =>
-        {
-            var user = await session.SignUpAsync(UserType.User, "Hela");
-            AppConfigCurrentUser.IsTempAccount = false;
-            return user;
-        }).Result;
+        User SignUpClient() => session.SignUpAsync(UserType.User, "Hela").Result;
 
         static IEnumerable<Element> All(Element root) =>
             new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));

@@ -56,12 +56,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         }).Wait();
 
         /// <summary>A new account, signed in as the sign-up pages leave it (they end the guest mode).</summary>
-        User SignUp(UserType type, string firstName = "Amel") => session.Run(async () =>
-        {
-            var user = await session.SignUpAsync(type, firstName);
-            AppConfigCurrentUser.IsTempAccount = false;
-            return user;
-        }).Result;
+        User SignUp(UserType type, string firstName = "Amel") => session.SignUpAsync(type, firstName).Result;
 
         static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 

@@ -39,12 +39,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         }
 
         /// <summary>A new account, signed in as the sign-up pages leave it (they end the guest mode).</summary>
-        async Task<User> SignUpAsync(UserType type, string firstName = "Amel")
-        {
-            var user = await session.SignUpAsync(type, firstName);
-            FormsPlatform.Invoke(() => AppConfigCurrentUser.IsTempAccount = false);
-            return user;
-        }
+        Task<User> SignUpAsync(UserType type, string firstName = "Amel") => session.SignUpAsync(type, firstName);
 
         static string Text(string key) => LanguageServices.Instance.Resources[key];
 

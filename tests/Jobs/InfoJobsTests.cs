@@ -79,12 +79,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         }
 
         /// <summary>A new account, signed in as the sign-up pages leave it (they end the guest mode).</summary>
-        User SignUp(UserType type, string firstName = "Amel") => session.Run(async () =>
-        {
-            var user = await session.SignUpAsync(type, firstName);
-            AppConfigCurrentUser.IsTempAccount = false;
-            return user;
-        }).Result;
+        User SignUp(UserType type, string firstName = "Amel") => session.SignUpAsync(type, firstName).Result;
 
         /// <summary>The home tab's view model (home page: bell, see-more links).</summary>
         static DefaultPage_ViewModel HomeVm() => FormsPlatform.Invoke(() =>

@@ -99,12 +99,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         }
 
         /// <summary>A user signed up as the sign-up pages leave him (no longer a guest).</summary>
-        User SignUp(UserType type)
-        {
-            var user = session.SignUpAsync(type).Result;
-            FormsPlatform.Invoke(() => AppConfigCurrentUser.IsTempAccount = false);
-            return user;
-        }
+        User SignUp(UserType type) => session.SignUpAsync(type).Result;
 
         /// <summary>A provider with his services set, as the sign-up's category step leaves him.</summary>
         User SignUpProvider(params int[] services)

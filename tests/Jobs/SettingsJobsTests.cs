@@ -47,12 +47,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
 
         /// <summary>A new client account, signed in as the sign-up pages leave it.</summary>
-        User SignUp() => session.Run(async () =>
-        {
-            var user = await session.SignUpAsync(UserType.User);
-            AppConfigCurrentUser.IsTempAccount = false;
-            return user;
-        }).Result;
+        User SignUp() => session.SignUpAsync(UserType.User).Result;
 
         static Page Top => FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.Last());
 
