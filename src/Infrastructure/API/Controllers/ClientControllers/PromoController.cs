@@ -1,16 +1,12 @@
-using Bridario.MobileApp.Client.AppToolKit.Enums;
-using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.Core.DTOs.PromoDTOs;
 using Bridario.MobileApp.Client.Infrastructure.API.Configs;
 using Bridario.MobileApp.Client.Infrastructure.API.Models;
 using Bridario.MobileApp.Client.Infrastructure.Utils;
 using Bridario.MobileApp.Client.Shared.Helpers;
 using Bridario.MobileApp.Client.Shared.Models;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Threading.Tasks;
 
 namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControllers
@@ -60,78 +56,10 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
         #region Requests
 
         private static async Task<GlobalResponse<T>> GetAsync<T>(string uri, string method)
-        {
-            try
-            {
-                var httpClient = await Constants.GetHttpAsync();
-
-                // GetStringAsync throws on a non-success HTTP status, so those cases end in the
-                // general catch.
-                var response = await httpClient.GetStringAsync(uri);
-
-                var result = JsonConvert.DeserializeObject<GlobalResponse<T>>(response);
-
-                if (result != null && result.Status.Code == (int)HttpErrorsCodes.Success)
-                    return result;
-            }
-            catch (TimeoutException e)
-            {
-                await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["poor_internet_connection_check_speed"], InfoType.Warrning);
-
-                TrackServices.TrackException(e, typeof(PromoController).Name, $"{method} -> timeout");
-            }
-            catch (Exception e)
-            {
-                if (e.Message.Contains("Unable to resolve host") || e.Message.Contains("Socket closed"))
-                {
-                    await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["weak_internet_connection_try_again"], InfoType.Warrning);
-                }
-
-                TrackServices.TrackException(e, typeof(PromoController).Name, method);
-            }
-
-            return null;
-        }
+            => await ControllerRequests.GetAsync<T>(uri, method, nameof(PromoController)) as GlobalResponse<T>;
 
         private static async Task<GlobalResponse<T>> SendAsync<T>(HttpMethod httpMethod, string uri, object reqModel, int successCode, string method)
-        {
-            try
-            {
-                var httpClient = await Constants.GetHttpAsync();
-
-                var content = new StringContent(JsonConvert.SerializeObject(reqModel));
-                content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-
-                var res = await httpClient.SendAsync(new HttpRequestMessage(httpMethod, uri) { Content = content });
-
-                if (!res.IsSuccessStatusCode)
-                    return null;
-
-                var response = await res.Content.ReadAsStringAsync();
-
-                var result = JsonConvert.DeserializeObject<GlobalResponse<T>>(response);
-
-                if (result != null && result.Status.Code == successCode)
-                    return result;
-            }
-            catch (TimeoutException e)
-            {
-                await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["weak_internet_connection_try_again"], InfoType.Warrning);
-
-                TrackServices.TrackException(e, typeof(PromoController).Name, $"{method} -> timeout");
-            }
-            catch (Exception e)
-            {
-                if (e.Message.Contains("Unable to resolve host") || e.Message.Contains("Socket closed"))
-                {
-                    await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["weak_internet_connection_try_again"], InfoType.Warrning);
-                }
-
-                TrackServices.TrackException(e, typeof(PromoController).Name, method);
-            }
-
-            return null;
-        }
+            => await ControllerRequests.SendAsync<T>(httpMethod, uri, reqModel, successCode, method, nameof(PromoController)) as GlobalResponse<T>;
 
         #endregion
     }

@@ -1,5 +1,3 @@
-using Bridario.MobileApp.Client.AppToolKit.Enums;
-using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
 using Bridario.MobileApp.Client.Core.AggregateModels.ActivityAggregateModels;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTO.Auth.SignUpOTP;
@@ -11,13 +9,10 @@ using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Rate;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.VerifyIdenity;
 using Bridario.MobileApp.Client.Infrastructure.API.Configs;
 using Bridario.MobileApp.Client.Infrastructure.API.Models;
-using Bridario.MobileApp.Client.Infrastructure.Utils;
 using Bridario.MobileApp.Client.Shared.Models;
-using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Threading.Tasks;
 
 namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControllers.UserController
@@ -147,112 +142,11 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
 
         #region Requests
 
-        /// <summary>
-        /// GET: the body is read as a bare Response for its status, then again as the type that
-        /// status calls for. 500 gives a SimpleErrorResponse, 200 the GlobalResponse of T, anything
-        /// else null.
-        /// </summary>
-        private static async Task<Response> GetAsync<T>(string uri, string method)
-        {
-            try
-            {
-                var httpClient = await Constants.GetHttpAsync();
+        private static Task<Response> GetAsync<T>(string uri, string method)
+            => ControllerRequests.GetAsync<T>(uri, method, nameof(UserController));
 
-                // GetStringAsync throws on a non-success HTTP status, so those cases end in the
-                // general catch.
-                var response = await httpClient.GetStringAsync(uri);
-
-                var result = JsonConvert.DeserializeObject<Response>(response);
-
-                if (result != null)
-                {
-                    if (result.Status.Code == 500)
-                    {
-                        return JsonConvert.DeserializeObject<SimpleErrorResponse>(response);
-                    }
-                    else if (result.Status.Code == (int)HttpErrorsCodes.Success)
-                    {
-                        return JsonConvert.DeserializeObject<GlobalResponse<T>>(response);
-                    }
-                }
-            }
-            catch (TimeoutException e)
-            {
-                await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["poor_internet_connection_check_speed"], InfoType.Warrning);
-
-                TrackServices.TrackException(e, typeof(UserController).Name, $"{method} -> timeout");
-            }
-            catch (Exception e)
-            {
-                if (e.Message.Contains("Unable to resolve host") || e.Message.Contains("Socket closed"))
-                {
-                    await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["weak_internet_connection_try_again"], InfoType.Warrning);
-                }
-
-                TrackServices.TrackException(e, typeof(UserController).Name, method);
-            }
-
-            return null;
-        }
-
-        /// <summary>
-        /// POST, PUT or DELETE with an optional JSON body. A non-success HTTP status gives null
-        /// without reading the body; a 500 body gives a SimpleErrorResponse; the success code (or
-        /// the other accepted one) gives the GlobalResponse of T; anything else null.
-        /// </summary>
-        private static async Task<Response> SendAsync<T>(HttpMethod httpMethod, string uri, object reqModel, int successCode, string method, int otherSuccessCode = 0)
-        {
-            try
-            {
-                var httpClient = await Constants.GetHttpAsync();
-
-                var request = new HttpRequestMessage(httpMethod, uri);
-                if (reqModel != null)
-                {
-                    // Newtonsoft defaults: property names go out exactly as declared on the model.
-                    request.Content = new StringContent(JsonConvert.SerializeObject(reqModel));
-                    request.Content.Headers.ContentType = new MediaTypeHeaderValue("application/json");
-                }
-
-                var res = await httpClient.SendAsync(request);
-
-                if (!res.IsSuccessStatusCode)
-                    return null;
-
-                var response = await res.Content.ReadAsStringAsync();
-
-                var result = JsonConvert.DeserializeObject<Response>(response);
-
-                if (result != null)
-                {
-                    if (result.Status.Code == 500)
-                    {
-                        return JsonConvert.DeserializeObject<SimpleErrorResponse>(response);
-                    }
-                    else if (result.Status.Code == successCode || (otherSuccessCode != 0 && result.Status.Code == otherSuccessCode))
-                    {
-                        return JsonConvert.DeserializeObject<GlobalResponse<T>>(response);
-                    }
-                }
-            }
-            catch (TimeoutException e)
-            {
-                await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["weak_internet_connection_try_again"], InfoType.Warrning);
-
-                TrackServices.TrackException(e, typeof(UserController).Name, $"{method} -> timeout");
-            }
-            catch (Exception e)
-            {
-                if (e.Message.Contains("Unable to resolve host") || e.Message.Contains("Socket closed"))
-                {
-                    await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["weak_internet_connection_try_again"], InfoType.Warrning);
-                }
-
-                TrackServices.TrackException(e, typeof(UserController).Name, method);
-            }
-
-            return null;
-        }
+        private static Task<Response> SendAsync<T>(HttpMethod httpMethod, string uri, object reqModel, int successCode, string method, int otherSuccessCode = 0)
+            => ControllerRequests.SendAsync<T>(httpMethod, uri, reqModel, successCode, method, nameof(UserController), otherSuccessCode);
 
         #endregion
     }
