@@ -8,10 +8,12 @@ using Bridario.MobileApp.Client.ClientApp.Configs;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices;
 using Bridario.MobileApp.Client.ClientApp.Services.ClientServices._UserServices;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTO.Auth.SignUpOTP;
 using Host;
 using Host.Forms;
+using Rg.Plugins.Popup.Services;
 using ServerApp = Server.ServerApp;
 using ServerState = Server.ServerState;
 using Xamarin.Forms;
@@ -55,6 +57,20 @@ namespace Bridario.MobileApp.Client.Tests
         public Task<T> Run<T>(Func<Task<T>> action) => FormsPlatform.InvokeAsync(action);
 
         public Task Run(Func<Task> action) => FormsPlatform.InvokeAsync(action);
+
+        /// <summary>Back to the home tab of the home page with no sheet or popup open, as the user leaves each job.</summary>
+        public void BackToHome() => Run(async () =>
+        {
+            if (ProfilePage.BottomSheetRef != null)
+                await ProfilePage.BottomSheetRef.CloseSheetAsync(true);
+            while (PopupNavigation.Instance.PopupStack.Count > 0)
+                await PopupNavigation.Instance.PopAsync(false);
+            var nav = Application.Current.MainPage.Navigation;
+            while (nav.NavigationStack.Count > 1 && !(nav.NavigationStack.Last() is HomePage))
+                await nav.PopAsync(false);
+            if (nav.NavigationStack.Last() is HomePage home && (home.Detail as NavigationPage)?.RootPage is TabbedPage tabs)
+                tabs.CurrentPage = tabs.Children[0];
+        }).Wait();
 
         /// <summary>The OTP code the server sent to a phone (its console stands in for the SMS gateway).</summary>
         public string OtpOf(string phone)

@@ -20,7 +20,6 @@ using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 using Host.Forms;
 using Matcha.BackgroundService;
 using Plugin.FirebasePushNotification;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 using CategoryTaps = Bridario.MobileApp.Client.AppToolKit.Services.DataServices.ServiceCategoryServices;
@@ -35,14 +34,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
         public BackgroundJobsTests(AppSession session) => this.session = session;
 
-        public void Dispose() => session.Run(async () =>
-        {
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-                await PopupNavigation.Instance.PopAsync(false);
-            var nav = Application.Current.MainPage.Navigation;
-            while (nav.NavigationStack.Count > 1 && !(nav.NavigationStack.Last() is HomePage))
-                await nav.PopAsync(false);
-        }).Wait();
+        public void Dispose() => session.BackToHome();
 
         User SignUp() => session.SignUpAsync(UserType.User).Result;
 

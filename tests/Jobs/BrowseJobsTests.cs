@@ -52,16 +52,12 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
         public BrowseJobsTests(AppSession session) => this.session = session;
 
-        /// <summary>Back to the home page with no popup and no call left to rate at the next start, as the user leaves each job.</summary>
-        public void Dispose() => session.Run(async () =>
+        /// <summary>No call left to rate at the next start, as the user leaves each job.</summary>
+        public void Dispose()
         {
-            await UserServices.ClearPreviewsCalledProviderAsync();
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-                await PopupNavigation.Instance.PopAsync(false);
-            var nav = Application.Current.MainPage.Navigation;
-            while (nav.NavigationStack.Count > 1 && !(nav.NavigationStack.Last() is HomePage))
-                await nav.PopAsync(false);
-        }).Wait();
+            session.Run(() => UserServices.ClearPreviewsCalledProviderAsync()).Wait();
+            session.BackToHome();
+        }
 
         /// <summary>A provider of Plumbing (child category 2): signed up, its services set as the sign-up's category step
         /// does, and its description filled as the edit-profile page does.</summary>

@@ -26,7 +26,6 @@ using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserA
 using Bridario.MobileApp.Client.Core.DTOs.ClientDemandDTO;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.CanDo;
 using Host.Forms;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 
@@ -45,15 +44,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Toasts.Clear();
         }
 
-        /// <summary>Back to the home page with no popup, as the user leaves each job.</summary>
-        public void Dispose() => session.Run(async () =>
-        {
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-                await PopupNavigation.Instance.PopAsync(false);
-            var nav = Application.Current.MainPage.Navigation;
-            while (nav.NavigationStack.Count > 1 && !(nav.NavigationStack.Last() is HomePage))
-                await nav.PopAsync(false);
-        }).Wait();
+        public void Dispose() => session.BackToHome();
 
         /// <summary>A new account, signed in as the sign-up pages leave it (they end the guest mode).</summary>
         User SignUp(UserType type, string firstName = "Amel") => session.SignUpAsync(type, firstName).Result;

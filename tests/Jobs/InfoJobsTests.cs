@@ -30,7 +30,6 @@ using Bridario.MobileApp.Client.Core.DTOs.PromoDTOs;
 using Bridario.MobileApp.Client.Infrastructure.Cache;
 using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 using Host.Forms;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 
@@ -50,19 +49,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Printed.Watch();
         }
 
-        /// <summary>Back to the home tab of the home page with no popup or sheet, as the user leaves each job.</summary>
-        public void Dispose() => session.Run(async () =>
-        {
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-                await PopupNavigation.Instance.PopAsync(false);
-            if (ProfilePage.BottomSheetRef?.IsOpen == true)
-                await ProfilePage.BottomSheetRef.CloseSheetAsync(false);
-            var nav = Application.Current.MainPage.Navigation;
-            while (nav.NavigationStack.Count > 1 && !(nav.NavigationStack.Last() is HomePage))
-                await nav.PopAsync(false);
-            if (HomeTabbedPage.Current != null)
-                HomeTabbedPage.Current.CurrentPage = HomeTabbedPage.Current.Children[0];
-        }).Wait();
+        public void Dispose() => session.BackToHome();
 
         static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 

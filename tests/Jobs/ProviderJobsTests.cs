@@ -40,7 +40,6 @@ using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Subscription
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.SubscriptionPages;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.SubsDTO;
 using Host.Forms;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 
@@ -59,20 +58,11 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Toasts.Clear();
         }
 
-        /// <summary>Back to the home tab of the home page, no sheet or popup open.</summary>
-        public void Dispose() => session.Run(async () =>
+        public void Dispose()
         {
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-                await PopupNavigation.Instance.PopAsync(false);
-            if (ProfilePage.BottomSheetRef?.IsOpen == true)
-                await ProfilePage.BottomSheetRef.CloseSheetAsync();
-            var nav = Application.Current.MainPage.Navigation;
-            while (nav.NavigationStack.Count > 1 && !(nav.NavigationStack.Last() is HomePage))
-                await nav.PopAsync(false);
+            session.BackToHome();
             Environment.SetEnvironmentVariable("MEDIA_FILE", null);
-            if (HomeTabbedPage.Current != null)
-                HomeTabbedPage.Current.CurrentPage = HomeTabbedPage.Current.Children[0];
-        }).Wait();
+        }
 
         /// <summary>The page on top of the app's navigation stack.</summary>
         static Page Top => FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.Last());

@@ -16,7 +16,6 @@ using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserA
 using Bridario.MobileApp.Client.Infrastructure.Cache;
 using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 using Host.Forms;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 
@@ -30,18 +29,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
         public SettingsJobsTests(AppSession session) => this.session = session;
 
-        /// <summary>Back to the home tab of the home page, no sheet and no popup open.</summary>
-        public void Dispose() => session.Run(async () =>
-        {
-            if (ProfilePage.BottomSheetRef != null) await ProfilePage.BottomSheetRef.CloseSheetAsync(true);
-            while (PopupNavigation.Instance.PopupStack.Count > 0)
-                await PopupNavigation.Instance.PopAsync(false);
-            var nav = Application.Current.MainPage.Navigation;
-            while (nav.NavigationStack.Count > 1 && !(nav.NavigationStack.Last() is HomePage))
-                await nav.PopAsync(false);
-            if (nav.NavigationStack.Last() is HomePage home && ((NavigationPage)home.Detail).RootPage is TabbedPage tabs)
-                tabs.CurrentPage = tabs.Children[0];
-        }).Wait();
+        public void Dispose() => session.BackToHome();
 
         static IEnumerable<Element> All(Element root) =>
             new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
