@@ -21,6 +21,7 @@ using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserA
 using Host.Forms;
 using Xamarin.Forms;
 using Xunit;
+using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
@@ -35,16 +36,12 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             this.session = session;
         }
 
-
-        static IEnumerable<Element> Descendants(Element root) =>
-            ((IElementController)root).LogicalChildren.SelectMany(c => new[] { c }.Concat(Descendants(c)));
-
         static void Click(Element view, string button) => FormsPlatform.Invoke(() => ((IButtonController)view.FindByName<Button>(button)).SendClicked());
 
         static T ShownInPopup<T>() where T : Element
         {
             T found = null;
-            Assert.True(FormsPlatform.WaitFor(() => (found = FormsPlatform.TopPage is PopupView popup ? Descendants(popup).OfType<T>().FirstOrDefault() : null) != null), "no popup");
+            Assert.True(FormsPlatform.WaitFor(() => (found = FormsPlatform.TopPage is PopupView popup ? Tree(popup).OfType<T>().FirstOrDefault() : null) != null), "no popup");
             return found;
         }
 
@@ -54,9 +51,6 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             for (int i = 0; i < 4; i++)
                 view.FindByName<Entry>(names[i]).Text = code.Length > i ? code[i].ToString() : "";
         });
-
-        /// <summary>The page on top of the app's navigation stack.</summary>
-        static Page Top => FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.Last());
 
         /// <summary>Lets the work a tap started run out (the main loop is rarely idle: timers tick).</summary>
         static void Settle() => System.Threading.Thread.Sleep(700);
@@ -183,7 +177,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             FormsPlatform.Invoke(() => { type.UserType = UserType.User; type.GoToNextStep.Execute(null); });
             Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not on the home page");
             Assert.True(FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id == created.Id && !AppConfigCurrentUser.IsTempAccount));
-            Assert.True(FormsPlatform.WaitFor(() => Descendants(DefaultPage.BottomSheetRef).OfType<SignUpCompleteView>().Any()), "no sign-up complete sheet");
+            Assert.True(FormsPlatform.WaitFor(() => Tree(DefaultPage.BottomSheetRef).OfType<SignUpCompleteView>().Any()), "no sign-up complete sheet");
         }
 
         [Fact]

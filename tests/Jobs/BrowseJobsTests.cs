@@ -41,6 +41,7 @@ using ServerState = Server.ServerState;
 using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
+using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
@@ -89,7 +90,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         static T InSheet<T>(Page page) where T : Element
         {
             T found = null;
-            Assert.True(FormsPlatform.WaitFor(() => (found = All(page.FindByName<BottomSheet>("bottomSheet")).OfType<T>().FirstOrDefault()) != null), typeof(T).Name + " not shown");
+            Assert.True(FormsPlatform.WaitFor(() => (found = Tree(page.FindByName<BottomSheet>("bottomSheet")).OfType<T>().FirstOrDefault()) != null), typeof(T).Name + " not shown");
             return found;
         }
 
@@ -115,9 +116,6 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         /// <summary>A client, signed in as the sign-up pages leave it.</summary>
         User SignUpClient() => session.SignUpAsync(UserType.User, "Hela").Result;
 
-        static IEnumerable<Element> All(Element root) =>
-            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
-
         static void Tap(View view)
         {
             foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
@@ -134,7 +132,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         });
 
         static CategoryButton Tile(Element container, string name) =>
-            All(container).OfType<CategoryButton>().FirstOrDefault(b => b.FindByName<Label>("catNameLabel").Text == name);
+            Tree(container).OfType<CategoryButton>().FirstOrDefault(b => b.FindByName<Label>("catNameLabel").Text == name);
 
         [Fact]
         public void CategoryTileLeadsThroughItsChildCategoriesToTheProvidersOfTheChosenOne()
@@ -151,7 +149,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             FormsPlatform.Invoke(() => Tap(Tile(children, "Plumbing")));
             var providers = FormsPlatform.WaitForPage<ProviderPerCategoryPage>();
             Assert.NotNull(providers);
-            var list = FormsPlatform.Invoke(() => (IndependentProviderViewModel)All(providers).OfType<IndependentProvider_Page>().Single().BindingContext);
+            var list = FormsPlatform.Invoke(() => (IndependentProviderViewModel)Tree(providers).OfType<IndependentProvider_Page>().Single().BindingContext);
             Assert.True(Listed(() => list.ProviderList?.Select(p => p.Id), IndependentProviderViewModel.ProviderMoreCommandRef, provider.Id), "the provider is not listed");
         }
     
@@ -207,7 +205,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var offer = FormsPlatform.WaitForPage<PreviewsProvidersPage>(TimeSpan.FromSeconds(60));
             Assert.NotNull(offer);
             UserProfilePeekView peek = null;
-            Assert.True(FormsPlatform.WaitFor(() => (peek = All(PreviewsProvidersPage.Stack).OfType<UserProfilePeekView>().SingleOrDefault()) != null));
+            Assert.True(FormsPlatform.WaitFor(() => (peek = Tree(PreviewsProvidersPage.Stack).OfType<UserProfilePeekView>().SingleOrDefault()) != null));
             FormsPlatform.Invoke(() => Tap(peek.Content));
             var view = InSheet<AddRateView>(offer);
             FormsPlatform.Invoke(() => view.FindByName<RattingBar>("qualityServStars").SelectedStarValue = 4);
@@ -273,7 +271,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var rate = Server(s => s.Rates.Single(r => r.RatedForId == provider.Id));
             Assert.Equal(("Very good", 5d, 2d), (rate.Description, (double)rate.ServiceQualityRate, (double)rate.PriceQualityRate));
 
-            Assert.True(FormsPlatform.WaitFor(() => !All(SheetOf(page)).OfType<AddRateView>().Any()));
+            Assert.True(FormsPlatform.WaitFor(() => !Tree(SheetOf(page)).OfType<AddRateView>().Any()));
 
             session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false)).Wait();
             (page, vm) = OpenProfile(provider.Id);
@@ -304,11 +302,11 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                     form.FindByName<CheckBox>(reason + "_CheckBox").IsChecked = true;
                 form.FindByName<Editor>("descrptionEditor").Text = description;
             });
-            Click(FormsPlatform.Invoke(() => All(form).OfType<SimpleButton>().Single()));
+            Click(FormsPlatform.Invoke(() => Tree(form).OfType<SimpleButton>().Single()));
 
             Assert.True(Toasted(toast));
             Assert.Equal(sent, Server(s => s.Reports.Any(r => r.ToString().Contains(provider.Id.ToString()))));
-            Assert.Equal(sent, FormsPlatform.WaitFor(() => !All(SheetOf(page)).OfType<ReportAbuseView>().Any(), TimeSpan.FromSeconds(sent ? 30 : 1)));
+            Assert.Equal(sent, FormsPlatform.WaitFor(() => !Tree(SheetOf(page)).OfType<ReportAbuseView>().Any(), TimeSpan.FromSeconds(sent ? 30 : 1)));
         }
 
         [Fact]
@@ -375,7 +373,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             });
 
             Assert.True(FormsPlatform.WaitFor(() => PopupNavigation.Instance.PopupStack.LastOrDefault() is PopupView popup
-                && All(popup).OfType<Label>().Any(l => l.Text == Text("you_want_feature_signup"))), "no sign-up popup");
+                && Tree(popup).OfType<Label>().Any(l => l.Text == Text("you_want_feature_signup"))), "no sign-up popup");
             Assert.False(FormsPlatform.Invoke(() => SheetOf(page).IsOpen));
             Assert.False(Server(s => s.Calls.Any(c => c.CalledWhoUserId == provider.Id) || s.Users.Any(u => u.FavouriteProviders.Contains(provider.Id))
                 || s.Shares.Concat(s.Reports).Any(r => r.ToString().Contains(provider.Id.ToString()))));
@@ -389,7 +387,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var page = FormsPlatform.WaitForPage<Search_Page>();
             Assert.NotNull(page);
             FormsPlatform.Invoke(() => ((SearchViewModel)page.BindingContext).SearchCommand.Execute(null));
-            return (page, FormsPlatform.Invoke(() => (SearchProvider_ViewModel)All(page).OfType<SearchProvider_Page>().Single().BindingContext));
+            return (page, FormsPlatform.Invoke(() => (SearchProvider_ViewModel)Tree(page).OfType<SearchProvider_Page>().Single().BindingContext));
         }
 
         [Fact]
@@ -399,7 +397,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             SignUpClient();
             var home = HomeVm();
 
-            FormsPlatform.Invoke(() => All(DefaultPage.CatStackRef.Parent.Parent).OfType<Entry>().First(e => e.StyleId == "searchBar").Text = "plomb");
+            FormsPlatform.Invoke(() => Tree(DefaultPage.CatStackRef.Parent.Parent).OfType<Entry>().First(e => e.StyleId == "searchBar").Text = "plomb");
             Assert.True(FormsPlatform.WaitFor(() => home.IsSearchResultsVisible && home.SearchResults.Select(r => r.Id).SequenceEqual(new[] { 2 })));
             FormsPlatform.Invoke(() => { home.SearchSelectedItem = home.SearchResults[0]; home.SearchItemTappedCommand.Execute(null); });
             var plumbing = FormsPlatform.WaitForPage<ProviderPerCategoryPage>();
@@ -441,7 +439,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         [Fact]
         public void HomeBannersOpenTheirLinkWhenTappedAndTheClickReachesTheServerWhenTheAppSleeps()
         {
-            var bannersView = FormsPlatform.Invoke(() => All(DefaultPage.CatStackRef.Parent.Parent).OfType<BannersView>().Single());
+            var bannersView = FormsPlatform.Invoke(() => Tree(DefaultPage.CatStackRef.Parent.Parent).OfType<BannersView>().Single());
             var carousel = FormsPlatform.Invoke(() => bannersView.FindByName<CarouselView>("carouselView"));
             Assert.True(FormsPlatform.WaitFor(() => (carousel.ItemsSource as IEnumerable<GetAllBannersResponse>)?.Select(b => b.PromoURI).OrderBy(u => u)
                 .SequenceEqual(new[] { "https://example.org/offer-one", "https://example.org/offer-two" }) == true && bannersView.IsVisible), "home banners not shown");
@@ -452,7 +450,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             {
                 var item = (View)carousel.ItemTemplate.CreateContent();
                 item.BindingContext = ((IEnumerable<GetAllBannersResponse>)carousel.ItemsSource).Single(b => b.PromoURI.EndsWith("offer-one"));
-                Tap(All(item).OfType<View>().First(v => v.GestureRecognizers.Count > 0));
+                Tap(Tree(item).OfType<View>().First(v => v.GestureRecognizers.Count > 0));
             });
             Assert.True(Printed.Shows("[Device] Launcher: opening https://example.org/offer-one"));
             Assert.True(FormsPlatform.WaitFor(() => CacheServices<List<IncrementBannerStatItem>>.GetDataAsync(DataTableName.BannersStatistics).Result?

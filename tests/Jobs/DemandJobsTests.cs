@@ -28,6 +28,7 @@ using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.CanDo;
 using Host.Forms;
 using Xamarin.Forms;
 using Xunit;
+using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
@@ -49,16 +50,12 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         /// <summary>A new account, signed in as the sign-up pages leave it (they end the guest mode).</summary>
         User SignUp(UserType type, string firstName = "Amel") => session.SignUpAsync(type, firstName).Result;
 
-        static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
-
         static T Shown<T>(Func<Element> root, Func<T, bool> match = null) where T : Element
         {
             T found = null;
             Assert.True(FormsPlatform.WaitFor(() => (found = Tree(root()).OfType<T>().FirstOrDefault(v => match == null || match(v))) != null), typeof(T).Name + " not shown");
             return found;
         }
-
-        static Page Top => FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.Last());
 
         static void Click(Element view, string name) => FormsPlatform.Invoke(() => ((IButtonController)view.FindByName<Button>(name)).SendClicked());
 

@@ -22,6 +22,7 @@ using Host.Forms;
 using Microsoft.AspNetCore.SignalR.Client;
 using Xamarin.Forms;
 using Xunit;
+using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
@@ -44,8 +45,6 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         static string Text(string key) => LanguageServices.Instance.Resources[key];
 
         /// <summary>Every element under one, through the logical tree (pages, layouts, views, sheet contents).</summary>
-        static IEnumerable<Element> Tree(Element e) =>
-            new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 
         static T Find<T>(Element root, Func<T, bool> match = null) where T : Element =>
             FormsPlatform.Invoke(() => Tree(root).OfType<T>().FirstOrDefault(v => match == null || match(v)));

@@ -32,6 +32,7 @@ using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 using Host.Forms;
 using Xamarin.Forms;
 using Xunit;
+using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
@@ -50,8 +51,6 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         }
 
         public void Dispose() => session.BackToHome();
-
-        static IEnumerable<Element> Tree(Element e) => new[] { e }.Concat(((IElementController)e).LogicalChildren.SelectMany(Tree));
 
         static T Shown<T>(Element root, Func<T, bool> match = null) where T : Element
         {

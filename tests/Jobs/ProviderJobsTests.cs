@@ -42,6 +42,7 @@ using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.SubsDTO;
 using Host.Forms;
 using Xamarin.Forms;
 using Xunit;
+using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
@@ -64,27 +65,21 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Environment.SetEnvironmentVariable("MEDIA_FILE", null);
         }
 
-        /// <summary>The page on top of the app's navigation stack.</summary>
-        static Page Top => FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.Last());
-
-        static IEnumerable<Element> All(Element root) =>
-            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
-
         static void Tap(Element root) => FormsPlatform.Invoke(() =>
         {
-            var view = All(root).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+            var view = Tree(root).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
             view.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(view);
         });
 
         /// <summary>Pulls the page's list down to refresh it.</summary>
-        static void Pull(Element page) => FormsPlatform.Invoke(() => All(page).OfType<RefreshView>().First().IsRefreshing = true);
+        static void Pull(Element page) => FormsPlatform.Invoke(() => Tree(page).OfType<RefreshView>().First().IsRefreshing = true);
 
-        static void Click(Element root) => FormsPlatform.Invoke(() => ((IButtonController)All(root).OfType<Button>().First()).SendClicked());
+        static void Click(Element root) => FormsPlatform.Invoke(() => ((IButtonController)Tree(root).OfType<Button>().First()).SendClicked());
 
         static T Shown<T>(Func<Element> root) where T : Element
         {
             T found = null;
-            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => (found = All(root()).OfType<T>().FirstOrDefault()) != null)), typeof(T).Name + " not shown");
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => (found = Tree(root()).OfType<T>().FirstOrDefault()) != null)), typeof(T).Name + " not shown");
             return found;
         }
 
@@ -109,7 +104,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         }
 
         static void TapCategory(int id) =>
-            Tap(FormsPlatform.Invoke(() => All(Choose_Service_Categories_Page.ChildCatContainerRef).OfType<ChildCategoryCheckItem>().Single(c => c.Category.Id == id)));
+            Tap(FormsPlatform.Invoke(() => Tree(Choose_Service_Categories_Page.ChildCatContainerRef).OfType<ChildCategoryCheckItem>().Single(c => c.Category.Id == id)));
 
         List<int> ServicesOf(Guid id) => ServerUser(id).ServiceCanDo.Select(c => c.ServiceCategoryId).OrderBy(c => c).ToList();
 
@@ -133,10 +128,10 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var picker = Shown<PickImageView>(sheet);
             FormsPlatform.Invoke(() =>
             {
-                var item = All(picker).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(t => (string)t.CommandParameter == "Gallery"));
+                var item = Tree(picker).OfType<View>().First(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(t => (string)t.CommandParameter == "Gallery"));
                 item.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(item);
             });
-            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => !All(sheet()).OfType<PickImageView>().Any())), "the picker stayed open");
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => !Tree(sheet()).OfType<PickImageView>().Any())), "the picker stayed open");
         }
 
         /// <summary>A provider who may create promos: his service set, his profile complete and his identity sent.</summary>
@@ -300,7 +295,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var map = Shown<Xamarin.Forms.Maps.Map>(() => AddModifyPromo_Page.BottomSheetRef);
             FormsPlatform.Invoke(() => map.SendMapClicked(new Xamarin.Forms.Maps.Position(35.83, 10.6)));
             Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => map.Pins.Count) == 1), "the map shows no pin");
-            FormsPlatform.Invoke(() => All(AddModifyPromo_Page.BottomSheetRef).OfType<Button>().First(b => b.Text == Toasts.Text("Submit")).SendClicked());
+            FormsPlatform.Invoke(() => Tree(AddModifyPromo_Page.BottomSheetRef).OfType<Button>().First(b => b.Text == Toasts.Text("Submit")).SendClicked());
             Assert.True(FormsPlatform.WaitFor(() => vm.FullAddress != null && !vm.IsBusy), "no place chosen");
             FormsPlatform.Invoke(() => vm.ValidateCommand.Execute(null));
 
@@ -402,8 +397,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() => !balance.IsProviderMoreRunning && balance.IsEmpty), "the empty history is not shown");
             FormsPlatform.Invoke(() => balance.PayCoinsCommand.Execute(null));
             var offers = FormsPlatform.WaitForPage<CoinPackOfferPage>();
-            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => All(CoinPackOfferPage.PacksStack).OfType<ICointCheckBox>().Count()) == 3), "the packs are not shown");
-            Tap(FormsPlatform.Invoke(() => All(CoinPackOfferPage.PacksStack).OfType<ICointCheckBox>().Single(p => p.CoinPackOffer.TotalCoin == 50)));
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => Tree(CoinPackOfferPage.PacksStack).OfType<ICointCheckBox>().Count()) == 3), "the packs are not shown");
+            Tap(FormsPlatform.Invoke(() => Tree(CoinPackOfferPage.PacksStack).OfType<ICointCheckBox>().Single(p => p.CoinPackOffer.TotalCoin == 50)));
             FormsPlatform.Invoke(() => ((CoinPackOffer_ViewModel)offers.BindingContext).GetCheckOutPageCommand.Execute(null));
             var checkout = Assert.IsType<CoinsCheckOutPage>(FormsPlatform.WaitForPage<CoinsCheckOutPage>());
             var bill = FormsPlatform.Invoke(() => (CoinsCheckOut_ViewModel)checkout.BindingContext);
@@ -433,7 +428,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var plans = FormsPlatform.Invoke(() => (SubscriptionViewModel)page.BindingContext);
             Assert.True(FormsPlatform.WaitFor(() => plans.Subscriptions?.Count == 2), "the plans are not shown");
             // Swiped to the second plan: the platform's carousel sets the item it shows.
-            FormsPlatform.Invoke(() => All(page).OfType<CarouselView>().Single().CurrentItem = plans.Subscriptions[1]);
+            FormsPlatform.Invoke(() => Tree(page).OfType<CarouselView>().Single().CurrentItem = plans.Subscriptions[1]);
             FormsPlatform.Invoke(() => plans.GetCheckOutPageCommand.Execute(null));
             var checkout = FormsPlatform.WaitForPage<SubsCheckOutPage>();
             Assert.NotNull(checkout);

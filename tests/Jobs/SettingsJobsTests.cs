@@ -18,6 +18,7 @@ using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 using Host.Forms;
 using Xamarin.Forms;
 using Xunit;
+using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
@@ -31,13 +32,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
         public void Dispose() => session.BackToHome();
 
-        static IEnumerable<Element> All(Element root) =>
-            new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(All));
-
         /// <summary>A new client account, signed in as the sign-up pages leave it.</summary>
         User SignUp() => session.SignUpAsync(UserType.User).Result;
-
-        static Page Top => FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.Last());
 
         /// <summary>Opens the profile tab of the home page and pulls it to refresh, as the user does after
         /// signing in; returns its view and view model once they show <paramref name="userId"/>.</summary>
@@ -57,12 +53,12 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         static T InSheet<T>(ProfilePage page) where T : Element
         {
             T found = null;
-            Assert.True(FormsPlatform.WaitFor(() => (found = All(page.FindByName<BottomSheet>("bottomSheet")).OfType<T>().FirstOrDefault()) != null), typeof(T).Name + " not shown");
+            Assert.True(FormsPlatform.WaitFor(() => (found = Tree(page.FindByName<BottomSheet>("bottomSheet")).OfType<T>().FirstOrDefault()) != null), typeof(T).Name + " not shown");
             return found;
         }
 
         static void Click(Element view, string name = null) => FormsPlatform.Invoke(() =>
-            ((IButtonController)(name == null ? All(view).OfType<Button>().Last() : view.FindByName<Button>(name))).SendClicked());
+            ((IButtonController)(name == null ? Tree(view).OfType<Button>().Last() : view.FindByName<Button>(name))).SendClicked());
 
         static void Tap(View view)
         {
@@ -116,7 +112,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var phone = which == "short" ? "2345678" : which == "own" ? user.PhoneNumber : other.PhoneNumber;
             var mark = AskNewNumber(page, vm, phone);
             Assert.True(Toasts.ShownSince(mark, toast));
-            Assert.False(FormsPlatform.Invoke(() => All(page).OfType<ChangePhoneNumber_ConfirmView>().Any()));
+            Assert.False(FormsPlatform.Invoke(() => Tree(page).OfType<ChangePhoneNumber_ConfirmView>().Any()));
             lock (session.State.Sync) Assert.False(session.State.ChangeNumberOtps.ContainsKey(phone));
         }
 
@@ -161,7 +157,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var light = (Color)new LightTheme()["BackgroundColor"];
             var dark = (Color)new DarkTheme()["BackgroundColor"];
             Assert.Equal(light, Background);
-            var toggle = FormsPlatform.Invoke(() => All(page).OfType<global::Switch.CustomSwitch>().Single());
+            var toggle = FormsPlatform.Invoke(() => Tree(page).OfType<global::Switch.CustomSwitch>().Single());
             try
             {
                 Tap(toggle);
