@@ -87,6 +87,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         public void ExistingUserSignsInWithPhoneAndCodeAndLandsOnHisHome()
         {
             var user = session.SignUpAsync(UserType.User, "Sami").Result;
+            LeaveThirdPartyDetails();
             var page = OpenSignInPage();
             Assert.False(FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id == user.Id));
 
@@ -96,7 +97,17 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not on the home page");
             Assert.True(FormsPlatform.WaitFor(() => AppConfigCurrentUser.CurrentUser.Id == user.Id && !AppConfigCurrentUser.IsTempAccount));
             Assert.DoesNotContain(FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray()), p => p is Sign_In_Page || p is Setup_Profile_Page);
+            Assert.Null(ServerUserByPhone(user.PhoneNumber).AppelId);
         }
+
+        /// <summary>The sign-up details a Facebook then an Apple sign-up of another account leave on the device.</summary>
+        static void LeaveThirdPartyDetails() => FormsPlatform.Invoke(() =>
+        {
+            AppConfigAuth.User_Email = "other@mail.example";
+            AppConfigAuth.User_AppleId = "other-apple-id";
+            AppConfigAuth.User_PictureURI = "https://graph.example/other/picture";
+            AppConfigAuth.IsThirdPartySignUp = true;
+        });
 
         [Theory]
         [InlineData("1234567", "you_have_correct_phone_number")]
@@ -157,6 +168,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         {
             Environment.SetEnvironmentVariable("DEVICE_LOCATION", "35.8256,10.6369");
             var phone = AppSession.NewPhone();
+            LeaveThirdPartyDetails();
             var setup = EnterPhone(OpenSignInPage(), phone);
             Assert.False(AppConfigAuth.IsUserExist);
             TypeOtp(setup.FindByName<OTP_View>("otp_View"), session.OtpOf(phone));
@@ -170,7 +182,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() => Shows(setup, "setup_User_Type")), "no type step");
             var created = ServerUserByPhone(phone);
             Assert.NotNull(created);
-            Assert.Equal(("Ines", "Trabelsi"), (created.FirstName, created.LastName));
+            Assert.Equal(("Ines", "Trabelsi", null, null), (created.FirstName, created.LastName, created.Email, created.AppelId));
+            Assert.DoesNotContain(created.Pictures, p => p.URI.Contains("other"));
             Assert.Contains(created.Addresses, a => a.City == "Sousse" || a.FullAddress.Contains("Sousse"));
 
             var type = StepModel<Setup_User_Type_ViewModel>(setup, "setup_User_Type");
@@ -210,12 +223,13 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         }
 
         [Theory]
-        [InlineData("Facebook")]
-        [InlineData("Google")]
-        [InlineData("Apple")]
-        public void ThirdPartySignInOfAKnownAccountLandsOnTheHome(string provider)
+        [InlineData("Facebook", UserType.User, 0, typeof(HomePage))]
+        [InlineData("Google", UserType.Provider, 0, typeof(TrialVersionExpired_Page))]
+        [InlineData("Apple", UserType.Provider, 500, typeof(ProviderHomePage))]
+        public void ThirdPartySignInOfAKnownAccountLandsOnItsStartScreen(string provider, UserType type, int coins, Type start)
         {
-            var user = session.SignUpAsync(UserType.User).Result;
+            var user = session.SignUpAsync(type).Result;
+            SetWallet(user.Id, coins, "Trial");
             var id = Guid.NewGuid().ToString("N");
             var email = id + "@mail.example";
             lock (session.State.Sync)
@@ -226,8 +240,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var page = OpenSignInPage();
             SignInWith(page, provider == "Facebook" ? vm => vm.FbLogginCommand : provider == "Google" ? vm => vm.GoogleLoginCommand : vm => vm.AppleLoginCommand,
                 $"{id};{email};Sami;Ben Ali");
-            Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not on the home page");
-            Assert.Equal(user.Id, FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id));
+            Assert.True(FormsPlatform.WaitFor(() => start.IsInstanceOfType(Top)), "not on " + start.Name);
+            Assert.True(FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id == user.Id && !AppConfigCurrentUser.IsTempAccount));
         }
 
         [Fact]
@@ -236,7 +250,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var id = Guid.NewGuid().ToString("N");
             var email = id + "@mail.example";
             var page = OpenSignInPage();
-            SignInWith(page, vm => vm.FbLogginCommand, $"{id};{email};Hela;Mansour");
+            SignInWith(page, vm => vm.FbLogginCommand, $"{id};{email};Hela;Ben Mansour");
             Assert.True(FormsPlatform.WaitFor(() => Top is Sign_In_Page p && p != page), "no phone page");
 
             Environment.SetEnvironmentVariable("DEVICE_LOCATION", "36.8065,10.1815");
@@ -249,16 +263,18 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
             var created = ServerUserByPhone(phone);
             Assert.NotNull(created);
-            Assert.Equal(("Hela", "Mansour", email), (created.FirstName, created.LastName, created.Email));
+            Assert.Equal(("Hela", "Ben Mansour", email), (created.FirstName, created.LastName, created.Email));
         }
 
-        [Fact]
-        public void CancelledFacebookSignInSaysSoAndStaysOnTheSignInPage()
+        [Theory]
+        [InlineData("Facebook", "sorry_fb_login_cancelled")]
+        [InlineData("Google", "something_goes_wrong")]
+        public void CancelledThirdPartySignInSaysSoAndStaysOnTheSignInPage(string provider, string toast)
         {
             var page = OpenSignInPage();
             var mark = Toasts.Count;
-            SignInWith(page, vm => vm.FbLogginCommand, null);
-            Assert.True(Toasts.ShownSince(mark, "sorry_fb_login_cancelled"));
+            SignInWith(page, provider == "Facebook" ? vm => vm.FbLogginCommand : vm => vm.GoogleLoginCommand, null);
+            Assert.True(Toasts.ShownSince(mark, toast));
             Assert.Same(page, Top);
             Assert.True(FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id == Guid.Empty));
         }

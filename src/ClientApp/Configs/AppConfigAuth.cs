@@ -32,7 +32,11 @@ namespace Bridario.MobileApp.Client.ClientApp.Configs
             User_PhoneNumber = string.Empty;
             User_FirstName = string.Empty;
             User_LastName = string.Empty;
+            User_AppleId = null;
+            User_Email = null;
             User_Picture = null;
+            User_PictureURI = null;
+            IsThirdPartySignUp = false;
             IsUserExist = null;
             User_Type = UserType.None;
             // Given fresh instances so later steps can fill them without a null check.

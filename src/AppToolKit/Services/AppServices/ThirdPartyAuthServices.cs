@@ -15,7 +15,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
 {
     /// <summary>
     /// Sign-in helpers for Facebook, Google and Apple; each returns the user's name, e-mail and
-    /// picture, or null / an empty result when sign-in does not complete.
+    /// picture, or null when sign-in does not complete.
     /// </summary>
     public static class ThirdPartyAuthServices
     {
@@ -68,12 +68,12 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
         }
 
         /// <summary>
-        /// Always returns an object; if sign-in fails or is cancelled its fields stay null.
+        /// Returns null if sign-in fails or is cancelled.
         /// </summary>
         public static async Task<ThirdPartyAuthInfo> GoogleLoginAsync()
         {
             var googleManager = CrossGoogleClient.Current;
-            ThirdPartyAuthInfo authInfo = new ThirdPartyAuthInfo();
+            ThirdPartyAuthInfo authInfo = null;
 
             // A new handler is attached on every call and never removed, so repeated calls keep
             // earlier handlers on the shared client.
@@ -82,6 +82,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                 if (loginEventArgs.Data != null)
                 {
                     GoogleUser googleUser = loginEventArgs.Data;
+                    authInfo = new ThirdPartyAuthInfo();
                     authInfo.Name = googleUser.Name;
                     authInfo.Email = googleUser.Email;
                     // Throws inside the handler if the user has no picture.
@@ -118,8 +119,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                 TrackServices.TrackException(e, "ToastServices", "GoogleLoginAsync");
             }
 
-            // Relies on OnLogin having fired before LoginAsync completes; otherwise the fields are
-            // still null.
+            // Relies on OnLogin having fired before LoginAsync completes; otherwise the result is
+            // null.
             return authInfo;
         }
 

@@ -294,7 +294,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._1_Sign_
         }
 
         /// <summary>
-        /// Signs in with a third-party result. A known account goes to the home page; otherwise the
+        /// Signs in with a third-party result. A known account goes to its start screen; otherwise the
         /// provider details are stored and the sign-in page opens again in its alternate mode.
         /// </summary>
         async Task LoginWithThirdPartyAsync(ThirdPartyAuthInfo authInfo, AuthType authType = AuthType.Email)
@@ -310,10 +310,10 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._1_Sign_
                     authInfo.AppleId, authType);
                 if (phoneBook)
                 {
-                    await Application.Current.MainPage.Navigation.PushAsync(new HomePage(), true);
-                    // Clears the back stack so the user cannot navigate back to the sign-in pages
-                    // from home.
-                    NavigationServices.RemoveAllPreviousNavigationStack(nameof(HomePage));
+                    // Routes by the account's type, as the phone sign-in does, and clears the
+                    // back stack.
+                    AppConfigCurrentUser.IsTempAccount = false;
+                    await AppToolKit.Services.AppServices.GlobalServices.InitNavigationAsync();
                 }
                 else
                 {
@@ -335,9 +335,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._1_Sign_
                         // convert full name to firstname & lastname
                         try
                         {
-                            // Splits on single spaces: "Ann Lee" gives Ann and Lee, and "Ann B
-                            // Lee" gives Ann and B, so the rest is dropped.
-                            var names = authInfo.Name.Split(' ');
+                            // Splits at the first space: "Ann B Lee" gives Ann and B Lee.
+                            var names = authInfo.Name.Split(new[] { ' ' }, 2);
                             AppConfigAuth.User_FirstName = names[0];
                             AppConfigAuth.User_LastName = names[1];
                         }
