@@ -66,6 +66,12 @@ namespace Bridario.MobileApp.Client.Tests
             while (PopupNavigation.Instance.PopupStack.Count > 0)
                 await PopupNavigation.Instance.PopAsync(false);
             var nav = Application.Current.MainPage.Navigation;
+            if (!nav.NavigationStack.Any(p => p is HomePage))
+            {
+                // Left on another start screen (the provider home, the trial/expiry page): the client home, as "return as user" opens it.
+                await nav.PushAsync(new HomePage(), false);
+                AppToolKit.Services.AppServices.NavigationServices.RemoveAllPreviousNavigationStack(nameof(HomePage));
+            }
             while (nav.NavigationStack.Count > 1 && !(nav.NavigationStack.Last() is HomePage))
                 await nav.PopAsync(false);
             if (nav.NavigationStack.Last() is HomePage home && (home.Detail as NavigationPage)?.RootPage is TabbedPage tabs)

@@ -14,7 +14,7 @@ public static class AppEndpoints
     public static void Map(RouteGroupBuilder api)
     {
         api.MapGet("/api/SalesAgentContact/GetAll", (ServerState s) =>
-            Api.Ok(s.Seed.SalesAgents.Select(a => a with { AgentPicture = s.Url(a.AgentPicture) }).ToList()));
+            Api.Ok(s.Seed.SalesAgents.Where(a => a.IsVisible).Select(a => a with { AgentPicture = s.Url(a.AgentPicture) }).ToList()));
 
         api.MapGet("/api/Banner/MobilePerType", (ServerState s, string type, string targetTypeId, string PageNumber, string PageSize) =>
         {

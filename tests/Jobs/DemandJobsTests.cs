@@ -313,7 +313,9 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             }).Result;
             FormsPlatform.Invoke(() => ((SubscriptionViewModel)page.BindingContext).GetAgentsContactsCommand.Execute(page.FindByName<BottomSheet>("bottomSheet")));
             var tunis = Shown<SalesAgentContactItem>(() => page, i => i.FindByName<Label>("nameLabel").Text == "Sales Tunis");
-            Assert.Contains("Sales Sfax", FormsPlatform.Invoke(() => Tree(page).OfType<SalesAgentContactItem>().Select(i => i.FindByName<Label>("nameLabel").Text).ToList()));
+            var listed = FormsPlatform.Invoke(() => Tree(page).OfType<SalesAgentContactItem>().Select(i => i.FindByName<Label>("nameLabel").Text).ToList());
+            Assert.Contains("Sales Sfax", listed);
+            Assert.DoesNotContain("Former agent", listed);
 
             var old = Console.Out;
             var printed = new StringWriter();

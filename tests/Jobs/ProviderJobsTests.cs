@@ -39,6 +39,9 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Wallet_Pages;
 using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Subscription_ViewModels;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.SubscriptionPages;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.SubsDTO;
+using Bridario.MobileApp.Client.ClientApp.ViewModels;
+using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Expiration_ViewModels;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ExpirationPages;
 using Host.Forms;
 using Xamarin.Forms;
 using Xunit;
@@ -386,16 +389,24 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.False(profile.IsVerifyIdenityButtonRequired);
         }
 
-        // J29: a provider opens his balance, buys the 50-coin pack and the billing service is paid: Done credits the coins.
-        [Fact]
-        public void ProviderBuysACoinPack()
+        /// <summary>A new provider on trial with no coins at the app's start-up routing: the trial/expiry page.</summary>
+        (User, TrialVersionExpired_ViewModel) OpenExpiredPage()
         {
             var user = SignUpProvider(2);
-            FormsPlatform.Invoke(() => OpenProfileTab(user.Id).GoToMyTransactionsCommand.Execute(null));
-            var wallet = FormsPlatform.WaitForPage<TransactionsPage>();
-            var balance = FormsPlatform.Invoke(() => (TransactionsPageViewModel)wallet.BindingContext);
-            Assert.True(FormsPlatform.WaitFor(() => !balance.IsProviderMoreRunning && balance.IsEmpty), "the empty history is not shown");
-            FormsPlatform.Invoke(() => balance.PayCoinsCommand.Execute(null));
+            session.Run(() => GlobalServices.InitNavigationAsync()).Wait();
+            return (user, (TrialVersionExpired_ViewModel)Assert.IsType<TrialVersionExpired_Page>(Top).BindingContext);
+        }
+
+        /// <summary>Taps Done on the billing page and waits for its answer to be handled.</summary>
+        static void Done(BaseViewModel payment, Command done)
+        {
+            FormsPlatform.Invoke(() => done.Execute(null));
+            Assert.True(FormsPlatform.WaitFor(() => !payment.IsRunning), "Done never ended");
+        }
+
+        /// <summary>Picks the 50-coin pack on the offer page the app opened and confirms its bill; returns the billing page's view model.</summary>
+        static PaymentCoin_ViewModel CheckOutTheFiftyCoinPack()
+        {
             var offers = FormsPlatform.WaitForPage<CoinPackOfferPage>();
             Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => Tree(CoinPackOfferPage.PacksStack).OfType<ICointCheckBox>().Count()) == 3), "the packs are not shown");
             Tap(FormsPlatform.Invoke(() => Tree(CoinPackOfferPage.PacksStack).OfType<ICointCheckBox>().Single(p => p.CoinPackOffer.TotalCoin == 50)));
@@ -407,23 +418,45 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             FormsPlatform.Invoke(() => bill.ConfirmCommand.Execute(null));
             var payment = FormsPlatform.WaitForPage<PaymentCoinPage>();
             Assert.NotNull(payment);
+            return FormsPlatform.Invoke(() => (PaymentCoin_ViewModel)payment.BindingContext);
+        }
+
+        // J29: a provider opens his balance, buys the 50-coin pack and the billing service is paid: Done credits the coins.
+        // From the trial/expiry page, Done on an unpaid pack leaves him there without coins; once paid it opens his home.
+        [Fact]
+        public void ProviderBuysACoinPack()
+        {
+            var user = SignUpProvider(2);
+            FormsPlatform.Invoke(() => OpenProfileTab(user.Id).GoToMyTransactionsCommand.Execute(null));
+            var wallet = FormsPlatform.WaitForPage<TransactionsPage>();
+            var balance = FormsPlatform.Invoke(() => (TransactionsPageViewModel)wallet.BindingContext);
+            Assert.True(FormsPlatform.WaitFor(() => !balance.IsProviderMoreRunning && balance.IsEmpty), "the empty history is not shown");
+            FormsPlatform.Invoke(() => balance.PayCoinsCommand.Execute(null));
+            var payment = CheckOutTheFiftyCoinPack();
             Assert.True(session.State.MarkPaymentPaid(PaymentCoinPage.PayCoinRes.Id));
-            FormsPlatform.Invoke(() => ((PaymentCoin_ViewModel)payment.BindingContext).DoneCommand.Execute(null));
+            Done(payment, payment.DoneCommand);
 
             Assert.True(FormsPlatform.WaitFor(() => Top == wallet), "not back on the balance page");
             Assert.Equal(50, ServerUser(user.Id).Wallet.TotalCoins);
             Pull(wallet);
             Assert.True(FormsPlatform.WaitFor(() => balance.TotalCoins == 50 && balance.Transactions.Count == 1), "the balance page does not show the pack");
+
+            var (expiredUser, expired) = OpenExpiredPage();
+            foreach (var paid in new[] { false, true })
+            {
+                FormsPlatform.Invoke(() => expired.BuyCoinsCommand.Execute(null));
+                payment = CheckOutTheFiftyCoinPack();
+                if (paid) Assert.True(session.State.MarkPaymentPaid(PaymentCoinPage.PayCoinRes.Id));
+                Done(payment, payment.DoneCommand);
+                if (!paid) Assert.IsType<TrialVersionExpired_Page>(Top);
+                Assert.Equal(paid ? 50 : 0, ServerUser(expiredUser.Id).Wallet.TotalCoins);
+            }
+            Assert.True(FormsPlatform.WaitFor(() => Top is ProviderHomePage), "not on the provider home");
         }
 
-        // J30: a provider on trial picks the half-year plan, the billing service is paid: Done starts it, his profile shows it.
-        [Fact]
-        public void ProviderSubscribesToAPlan()
+        /// <summary>Picks the half-year plan on the plans page the app opened and confirms its bill; returns the billing page's view model.</summary>
+        static PaymentSubs_ViewModel CheckOutTheHalfYearPlan()
         {
-            var user = SignUpProvider(2);
-            var profile = OpenProfileTab(user.Id);
-            Assert.Equal(SubscriptionStatus.Trial, profile.SubscriptionStatus.Status);
-            FormsPlatform.Invoke(() => profile.BuySubscriptionCommand.Execute(null));
             var page = FormsPlatform.WaitForPage<SubscriptionPage>();
             var plans = FormsPlatform.Invoke(() => (SubscriptionViewModel)page.BindingContext);
             Assert.True(FormsPlatform.WaitFor(() => plans.Subscriptions?.Count == 2), "the plans are not shown");
@@ -438,13 +471,38 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             FormsPlatform.Invoke(() => bill.ConfirmCommand.Execute(null));
             var payment = FormsPlatform.WaitForPage<PaymentSubsPage>();
             Assert.NotNull(payment);
+            return FormsPlatform.Invoke(() => (PaymentSubs_ViewModel)payment.BindingContext);
+        }
+
+        // J30: a provider on trial picks the half-year plan, the billing service is paid: Done starts it, his profile shows it.
+        // From the trial/expiry page, Done on an unpaid plan leaves him there on trial; once paid it opens his home.
+        [Fact]
+        public void ProviderSubscribesToAPlan()
+        {
+            var user = SignUpProvider(2);
+            var profile = OpenProfileTab(user.Id);
+            Assert.Equal(SubscriptionStatus.Trial, profile.SubscriptionStatus.Status);
+            FormsPlatform.Invoke(() => profile.BuySubscriptionCommand.Execute(null));
+            var payment = CheckOutTheHalfYearPlan();
             Assert.True(session.State.MarkPaymentPaid(PaymentSubsPage.PaySubsRes.Id));
-            FormsPlatform.Invoke(() => ((PaymentSubs_ViewModel)payment.BindingContext).DoneCommand.Execute(null));
+            Done(payment, payment.DoneCommand);
 
             Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "not back on the home page");
             Assert.Equal(Server.SubscriptionStatus.Active, ServerUser(user.Id).SubscriptionStatus.Status);
             Pull(HomeTabbedPage.Current.Children[4]);
             Assert.True(FormsPlatform.WaitFor(() => profile.SubscriptionStatus.Status == SubscriptionStatus.Active), "the profile does not show the plan");
+
+            var (expiredUser, expired) = OpenExpiredPage();
+            foreach (var paid in new[] { false, true })
+            {
+                FormsPlatform.Invoke(() => expired.BuyPacksCommand.Execute(null));
+                payment = CheckOutTheHalfYearPlan();
+                if (paid) Assert.True(session.State.MarkPaymentPaid(PaymentSubsPage.PaySubsRes.Id));
+                Done(payment, payment.DoneCommand);
+                if (!paid) Assert.IsType<TrialVersionExpired_Page>(Top);
+                Assert.Equal(paid ? Server.SubscriptionStatus.Active : Server.SubscriptionStatus.Trial, ServerUser(expiredUser.Id).SubscriptionStatus.Status);
+            }
+            Assert.True(FormsPlatform.WaitFor(() => Top is ProviderHomePage), "not on the provider home");
         }
 
         // J25 rule: a provider keeps at least one service.

@@ -119,8 +119,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Subscrip
                 // refresh coins on wallet page 
                 CoinPackOffer_ViewModel.RefreshTransactionsCommand?.Execute(null);
 
-                // Invoke Command to update Home Page element >>> Level , Badeg 
-                if (action == InitPaymentRequestType.Done)
+                // Invoke Command to update Home Page element >>> Level , Badeg, once the server answers the payment paid
+                if (action == InitPaymentRequestType.Done && paymentStatusRes.Status == PaymentStatus.Success)
                     SubscriptionPage.AfterSuccessPaymentCommandRef?.Execute(null);
 
                 // If any step above throws, the user sees an error toast, and the pages that were

@@ -69,7 +69,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletVi
                 IsRunning = true;
                 // The server is told about the outcome first; if that call throws, the user stays
                 // on the payment page and sees an error toast.
-                await WalletServices.InitPaymentCoinAsync(PaymentCoinId, action);
+                var paymentStatusRes = await WalletServices.InitPaymentCoinAsync(PaymentCoinId, action);
                 DefaultPage_ViewModel.RefreshCommandRef?.Execute(true);
                 // Removing the offer page from the stack first lets the next PopAsync go straight
                 // back to the screen that opened it.
@@ -77,10 +77,10 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletVi
                 await Application.Current.MainPage.Navigation.PopAsync(true);
                 // Rebuilds the offer grid on whichever CoinPackOffer_ViewModel was created last.
                 CoinPackOffer_ViewModel.RefreshTransactionsCommand?.Execute(null);
-                if (action == InitPaymentRequestType.Done)
+                if (action == InitPaymentRequestType.Done && paymentStatusRes?.Status == PaymentStatus.Success)
                 {
-                    // The success callback only runs for a finished payment, never for a cancelled
-                    // one.
+                    // The success callback only runs for a payment the server answers as paid,
+                    // never for a cancelled or unpaid one.
                     Views.BasePages.Wallet_Pages.CoinPackOfferPage.AfterSuccessPaymentCommandRef?.Execute(true);
                 }
                 IsRunning = false;

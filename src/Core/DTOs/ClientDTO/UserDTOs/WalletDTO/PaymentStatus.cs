@@ -5,6 +5,8 @@ namespace Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.WalletDTO
     /// </summary>
     public enum PaymentStatus
     {
-        Success
+        Success,
+        Pending,
+        Cancelled
     }
 }
