@@ -444,6 +444,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var (expiredUser, expired) = OpenExpiredPage();
             foreach (var paid in new[] { false, true })
             {
+                Assert.True(FormsPlatform.WaitFor(() => !expired.IsBusy), "the expiry page stays busy");
                 FormsPlatform.Invoke(() => expired.BuyCoinsCommand.Execute(null));
                 payment = CheckOutTheFiftyCoinPack();
                 if (paid) Assert.True(session.State.MarkPaymentPaid(PaymentCoinPage.PayCoinRes.Id));
@@ -495,6 +496,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var (expiredUser, expired) = OpenExpiredPage();
             foreach (var paid in new[] { false, true })
             {
+                Assert.True(FormsPlatform.WaitFor(() => !expired.IsBusy), "the expiry page stays busy");
                 FormsPlatform.Invoke(() => expired.BuyPacksCommand.Execute(null));
                 payment = CheckOutTheHalfYearPlan();
                 if (paid) Assert.True(session.State.MarkPaymentPaid(PaymentSubsPage.PaySubsRes.Id));
