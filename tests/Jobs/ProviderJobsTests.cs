@@ -444,7 +444,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var (expiredUser, expired) = OpenExpiredPage();
             foreach (var paid in new[] { false, true })
             {
-                Assert.True(FormsPlatform.WaitFor(() => !expired.IsBusy), "the expiry page stays busy");
+                // Done refreshes the last offer page's packs: the next one opens once that has ended, as a user's next tap comes.
+                Assert.True(FormsPlatform.WaitFor(() => !expired.IsBusy && !((BaseViewModel)CoinPackOfferPage.InstancePage.BindingContext).IsRunning), "the expiry page stays busy");
                 FormsPlatform.Invoke(() => expired.BuyCoinsCommand.Execute(null));
                 payment = CheckOutTheFiftyCoinPack();
                 if (paid) Assert.True(session.State.MarkPaymentPaid(PaymentCoinPage.PayCoinRes.Id));
