@@ -382,8 +382,12 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         /// <summary>Opens the search page from the home search bar as typing then the keyboard's search key do; returns its provider tab's view model once searched.</summary>
         (Search_Page page, SearchProvider_ViewModel providers) Search(string keyword)
         {
-            FormsPlatform.Invoke(() => HomeVm().SearchBarText = keyword);
-            FormsPlatform.Invoke(() => HomeVm().GoToSearchPageCommand.Execute(null));
+            FormsPlatform.Invoke(() =>
+            {
+                var bar = Tree(DefaultPage.CatStackRef.Parent.Parent).OfType<Entry>().First(e => e.StyleId == "searchBar");
+                bar.Text = keyword;
+                ((IEntryController)bar).SendCompleted();
+            });
             var page = FormsPlatform.WaitForPage<Search_Page>();
             Assert.NotNull(page);
             FormsPlatform.Invoke(() => ((SearchViewModel)page.BindingContext).SearchCommand.Execute(null));

@@ -56,6 +56,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets
 
         async void GoToSearchPage()
         {
+            ClientApp.ViewModels.BaseViewModels._HomePageViewModels.Widgets_ViewModels.HomePageDetail_ViewModels.DefaultPage_ViewModel.GoToSearchPageCommandRef.Execute(null);
         }
 
         protected override void OnParentSet()
