@@ -42,6 +42,7 @@ using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xunit;
 using static Bridario.MobileApp.Client.Tests.Ui;
+using CommentItem = Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.CommentItem.CommentItem;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
@@ -69,6 +70,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(await UserServices.PutUserInfoAsync(new PutUserInfoRequest
             {
                 Id = user.Id, FirstName = firstName, LastName = "Ben Salah", SkillsDescription = description, ProfileCompletedPerPercent = 0.8,
+                YearExperience = UserYearExperience.PlustTenYear,
             }));
             return user;
         }).Result;
@@ -83,6 +85,17 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var vm = FormsPlatform.Invoke(() => (ProviderProfile_ViewModel)page.BindingContext);
             Assert.True(FormsPlatform.WaitFor(() => vm.ProfileId == providerId && vm.IsNotMyProfile), "the profile is not shown");
             return (page, vm);
+        }
+
+        /// <summary>The comment cards the profile shows (none while its comments list is hidden).</summary>
+        static CommentItem[] Comments(Page page) => FormsPlatform.Invoke(() => Tree(page).OfType<CommentItem>().Where(c => ((View)c.Parent).IsVisible).ToArray());
+
+        /// <summary>Waits for the shown comment of this text.</summary>
+        static CommentItem Comment(Page page, string text)
+        {
+            CommentItem card = null;
+            Assert.True(FormsPlatform.WaitFor(() => (card = Comments(page).SingleOrDefault(c => c.RateItem.Description == text)) != null), "comment not shown: " + text);
+            return card;
         }
 
         static BottomSheet SheetOf(Page page) => FormsPlatform.Invoke(() => page.FindByName<BottomSheet>("bottomSheet"));
@@ -157,12 +170,19 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         public void ProfileShowsTheProvidersDataWithCurseWordsMasked()
         {
             var provider = SignUpProvider("Sami", "Fast plumbing, no bullshit");
-            SignUpClient();
+            var client = SignUpClient();
+            Assert.True(session.Run(() => UserServices.PostRateAsync(new PostRateRequest
+            {
+                RatedById = client.Id, RatedForId = provider.Id, ServiceQualityRate = 4, PriceQualityRate = 3, PunctualityRate = 5, PolitnessRate = 4, Description = "Neat",
+            })).Result);
 
-            var (_, vm) = OpenProfile(provider.Id);
+            var (page, vm) = OpenProfile(provider.Id);
 
             Assert.Equal("Sami Ben Salah", vm.Name);
             Assert.Equal("Fast plumbing, no ********", vm.Description);
+            Assert.Equal(Text("PlusTenYears"), vm.Experience);
+            Assert.Equal(new[] { 0.8, 0.6, 1, 0.8 }, FormsPlatform.Invoke(() => Tree(page).OfType<ProgressBar>().Select(b => b.Progress).ToArray()));
+            Comment(page, "Neat");
             Assert.Contains("Plumbing", vm.OtherServices.Select(c => c.Name));
             Assert.Equal(1, Server(s => s.FindUser(provider.Id).Statistics.TotalVisitProfile));
         }
@@ -241,7 +261,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var rate = Server(s => s.Rates.Single(r => r.RatedForId == provider.Id));
             Assert.Equal((client.Id, 5d, 2d, 4d, 3d, "On time"),
                 (rate.RatedById, (double)rate.ServiceQualityRate, (double)rate.PriceQualityRate, (double)rate.PunctualityRate, (double)rate.PolitnessRate, rate.Description));
-            Assert.True(FormsPlatform.Invoke(() => vm.ClientComments.Any(c => c.Description == "On time") && !vm.IsRateButtonVisible));
+            Comment(page, "On time");
+            Assert.False(FormsPlatform.Invoke(() => vm.IsRateButtonVisible));
         }
 
         [Fact]
@@ -253,17 +274,23 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             {
                 RatedById = client.Id, RatedForId = provider.Id, ServiceQualityRate = 5, PriceQualityRate = 2, PunctualityRate = 4, PolitnessRate = 3, Description = "Good",
             })).Result);
-            var (page, vm) = OpenProfile(provider.Id);
-            var mine = FormsPlatform.Invoke(() => vm.ClientComments.Single());
+            var (page, _) = OpenProfile(provider.Id);
+            var mine = Comment(page, "Good");
             Printed.Watch();
+            void Modify(CommentItem card)
+            {
+                var pencil = FormsPlatform.Invoke(() => card.FindByName<View>("modifyButton"));
+                Assert.True(FormsPlatform.WaitFor(() => pencil.IsVisible), "no pencil on one's own comment");
+                FormsPlatform.Invoke(() => Tap(pencil));
+            }
 
-            FormsPlatform.Invoke(() => vm.ShowRateDetailsCommand.Execute(mine));
+            FormsPlatform.Invoke(() => Tap(Tree(mine).OfType<Grid>().Last(g => g.GestureRecognizers.Count > 0)));
             var details = InSheet<GetRateViewDetails>(page);
             Assert.Equal(("Hela Ben Salah", "Good", 5), FormsPlatform.Invoke(() => (details.FindByName<Span>("clientNameLabel").Text,
                 details.FindByName<Label>("descriptionRateLabel").Text, details.FindByName<RattingBar>("qualityServStars").SelectedStarValue)));
             session.Run(() => SheetOf(page).CloseSheetAsync(true)).Wait();
 
-            FormsPlatform.Invoke(() => vm.ModifyRateCommand.Execute(mine));
+            Modify(mine);
             var edit = InSheet<AddRateView>(page);
             FormsPlatform.Invoke(() => edit.FindByName<Editor>("descrptionEditor").Text = "Very good");
             Click(edit.FindByName<Button>("submitButton"));
@@ -273,12 +300,11 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
             Assert.True(FormsPlatform.WaitFor(() => !Tree(SheetOf(page)).OfType<AddRateView>().Any()));
 
-            session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false)).Wait();
-            (page, vm) = OpenProfile(provider.Id);
-            FormsPlatform.Invoke(() => vm.ModifyRateCommand.Execute(vm.ClientComments.Single()));
+            Modify(Comment(page, "Very good"));
             Click(InSheet<AddRateView>(page).FindByName<Button>("removeButton"));
             Assert.True(Toasted("rate_deleted_successfully"));
             Assert.False(Server(s => s.Rates.Any(r => r.RatedForId == provider.Id)));
+            Assert.True(FormsPlatform.WaitFor(() => !Tree(page).OfType<StackLayout>().Single(l => BindableLayout.GetItemsSource(l) != null).IsVisible), "the emptied list stays");
         }
     
         [Theory]

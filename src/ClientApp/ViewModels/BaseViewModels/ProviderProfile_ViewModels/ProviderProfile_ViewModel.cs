@@ -616,7 +616,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                 IsDescriptionAvailable = (provider.SkillsDescription != null && !string.IsNullOrWhiteSpace(provider.SkillsDescription));
                 Description = GlobalServices.FilterCurseWords(provider.SkillsDescription);
                 IsIdentityVerified = provider.IdentityStatus == IdentityStatus.Confirmed;
-                Experience = GetYearExperience(UserYearExperience.ThreeToFiveYear);
+                Experience = GetYearExperience(provider.YearExperience);
                 Certaficate = GlobalServices.FilterCurseWords(provider.Certafication);
                 IsCertaficateAvailable = !string.IsNullOrEmpty(Certaficate) || !string.IsNullOrWhiteSpace(Certaficate);
                 TotalNotes = provider.TotalRates;
@@ -652,13 +652,11 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                     PolitenessRate = provider.PolitenessRate;
                 }
 
-                // Each criterion is divided by 5 and rounded away from zero. For example, 4.0 / 5
-                // = 0.8 becomes 1, and 2.4 / 5 = 0.48 becomes 0. So the result is always a whole
-                // number.
-                QualityServiceRatePerPercent = Math.Round(QualityServiceRate / 5, MidpointRounding.AwayFromZero);
-                ServiceCostRatePerPercent = Math.Round(ServiceCostRate / 5, MidpointRounding.AwayFromZero);
-                PonctualityRatePerPercent = Math.Round(PonctualityRate / 5, MidpointRounding.AwayFromZero);
-                PolitenessRatePerPercent = Math.Round(PolitenessRate / 5, MidpointRounding.AwayFromZero);
+                // Each bar is its criterion out of 5. For example, 4.0 / 5 fills 0.8 of the bar.
+                QualityServiceRatePerPercent = QualityServiceRate / 5;
+                ServiceCostRatePerPercent = ServiceCostRate / 5;
+                PonctualityRatePerPercent = PonctualityRate / 5;
+                PolitenessRatePerPercent = PolitenessRate / 5;
                 OtherServices = provider.OtherServices;
                 // The visibility flag has to be set before the container is rebuilt. The rebuild
                 // still runs when the list is empty and simply clears the container. A null list
@@ -679,6 +677,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                 // ratings are dropped on refresh. If Rates is null, the ObservableCollection
                 // constructor throws ArgumentNullException.
                 ClientComments = new System.Collections.ObjectModel.ObservableCollection<GetRateItemResponse>(provider.Rates);
+                IsRatesAvailable = ClientComments.Count > 0;
                 // The count includes the profile picture, so the gallery only shows when there is
                 // at least one picture besides it.
                 IsPicturesAvailable = provider.Pictures.Count() > 1;
@@ -1107,6 +1106,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                                                 RatedImageURI = user.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture).URI,
                                                 RatedName = user.FirstName
                                             });
+                                            IsRatesAvailable = true;
                                             // Marking the provider as rated locally blocks a
                                             // second add in this session without reloading the
                                             // profile.
@@ -1168,6 +1168,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                                             // Removal is by reference, so rateItem must be the
                                             // same instance that sits in ClientComments.
                                             ClientComments.Remove(rateItem);
+                                            IsRatesAvailable = ClientComments.Count > 0;
                                             TrackServices.TrackEvent($"removing rate from Provider {LastProviderRef.Id}; rateId: {rateId}", nameof(ProviderProfile_ViewModel), "AddRateCommand --> remove action");
                                         }
                                         else
@@ -1197,6 +1198,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                                             ClientComments.Remove(rateItem);
                                             ClientComments.Add(new GetRateItemResponse()
                                             {
+                                                Id = rateItem.Id,
+                                                RatedId = rateItem.RatedId,
                                                 CreatedDate = DateTime.UtcNow,
                                                 Description = rate.Description,
                                                 FinalRate = (rate.ServiceQualityRate * 2 + rate.PunctualityRate * 1.5f + rate.PolitnessRate * 1.5f + rate.PriceQualityRate) / 6,
