@@ -154,6 +154,22 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
         static PromoItem[] PromoItems(Page page) => FormsPlatform.Invoke(() => Tree(page).OfType<PromoItem>().ToArray());
 
+        /// <summary>Scrolls a promo list to its end, as the user does to load the next page, until the promo shows;
+        /// each time once the list is no longer <paramref name="loading"/>.</summary>
+        static bool ScrollsTo(Page page, StackLayout stack, Func<bool> loading, int promoId)
+        {
+            bool Shows() => PromoItems(page).Any(i => i.Promo.Id == promoId);
+            Element scroll = stack;
+            while (!(scroll is ScrollView)) scroll = scroll.Parent;
+            for (int i = 1; i <= 10 && !Shows(); i++)
+            {
+                FormsPlatform.WaitFor(() => !loading());
+                FormsPlatform.Invoke(() => ((IScrollViewController)scroll).SetScrolledPosition(0, 100000 + i));
+                FormsPlatform.WaitFor(Shows, TimeSpan.FromSeconds(2));
+            }
+            return FormsPlatform.WaitFor(() => !loading()) && Shows();
+        }
+
         /// <summary>Opens the promotions from the home page's "see more"; returns the page once the promo is listed.</summary>
         static Page OpenPromotions(int promoId)
         {
@@ -187,12 +203,15 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         public void CategoryFilterShowsThatCategorysPromosOnlyUntilRemoved()
         {
             var provider = SignUp(UserType.Provider, "Karim");
+            var older = Enumerable.Range(0, 30).Select(i => PostPromo(provider, "Taps " + i, 2)).ToList();
             var pipes = PostPromo(provider, "Pipes", 2);
             var hedges = PostPromo(provider, "Hedges", 8);
             SignUp(UserType.User, "Hela");
             var page = OpenPromotions(hedges.Id);
             var vm = FormsPlatform.Invoke(() => (SouqBridario_ViewModel)Tree(page).OfType<SouqBridarioPage>().Single().BindingContext);
             var gardening = session.Run(async () => (await ServiceCategoryServices.GetServiceCategoriesAsync(false)).First(c => c.Id == 8)).Result;
+            Assert.True(ScrollsTo(page, SouqBridarioPage.PromoStack, () => vm.IsProviderMoreRunning, older[0].Id), "the next page never came");
+            Assert.Contains(PromoItems(page), i => i.Promo.Id == hedges.Id);
 
             Assert.True(FormsPlatform.WaitFor(() => !vm.IsProviderMoreRunning && !vm.IsBusy));
             FormsPlatform.Invoke(() => vm.ChooseCategoryIdCommand.Execute(null));
@@ -204,6 +223,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             FormsPlatform.Invoke(() => vm.RemoveCatCommand.Execute(null));
             Assert.True(FormsPlatform.WaitFor(() => PromoItems(page).Any(i => i.Promo.Id == pipes.Id)), "the filter stays");
             Assert.Equal(PromoItems(page).Length, PromoItems(page).Select(i => i.Promo.Id).Distinct().Count());
+            Assert.True(ScrollsTo(page, SouqBridarioPage.PromoStack, () => vm.IsProviderMoreRunning, older[0].Id), "the next page never came after the filter");
+            Assert.Contains(PromoItems(page), i => i.Promo.Id == hedges.Id);
         }
 
         // ---- J20 Orange promo ----
@@ -231,6 +252,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         {
             var orange = SignUp(UserType.Provider, "Nadia");
             lock (session.State.Sync) session.State.FindUser(orange.Id).IsOrangeUser = true;
+            var older = Enumerable.Range(0, 30).Select(i => PostPromo(orange, "Orange deal " + i, 2)).ToList();
             var orangePromo = PostPromo(orange, "Orange deal", 2);
             var otherPromo = PostPromo(SignUp(UserType.Provider, "Karim"), "Plain deal", 2);
             var client = SignUp(UserType.User, "Hela");
@@ -242,6 +264,13 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.DoesNotContain(PromoItems(page), i => i.Promo.Id == otherPromo.Id);
             Assert.True(Server(s => s.FindUser(client.Id).IsOrangeUser));
             Assert.True(session.Run(() => UserServices.GetUserAsync(false)).Result.IsOrangeUser);
+
+            Assert.True(ScrollsTo(page, OrangePromoPage.PromoStack, () => vm.IsProviderMoreRunning, older[0].Id), "the next page never came");
+            Assert.Contains(PromoItems(page), i => i.Promo.Id == orangePromo.Id);
+            FormsPlatform.Invoke(() => Tree(page).OfType<RefreshView>().First().IsRefreshing = true);
+            Assert.True(FormsPlatform.WaitFor(() => !vm.IsProviderMoreRunning && PromoItems(page).Length == 30), "not refreshed");
+            Assert.True(ScrollsTo(page, OrangePromoPage.PromoStack, () => vm.IsProviderMoreRunning, older[0].Id), "the next page never came after the refresh");
+            Assert.Contains(PromoItems(page), i => i.Promo.Id == orangePromo.Id);
         }
 
         [Theory]

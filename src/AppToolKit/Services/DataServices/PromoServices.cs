@@ -60,16 +60,13 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.DataServices
         }
 
         /// <summary>
-        /// Lays promos out two per horizontal row; for example 5 promos give rows of 2, 2 and 1.
+        /// Lays promos out two per horizontal row, below the rows the stack already holds; for
+        /// example 5 promos give rows of 2, 2 and 1.
         /// </summary>
         public static async Task InitPromoStackAsync(List<GetPromoResponse> promos, StackLayout stack, bool IsRunning)
         {
             try
             {
-                // The stack is rebuilt from scratch, so calling this again replaces the earlier
-                // items rather than appending.
-                stack.Children.Clear();
-
                 bool isAdded = false;
 
                 StackLayout refStack = null;

@@ -39,8 +39,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 {
                     IsRefreshing = true;
 
-                    // Cleared here because InitPromos appends to the stack rather than replacing
-                    // its contents.
+                    // Cleared here so the list empties at once; InitPromos then reloads page 1.
                     OrangePromoPage.PromoStack.Children.Clear();
 
                     await Task.Delay(10);
@@ -189,8 +188,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                             // RemoveCatCommand sets to mean no filter.
                             CategoryId = cat.Id;
 
-                            // Init does not clear PromoStack, so filtered promos are added after
-                            // the ones already shown.
+                            // Init reloads page 1, which replaces the promos shown.
                             Init();
                         }
                         catch (Exception ex)
@@ -280,8 +278,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
         }
 
         /// <summary>
-        /// Appends one page of promos to the stack; callers that need a fresh list must clear it
-        /// first.
+        /// Loads one page of promos: page 1 replaces the stack's promos, later pages are appended
+        /// below them.
         /// </summary>
         private async void InitPromos(int pageIndex = 1)
         {
@@ -294,6 +292,13 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 if (promoRes != null)
                 {
                     HasNextPage = promoRes.HasNextPage;
+
+                    // Page 1 starts the list and the page count again.
+                    if (pageIndex == 1)
+                    {
+                        OrangePromoPage.PromoStack.Children.Clear();
+                        PageIndex = 1;
+                    }
 
                     // IsRunning is passed by value, so later changes to it are not seen by the
                     // stack builder.

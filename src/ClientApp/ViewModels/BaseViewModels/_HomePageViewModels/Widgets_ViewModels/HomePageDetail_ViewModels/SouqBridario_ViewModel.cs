@@ -55,8 +55,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 try
                 {
                     IsRefreshing = true;
-                    // Clears the shown offers before reloading, because Init appends to PromoStack
-                    // rather than replacing its contents.
+                    // Clears the shown offers at once; Init then reloads page 1 into PromoStack.
                     PromoStack.Children.Clear();
                     await Task.Delay(10);
                     IsRefreshing = false;
@@ -120,9 +119,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                             // CategoryId is read by Init as the filter, so it must be set before
                             // the reload; 0 means no category filter.
                             CategoryId = cat.Id;
-                            // This reload and RemoveCatCommand's start again at page 1 but leave
-                            // PageIndex as it was, so a later load-more continues from the
-                            // previous count.
+                            // This reload and RemoveCatCommand's start again at page 1, and
+                            // PageIndex with it.
                             Init();
                         }
                         catch (Exception ex)
@@ -170,6 +168,13 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 if (promoRes != null)
                 {
                     HasNextPage = promoRes.HasNextPage;
+                    // Page 1 starts the list and the page count again; later pages are appended
+                    // below it.
+                    if (pageIndex == 1)
+                    {
+                        PromoStack.Children.Clear();
+                        PageIndex = 1;
+                    }
                     await AppToolKit.Services.DataServices.PromoServices.InitPromoStackAsync(promoRes.Data, PromoStack, IsRunning);
                     // An empty later page keeps IsEmpty false so rows already shown stay visible;
                     // an empty first page flips it to true.
