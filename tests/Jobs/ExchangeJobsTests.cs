@@ -92,6 +92,21 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 "the client's room shows no message of the provider");
             lock (session.State.Sync)
                 Assert.Equal(4, session.State.ChatRooms.Single(r => r.Id == roomId).Messages.Count);
+
+            // More than a page (the server's 20): back in the room, scrolling up brings the older page above, in order, once.
+            for (int i = 0; i < 20; i++)
+                await other.InvokeAsync("SendTextMessage", roomId, new ChatTextMessage { Content = "More " + i, SenderId = provider.Id, RecverId = client.Id });
+            await session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false));
+            await session.Run(() => ProviderServices.OpenChatRoomAsync(false, provider.Id, "Karim Ben Salah", "", provider.PhoneNumber));
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.TopPage is ChatRoomPage again && again != page));
+            page = (ChatRoomPage)FormsPlatform.TopPage;
+            vm = FormsPlatform.Invoke(() => (ChatRoom_ViewModel)page.BindingContext);
+            Assert.True(FormsPlatform.WaitFor(() => vm.MessagesList?.Count == 20 && !vm.IsBusy), "the newest page is not shown");
+            FormsPlatform.Invoke(() => ((IScrollViewController)page.FindByName<ScrollView>("msgsScrollView")).SetScrolledPosition(0, 10));
+            string[] all;
+            lock (session.State.Sync)
+                all = session.State.ChatRooms.Single(r => r.Id == roomId).Messages.Select(m => m.Content).ToArray();
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => vm.MessagesList.Select(m => m.Content).SequenceEqual(all))), "the older page is not above");
         }
 
         [Fact]

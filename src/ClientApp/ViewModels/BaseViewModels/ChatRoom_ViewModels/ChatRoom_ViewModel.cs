@@ -365,9 +365,9 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ChatRoom
                     var messages = await MessagingService.ProviderMoreMessagesPerChatRoomIdAsync(ChatRoomId, LastMessagePage);
                     LastMessagePage = messages.LastPage;
                     TotalMessagesPages = messages.TotalPages;
-                    // ToList takes a snapshot first, because inserting into the collection while
-                    // enumerating it directly would throw.
-                    foreach (var msg in MessagesList.ToList())
+                    // The fetched older page goes in newest first, each at the top, so it ends up
+                    // above the shown messages in date order.
+                    foreach (var msg in messages.List.OrderBy(msg => msg.SendedDateTime).Reverse())
                     {
                         MessagesList.Insert(0, msg);
                     }
