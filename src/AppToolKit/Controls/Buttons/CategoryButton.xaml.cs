@@ -25,6 +25,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Buttons
 
         protected override void OnPropertyChanged(string propertyName = null)
         {
+            base.OnPropertyChanged(propertyName);
             try
             {
                 // This runs only when the value changes. The default false never reaches here, so
