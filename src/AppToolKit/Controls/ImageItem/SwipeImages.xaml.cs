@@ -44,6 +44,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
         {
             // Only a change to Images rebuilds the strip. ShowFew is read at that moment, so it
             // has to be set before Images for preview mode to apply.
+            base.OnPropertyChanged(propertyName);
+
             if (propertyName == ImagesProperty.PropertyName)
             {
                 Init();
@@ -62,7 +64,10 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
 
                 if (Images != null)
                 {
-                    Images.OrderBy(i => i.Position);
+                    stack.Children.Clear();
+                    var sorted = Images.OrderBy(i => i.Position).ToList();
+                    Images.Clear();
+                    Images.AddRange(sorted);
                     if (ShowFew)
                     {
                         ShowFewPictures();
@@ -173,7 +178,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
                 {
                     if (i + 1 > total)
                     {
-                        return;
+                        break;
                     }
                     else
                     {
