@@ -110,13 +110,20 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.Commen
         /// </summary>
         private async void InitUser()
         {
-            User = await UserServices.GetUserAsync(false);
-
-            if (RateItem != null)
+            try
             {
-                // User's Id is compared with the reviewer's RatedId; the pencil icon is shown only
-                // when they match, so only the review's author can start editing.
-                modifyButton.IsVisible = RateItem.RatedId == User.Id;
+                User = await UserServices.GetUserAsync(false);
+
+                if (RateItem != null)
+                {
+                    // User's Id is compared with the reviewer's RatedId; the pencil icon is shown only
+                    // when they match, so only the review's author can start editing.
+                    modifyButton.IsVisible = RateItem.RatedId == User.Id;
+                }
+            }
+            catch (Exception e)
+            {
+                TrackServices.TrackException(e, "CommentItem", "InitUser");
             }
         }
         
