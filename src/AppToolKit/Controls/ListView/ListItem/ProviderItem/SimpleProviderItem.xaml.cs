@@ -61,6 +61,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListItem.Provid
         {
             InitializeComponent();
             InitTexts();
+            ProviderItem = providerItem;
         }
 
         public Command Command
