@@ -75,6 +75,10 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls
                 // Touches stay blocked for 200 ms after switching off, then the 300 ms fade-out
                 // begins.
                 await Task.Delay(200);
+                if (IsRunning)
+                {
+                    return;
+                }
                 this.page.InputTransparent = true;
                 await this.container.FadeTo(0, 300);
             }
