@@ -31,6 +31,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
         }
         protected override void OnPropertyChanged(string propertyName = null)
         {
+            base.OnPropertyChanged(propertyName);
             try
             {
                 if (propertyName == CoinCountDownView.UserProperty.PropertyName)
