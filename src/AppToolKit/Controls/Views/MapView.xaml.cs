@@ -225,6 +225,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
             try
             {
                 var picker = (Picker)sender;
+                if (picker.SelectedIndex < 0)
+                    return;
                 var mun = (GetGovernoratesResponse)picker.ItemsSource[picker.SelectedIndex];
                 // The coordinates come from the municipality record. The country is always
                 // "Tunisia", and the full address is "governorate, municipality", e.g. "X, Y".
