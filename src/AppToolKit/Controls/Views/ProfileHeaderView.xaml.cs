@@ -244,11 +244,11 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
                 }
                 else if (propertyName == AddressCompleteProfilePerPercentProperty.PropertyName)
                 {
-                    // Unlike Init, this shows the value unscaled and unrounded, so callers must
-                    // already pass the number to display, while the progress bar expects a 0..1
-                    // value.
-                    fillProfileFrameLabel.Text = CompleteProfilePerPercent.ToString();
-                    fillProfileLabel.Text = CompleteProfilePerPercent.ToString();
+                    // Like Init, the value is a 0..1 fraction: the labels show it as a percentage
+                    // and the progress bar takes the fraction directly.
+                    var percentText = ((int)Math.Round(CompleteProfilePerPercent * 100, 2)).ToString();
+                    fillProfileFrameLabel.Text = percentText;
+                    fillProfileLabel.Text = percentText;
                     fillProfileProgressBar.Progress = CompleteProfilePerPercent;
                 }
 
