@@ -49,6 +49,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
         }
         protected override void OnBindingContextChanged()
         {
+            base.OnBindingContextChanged();
         }
 
         #endregion
@@ -116,12 +117,11 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
             // get the sender control 
             var _Sender = sender as CheckBox;
 
-            // Only a check sets the chosen category; unchecking leaves the last value in place, so
-            // it still names the box that was unchecked.
+            // A check sets the chosen category; unchecking clears it when it names this box.
             if (e.Value) Constants.ChosenCategory = _Sender.StyleId;
-            // The colour depends on whether any category is stored, not on this box, so an
-            // unchecked box stays WhiteSmoke once a category has been chosen.
-            _Sender.Color = Constants.ChosenCategory.IsStringAssigned() ? Color.WhiteSmoke : Color.Black;
+            else if (Constants.ChosenCategory == _Sender.StyleId) Constants.ChosenCategory = null;
+            // The colour follows the checked state of this box.
+            _Sender.Color = e.Value ? Color.WhiteSmoke : Color.Black;
         }
         // for spam
         void OnSpamChacked(object sender, CheckedChangedEventArgs e)
