@@ -55,6 +55,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
         /// </summary>
         protected override async void OnPropertyChanged(string propertyName = null)
         {
+            base.OnPropertyChanged(propertyName);
             try
             {
                 if (propertyName == CategoryProperty.PropertyName && Category != null)
@@ -65,9 +66,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
                 {
                     providerNameLabel.Text = User.Name;
                     // When no picture has type ProfilePicture, FirstOrDefault yields null and
-                    // reading URI throws. The catch below logs it, and the rate label keeps its
-                    // earlier text.
-                    profilePicture.Source = User.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture).URI;
+                    // the source is cleared, while the rate label is still updated.
+                    profilePicture.Source = User.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture)?.URI;
                     // Rounds half away from zero, so 4.5 shows as 5 and 3.5 as 4. Default rounding
                     // would turn 4.5 into 4.
                     rateLabel.Text = Math.Round(User.FinalRate, MidpointRounding.AwayFromZero).ToString();
