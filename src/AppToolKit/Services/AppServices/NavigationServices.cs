@@ -33,11 +33,11 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
             {
                 NavigationPage currentNavigationPage = Application.Current.MainPage as NavigationPage;
 
-                // The weighted sum uses components from 0 to 1, so it is always below 127 and the
-                // dark title colour is always chosen.
+                // The weighted sum uses components from 0 to 1, so it is scaled to 0-255 before
+                // choosing the title colour.
                 currentNavigationPage.BarBackgroundColor = color;
                 //Set title text color according to background color:
-                currentNavigationPage.BarTextColor = (color.R * 0.2126 + color.G * 0.7152 + color.B * 0.0722) < 127 ?
+                currentNavigationPage.BarTextColor = (color.R * 0.2126 + color.G * 0.7152 + color.B * 0.0722) * 255 < 127 ?
                     Color.FromHex("#3F3356") : Color.White;
             }
             catch (Exception ex)
