@@ -85,8 +85,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                     authInfo = new ThirdPartyAuthInfo();
                     authInfo.Name = googleUser.Name;
                     authInfo.Email = googleUser.Email;
-                    // Throws inside the handler if the user has no picture.
-                    authInfo.ProfilePicURI = googleUser.Picture.ToString();
+                    // Stays null if the user has no picture.
+                    authInfo.ProfilePicURI = googleUser.Picture?.ToString();
                 }
             };
 
