@@ -157,8 +157,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.DataServices
                                                               infoType: Enums.InfoType.Error).ConfigureAwait(true);
                     }
 
-                    // Reset only on the normal path; an exception skips this line and leaves
-                    // IsBusy set.
+                    // Reset here on the normal path; the catch block resets it after an
+                    // exception.
                     IsBusy = false;
 
                     if (category != null)
@@ -173,6 +173,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.DataServices
             }
             catch (Exception ex)
             {
+                IsBusy = false;
                 await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["something_goes_wrong"],
                                                       infoType: Enums.InfoType.Error).ConfigureAwait(true);
                 TrackServices.TrackException(ex, nameof(CategoryButton), "Category_Tapped");
