@@ -22,10 +22,10 @@ namespace Bridario.MobileApp.Client.ClientApp.Models
         {
             Id = provider.Id;
             Name = provider.Name;
-            // Throws when the provider has no profile picture, since FirstOrDefault returns null
-            // and .URI is read from it.
+            // Left null when the provider has no profile picture, since FirstOrDefault returns null
+            // and .URI is read from it conditionally.
             Picture = provider.Pictures
-                .FirstOrDefault(p => p.Type == PictureType.ProfilePicture).URI;
+                .FirstOrDefault(p => p.Type == PictureType.ProfilePicture)?.URI;
             ProviderRate = provider.FinalRate;
             ServiceCat = serviceCat;
             CallId = callId;
