@@ -140,11 +140,12 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
                     stats = new List<IncrementBannerStatItem>();
                 }
 
-                // For an existing entry only clicks, impressions and swipes are added; TotalView
-                // is left unchanged.
+                // For an existing entry clicks, impressions and swipes are added; views are added
+                // only for a banner not counted as viewed before.
                 if (stats.Any(b => b.Id == banner.Id))
                 {
                     var currentBanner = stats.FirstOrDefault(b => b.Id == banner.Id);
+                    currentBanner.TotalView += isViewed ? 0 : newViews;
                     currentBanner.TotalClicked += newClicks;
                     currentBanner.TotalImprition += newImprition;
                     currentBanner.TotalSwiped += newSwipes;
