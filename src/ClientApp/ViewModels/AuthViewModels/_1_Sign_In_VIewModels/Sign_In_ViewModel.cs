@@ -100,11 +100,11 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._1_Sign_
                                         await Application.Current.MainPage.Navigation.PopAsync(true);
                                         await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["problem_serverside_otp"], InfoType.Error);
                                     }
-                                }
 
-                                // Reset outside the busy guard, so a tap that was ignored while
-                                // busy also clears the flag.
-                                IsBusy = false;
+                                    // Reset inside the busy guard, so a tap that was ignored while
+                                    // busy leaves the flag set.
+                                    IsBusy = false;
+                                }
                             }
 
                             // Phone sign-in always clears the third-party flag, even after a
@@ -147,6 +147,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.AuthViewModels._1_Sign_
                 }
                 catch (Exception ex)
                 {
+                    IsBusy = false;
                     await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["something_goes_wrong"], InfoType.Error);
                     TrackServices.TrackException(ex, nameof(Sign_In_ViewModel), nameof(GoToAppDocPage));
                 }
