@@ -266,7 +266,9 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Favorite
             catch (Exception ex)
             {
 
-                // On failure IsRefreshing is not cleared here, only IsProvideMoreRunning.
+                // On failure both the refresh indicator and the loading indicator are cleared.
+                if (isForceRefresh == true)
+                    IsRefreshing = false;
                 IsProvideMoreRunning = false;
                 this.IsEmpty = true;
 
