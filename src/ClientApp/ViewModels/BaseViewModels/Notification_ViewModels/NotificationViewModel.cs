@@ -263,8 +263,9 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Notifica
                     {
                         this.IsEmpty = false;
                         // Replaces the cache and the visible list rather than merging. CurrentPage
-                        // is not reset, so later paging continues from the previous page number.
+                        // is reset to this page, so later paging continues from page 2.
                         AllNotificationList = result.Data;
+                        CurrentPage = 1;
                         this.NotificationList = new ObservableCollection<Activity>(AllNotificationList.Take(10));
 
                     }
@@ -293,7 +294,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Notifica
             catch (Exception ex)
             {
 
-                // On failure IsRunning is not cleared here, only IsProviderMoreRunning.
+                // On failure both loading indicators are cleared.
+                IsRunning = false;
                 IsProviderMoreRunning = false;
                 this.IsEmpty = true;
 
