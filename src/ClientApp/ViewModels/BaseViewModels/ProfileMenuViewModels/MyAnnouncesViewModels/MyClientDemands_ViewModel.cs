@@ -34,8 +34,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
         #region
 
         /// <summary>
-        /// PageIndex starts at 1 and only increases here. HasNextPage stays false until a response
-        /// reports more pages.
+        /// PageIndex starts at 1, increases on load-more and returns to 1 on refresh. HasNextPage
+        /// stays false until a response reports more pages.
         /// </summary>
         private bool HasNextPage { get; set; } = false;
         private int PageIndex { get; set; } = 1;
