@@ -126,6 +126,10 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                                //Parse String to Int
                                int gallrtItemIndex = Convert.ToInt32(image.StyleId.Split('_')[1]);
 
+                               //The slot holds one picture only
+                               PromoPictures.RemoveAll(p => p.Order == gallrtItemIndex);
+                               OldPromoList?.RemoveAll(p => p.Order == gallrtItemIndex);
+
                                PromoPictures.Add(new PostPromoPictureRequest()
                                {
                                    Picture = memoryStream.ToArray(),
@@ -157,7 +161,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                     image.Source = null;
 
                     // New pictures and old pictures are kept in separate lists and matched by the
-                    // slot Order. A removal only affects the list that this branch reaches.
+                    // slot Order. A removal clears the slot from both lists.
                     if (PromoPictures is not null)
                     {
                         //Find The Natch Item in the List for the Orginal Order Number
@@ -168,7 +172,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                             PromoPictures.Remove(existphotoasAddRequest);
                         }
                     }
-                    else if (OldPromoList is not null)
+                    if (OldPromoList is not null)
                     {
                         GetPromoPictureResponse existPhotosResponse = OldPromoList.FirstOrDefault((p => p.Order == galleryItemIndex));
                         if (existPhotosResponse is not null)
@@ -307,8 +311,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                                    PromoServiceCategoryId = this.ChosenCategoryId,
                                    OldPictures = this.OldPromoList,
                                    NewPictures = this.PromoPictures,
-                                   UserLatitude = DefaultAddress.Latitude,
-                                   UserLongitude = DefaultAddress.Longitude
+                                   UserLatitude = DefaultAddress?.Latitude ?? this.AddressLatitude,
+                                   UserLongitude = DefaultAddress?.Longitude ?? this.AddressLongitude
                                });
 
                                if (response is not null)
