@@ -329,9 +329,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                         IsProvider = IsBecomeProvider;
                     }
 
-                    // Throws if the user has no profile picture, because URI is read from a null
-                    // result; the catch below shows the refresh toast.
-                    ProfilePic = user.Pictures.FirstOrDefault(u => u.Type == PictureType.ProfilePicture).URI;
+                    // Stays null if the user has no profile picture.
+                    ProfilePic = user.Pictures.FirstOrDefault(u => u.Type == PictureType.ProfilePicture)?.URI;
 
                     SkillsDescription = user.SkillsDescription;
                     YearExperience = user.YearExperience;
