@@ -66,6 +66,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletVi
         {
             try
             {
+                if (IsRunning)
+                    return;
                 IsRunning = true;
                 // The server is told about the outcome first; if that call throws, the user stays
                 // on the payment page and sees an error toast.
