@@ -61,7 +61,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletVi
                 {
                     // HasNextPage starts false and is only set from a loaded page, so no further
                     // page is requested until the first page has arrived.
-                    if (HasNextPage)
+                    if (HasNextPage && !IsProviderMoreRunning)
                     {
                         PageIndex++;
                         InitTransactions(PageIndex);
