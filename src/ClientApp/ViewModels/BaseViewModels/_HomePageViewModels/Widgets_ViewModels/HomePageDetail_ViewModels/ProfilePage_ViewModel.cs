@@ -318,6 +318,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 }
                 catch (Exception ex)
                 {
+                    IsBusy = false;
                     _ = ToastServices.DisplayToastAsync(Resources["something_goes_wrong"], AppToolKit.Enums.InfoType.Error);
                     TrackServices.TrackException(ex, nameof(ProfilePage_ViewModel), nameof(RateUsCommand));
                 }
