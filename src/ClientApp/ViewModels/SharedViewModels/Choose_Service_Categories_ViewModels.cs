@@ -158,7 +158,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.SharedViewModels
                             SelectedOneCategory = childCat.Category;
                             // Choosing a new single category unchecks the previously chosen item,
                             // so at most one stays checked.
-                            if (LastChildCat != null) LastChildCat.Disable();
+                            if (LastChildCat != null && LastChildCat != childCat) LastChildCat.Disable();
                             LastChildCat = childCat;
                         }
                         else
@@ -348,6 +348,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.SharedViewModels
             catch (Exception x)
             {
                 await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["something_goes_wrong"], InfoType.Error);
+                IsRunning = false;
                 TrackServices.TrackException(x, nameof(Choose_Service_Categories_ViewModels), nameof(InitCategories));
             }
         }
@@ -423,7 +424,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.SharedViewModels
                 }
                 // A row is added to the page only when it fills up. The last, partly filled row is
                 // added here unless the loop has just added a full one.
-                if (!IsAlreadyAdded)
+                if (!IsAlreadyAdded && childCatContainer != null)
                 {
                     Choose_Service_Categories_Page.ChildCatContainerRef.Children.Add(childCatContainer);
                 }
