@@ -470,12 +470,13 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.P
             // This reads slot 0 before existing images are appended below, so in edit mode it only
             // sees files that were already in the collection.
             pic_0.MediaFile = clientDemandItem.ResourceToSendCollection.ElementAtOrDefault(0);
-            // One GUID is shared by every file of an edited request. The random six-digit part is
-            // what keeps their names distinct, and two names can still collide.
+            // Each image of an edited request gets its own GUID, shared only with its thumbnail,
+            // so their names stay distinct.
             var uniqueID = Guid.NewGuid().ToString("n");
             if (clientDemandItem.ClientDemand != null)
                 foreach (var _images in clientDemandItem.ClientDemand.Resources)
                 {
+                    uniqueID = Guid.NewGuid().ToString("n");
                     clientDemandItem.ResourceToSendCollection.Add(new MediaFile2()
                     {
                         Path = _images.Path,
@@ -648,7 +649,8 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.P
                             var oldThumbnail = galleryItem.ImageThumbnailer;
 
                             //Clear images in other position by the new thumbnail path and byte[] file , but update main image 
-                            clientDemandItem.ResourceToSendCollection.RemoveAt(galleryItem.GalleryPosition);
+                            if (galleryItem.GalleryPosition < clientDemandItem.ResourceToSendCollection.Count)
+                                clientDemandItem.ResourceToSendCollection.RemoveAt(galleryItem.GalleryPosition);
 
                             //Remove related thumbnails on other position if exist
                             var oldThumbnailImage = (from thumbnails in clientDemandItem.ResourceToSendCollection
@@ -660,9 +662,8 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.P
                                 clientDemandItem.ResourceToSendCollection.Remove(oldThumbnailImage);
 
                             galleryItem.ResourceLink = null;
-                            // ImageIconFile is cleared here, so the thumbnail entry below reads a
-                            // null path and ReadAllBytes throws. This callback has no try around
-                            // it.
+                            // ImageIconFile is cleared here, so the thumbnail entry below uses the
+                            // cropped path. This callback has no try around it.
                             galleryItem.ImageIconFile = null;
                             galleryItem.ThumbnailImageLink = null;
                             galleryItem.BytesFile = null;
@@ -681,8 +682,8 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.P
                             });
                             clientDemandItem.ResourceToSendCollection.Add(new MediaFile2()
                             {
-                                Path = galleryItem.ImageIconFile,
-                                BytesFile = File.ReadAllBytes(galleryItem.ImageIconFile),
+                                Path = croppedImagePath,
+                                BytesFile = File.ReadAllBytes(croppedImagePath),
                                 IsThumbnailFile = true,
                                 ResourceType = ResourceType.Images,
                                 FileName = ("AnnounceFile_" + new Random().Next(100000, 999999).ToString() + "_" + uniqueFileIndexId
