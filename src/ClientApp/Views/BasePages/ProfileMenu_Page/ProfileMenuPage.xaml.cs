@@ -382,6 +382,11 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page
                 if(contentContainer != null)
                     if (CurrentViewIndex > 0)
                     {
+                        if (AppConfigCurrentUser.IsTempAccount && CurrentViewIndex <= 2)
+                        {
+                            await GlobalServices.GetSignupAlertAsync();
+                            return;
+                        }
                         --CurrentViewIndex;
                         await contentContainer.TranslateTo(500, 0, 500, Easing.CubicInOut);
                         await contentContainer.TranslateTo(-500, 0, 1, Easing.CubicInOut);
@@ -408,7 +413,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page
         {
             try
             {
-                if (contentContainer != null)
+                if (contentContainer != null && ViewsList != null)
                     if (CurrentViewIndex < 5)
                     {
                         ++CurrentViewIndex;
