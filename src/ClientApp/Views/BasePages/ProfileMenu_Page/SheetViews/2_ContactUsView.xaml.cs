@@ -25,7 +25,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.S
         private async void Send_Clicked(object sender, System.EventArgs e)
         {
             // Every failure here, including a missing current user or a network error, is
-            // swallowed, and the user then sees no toast at all.
+            // caught, and the user then sees the error toast.
             try
             {
                 if (await ContactUsServices.PostContactUsAsync(new Bridario.MobileApp.Client.Core.DTOs.AppDTOs.ContactUsDTOs.PostContactUsRequest
@@ -38,7 +38,10 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.S
                     await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["Your_message_sended_successfully"], InfoType.Sucess);
                 else await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["problem_sending_ur_message"], InfoType.Error);
             }
-            catch (System.Exception) { }
+            catch (System.Exception)
+            {
+                await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["problem_sending_ur_message"], InfoType.Error);
+            }
         }
     }
 }
