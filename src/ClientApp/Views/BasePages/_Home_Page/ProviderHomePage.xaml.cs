@@ -48,10 +48,8 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page
                 {
                     // 120000 ms is two minutes after construction. The push targets the app's main
                     // page navigation, not this flyout's detail.
-                    await Task.Delay(120000).ContinueWith(async x =>
-                    {
-                        await App.Current.MainPage.Navigation.PushAsync(new VerifyIdentityPage());
-                    });
+                    await Task.Delay(120000);
+                    await App.Current.MainPage.Navigation.PushAsync(new VerifyIdentityPage());
                 }
 
             }
