@@ -39,7 +39,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
                 // GetStringAsync throws HttpRequestException on a non-success HTTP status, so the
                 // 400 check below only sees bodies sent with a success status; a failing status
                 // ends up in the general catch.
-                var content = await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/RequestOTP?PhoneNumber={phoneNumber}");
+                var content = await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/RequestOTP?PhoneNumber={Uri.EscapeDataString(phoneNumber)}");
 
                 // The body is read once as the base Response to get Status.Code, then read again
                 // into the concrete type, so one string serves both steps.
@@ -138,7 +138,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
 
                 client.DefaultRequestHeaders.Add("RequestChangePhoneNumberOTPSecret", HeaderConfig.RequestChangePhoneNumberOTPSecret);
 
-                var content = await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/RequestChangePhoneNumberOTP?PhoneNumber={phoneNumber}");
+                var content = await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/RequestChangePhoneNumberOTP?PhoneNumber={Uri.EscapeDataString(phoneNumber)}");
 
                 var response = JsonConvert.DeserializeObject<Response>(content);
 
@@ -320,7 +320,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
 
                 // No secret header is added for this call, unlike the other endpoints in this
                 // class.
-                await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/LogOut?PhoneNumber={phoneNumber}");
+                await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/LogOut?PhoneNumber={Uri.EscapeDataString(phoneNumber)}");
             }
             catch (TimeoutException ex)
             {
