@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Threading.Tasks;
 using Bridario.MobileApp.Client.AppToolKit.Enums;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
@@ -87,9 +88,9 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
                 // The timeout is set on the client returned by GetHttpAsync. If that client is
                 // shared, this 300-second value also applies to later calls from other actions.
                 client.Timeout = TimeSpan.FromSeconds(300);
-                // Doubles are formatted with the current culture. In a locale with a decimal
-                // comma, 12.5 becomes "12,5" in the query string.
-                var res = await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/FindProviderByKeyword/{keyword}?longitude={longitude}&latitude={latitude}");
+                // Doubles are formatted with the invariant culture, so 12.5 stays "12.5" in the
+                // query string whatever the device locale.
+                var res = await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/FindProviderByKeyword/{keyword}?longitude={longitude.ToString(CultureInfo.InvariantCulture)}&latitude={latitude.ToString(CultureInfo.InvariantCulture)}");
 
                 var response = JsonConvert.DeserializeObject<Models.Response>(res);
                 if (response != null)
@@ -131,7 +132,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
             try
             {
                 var client = await Constants.GetHttpAsync();
-                var res = await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/FindProviderByCategory/{catId}?longitude={longitude}&latitude={latitude}");
+                var res = await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/FindProviderByCategory/{catId}?longitude={longitude.ToString(CultureInfo.InvariantCulture)}&latitude={latitude.ToString(CultureInfo.InvariantCulture)}");
 
                 var response = JsonConvert.DeserializeObject<Models.Response>(res);
                 if (response != null)
