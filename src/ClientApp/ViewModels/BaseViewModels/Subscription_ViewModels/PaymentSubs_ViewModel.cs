@@ -98,6 +98,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Subscrip
         {
             try
             {
+                if (IsRunning)
+                    return;
                 IsRunning = true;
 
                 // Capt request 
