@@ -6,6 +6,7 @@ using Bridario.MobileApp.Client.Shared.Helpers;
 using Bridario.MobileApp.Client.Shared.Models;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -45,10 +46,10 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
             => SendAsync<object>(HttpMethod.Put, $"{BaseConfig.BaseURI}{BaseEndpoint}/IsVisible/{reqModel.PromoId}", reqModel, (int)HttpErrorsCodes.Success, nameof(PutPromoVisibilityAsync));
 
         /// <summary>
-        /// Doubles are formatted with the current culture, as in the provider search.
+        /// Doubles are formatted with the invariant culture, as in the provider search.
         /// </summary>
         public static Task<GlobalResponse<GetPromoDetailedByIdResponse>> GetDetailedByIdAsync(int id, Guid userId, double longitude, double latitude)
-            => GetAsync<GetPromoDetailedByIdResponse>($"{BaseConfig.BaseURI}{BaseEndpoint}/{id}?userId={userId}&longitude={longitude}&latitude={latitude}", nameof(GetDetailedByIdAsync));
+            => GetAsync<GetPromoDetailedByIdResponse>($"{BaseConfig.BaseURI}{BaseEndpoint}/{id}?userId={userId}&longitude={longitude.ToString(CultureInfo.InvariantCulture)}&latitude={latitude.ToString(CultureInfo.InvariantCulture)}", nameof(GetDetailedByIdAsync));
 
         public static Task<GlobalResponse<GetPromoDetailedByIdResponse>> PutPromoAsync(PutPromoRequest reqModel)
             => SendAsync<GetPromoDetailedByIdResponse>(HttpMethod.Put, $"{BaseConfig.BaseURI}{BaseEndpoint}", reqModel, (int)HttpErrorsCodes.Success, nameof(PutPromoAsync));
