@@ -140,8 +140,9 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                 {
 
                     //Load More Items
-                    if (HasNextPage)
+                    if (HasNextPage && !IsProviderMoreRunning)
                     {
+                        IsProviderMoreRunning = true;
 
                         //Increment page Number
                         await Task.Run(async () => 
@@ -153,8 +154,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                         
                         });
 
-                        // This call is not awaited, so another load-more can start before this
-                        // page has been added.
+                        // This call is not awaited; IsProviderMoreRunning keeps another load-more
+                        // from starting before this page has been added.
                         Init(PageIndex);
 
                     }

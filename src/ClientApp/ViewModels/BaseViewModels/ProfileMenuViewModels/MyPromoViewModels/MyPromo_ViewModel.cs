@@ -87,13 +87,13 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
             {
                 try
                 {
-                    if (HasNextPage)
+                    if (HasNextPage && !IsProviderMoreRunning)
                     {
                         // The index is raised before the load and never rolled back, so a failed
                         // page is skipped on the next request.
                         PageIndex++;
-                        // Init is async void and is not awaited, so two quick calls can load pages
-                        // at the same time and add rows out of order.
+                        // Init is async void and is not awaited; it sets IsProviderMoreRunning at
+                        // once, so a second quick call waits until this page is in.
                         Init(PageIndex);
                     }
                 }

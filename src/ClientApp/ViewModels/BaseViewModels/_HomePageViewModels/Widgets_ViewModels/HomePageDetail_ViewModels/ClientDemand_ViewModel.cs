@@ -82,7 +82,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
             {
                 try
                 {
-                    if (HasNextPage)
+                    if (HasNextPage && !IsProviderMoreRunning)
                     {
                         // PageIndex is advanced before the call and not rolled back on failure, so
                         // a failed page is skipped on the next attempt.

@@ -65,7 +65,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
             {
                 try
                 {
-                    if (HasNextPage)
+                    if (HasNextPage && !IsProviderMoreRunning)
                     {
                         // Fire and forget: the try here cannot catch InitPromos failures, which it
                         // handles itself.

@@ -74,7 +74,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 {
                     // Page numbers only move forward while the last response reported another
                     // page; HasNextPage is updated only when a response arrives.
-                    if (HasNextPage)
+                    if (HasNextPage && !IsProviderMoreRunning)
                     {
                         PageIndex++;
                         // Init runs without await, so a failure inside it is tracked there and
