@@ -605,9 +605,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                 LastProviderRef = provider;
 
                 ProfileId = provider.Id;
-                // This needs a picture of type ProfilePicture. If there is none, FirstOrDefault
-                // returns null and reading URI throws, which jumps straight to the catch below.
-                ProfileImage = provider.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture).URI;
+                // Left null when the provider has no picture of type ProfilePicture.
+                ProfileImage = provider.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture)?.URI;
                 Name = GlobalServices.FilterCurseWords(provider.Name);
                 // AwayFromZero makes halves go up. For example, 3.5 becomes 4 and 2.5 becomes 3,
                 // where the default banker's rounding would give 2.
@@ -1080,7 +1079,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                         await sheet.OpenSheetAsync(Dimensions.BOTTOM_SHEET_SIZE_LARGE,
                             new AddRateView(
                                 LastProviderRef.Name,
-                                LastProviderRef.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture).URI,
+                                LastProviderRef.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture)?.URI,
                                 LastProviderRef.OtherServices,
                                 async (PostRateRequest rate) =>
                                 {
@@ -1103,7 +1102,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                                                 PriceQualityRate = rate.PriceQualityRate,
                                                 PunctualityRate = rate.PunctualityRate,
                                                 ServiceQualityRate = rate.ServiceQualityRate,
-                                                RatedImageURI = user.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture).URI,
+                                                RatedImageURI = user.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture)?.URI,
                                                 RatedName = user.FirstName
                                             });
                                             IsRatesAvailable = true;
@@ -1156,7 +1155,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                 await ProviderProfile_Page.Sheet.OpenSheetAsync(Dimensions.BOTTOM_SHEET_SIZE_LARGE,
                             new AddRateView(
                                 LastProviderRef.Name,
-                                LastProviderRef.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture).URI,
+                                LastProviderRef.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture)?.URI,
                                 rateItem,
                                 async (int rateId) =>
                                 {
@@ -1207,7 +1206,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                                                 PriceQualityRate = rate.PriceQualityRate,
                                                 PunctualityRate = rate.PunctualityRate,
                                                 ServiceQualityRate = rate.ServiceQualityRate,
-                                                RatedImageURI = user.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture).URI,
+                                                RatedImageURI = user.Pictures.FirstOrDefault(p => p.Type == PictureType.ProfilePicture)?.URI,
                                                 RatedName = user.FirstName
                                             });
                                             TrackServices.TrackEvent($"updating rate from Provider {LastProviderRef.Id}; rateId: {rate.Id}", nameof(ProviderProfile_ViewModel), "AddRateCommand --> save action");
