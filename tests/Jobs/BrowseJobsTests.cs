@@ -21,6 +21,9 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProviderProfile_Page;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.ServiceCategoryAggregate;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Rate;
+using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Picture;
+using Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem;
+using FFImageLoading.Forms;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Views;
 using Bridario.MobileApp.Client.AppToolKit.Controls.Views.Rate;
 using Bridario.MobileApp.Client.AppToolKit.Controls.RateViews;
@@ -63,14 +66,14 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
 
         /// <summary>A provider of Plumbing (child category 2): signed up, its services set as the sign-up's category step
         /// does, and its description filled as the edit-profile page does.</summary>
-        User SignUpProvider(string firstName = "Sami", string description = "Fast and clean plumbing") => session.Run(async () =>
+        User SignUpProvider(string firstName = "Sami", string description = "Fast and clean plumbing", List<PutPicturesItemRequest> gallery = null) => session.Run(async () =>
         {
             var user = await session.SignUpAsync(UserType.Provider, firstName);
             Assert.True(await UserServices.PutCanDoAsync(new PutCanDoRequest { UserId = user.Id, NewCanDoCatIds = new List<int> { 2 }, UserType = UserType.Provider }));
             Assert.True(await UserServices.PutUserInfoAsync(new PutUserInfoRequest
             {
                 Id = user.Id, FirstName = firstName, LastName = "Ben Salah", SkillsDescription = description, ProfileCompletedPerPercent = 0.8,
-                YearExperience = UserYearExperience.PlustTenYear,
+                YearExperience = UserYearExperience.PlustTenYear, NewGalleryPictures = gallery,
             }));
             return user;
         }).Result;
@@ -169,7 +172,12 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         [Fact]
         public void ProfileShowsTheProvidersDataWithCurseWordsMasked()
         {
-            var provider = SignUpProvider("Sami", "Fast plumbing, no bullshit");
+            var photo = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };
+            var provider = SignUpProvider("Sami", "Fast plumbing, no bullshit", new List<PutPicturesItemRequest>
+            {
+                new PutPicturesItemRequest { Type = PictureType.Gallery, Order = 1, Image = photo },
+                new PutPicturesItemRequest { Type = PictureType.Gallery, Order = 0, Image = photo },
+            });
             var client = SignUpClient();
             Assert.True(session.Run(() => UserServices.PostRateAsync(new PostRateRequest
             {
@@ -185,6 +193,11 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Comment(page, "Neat");
             Assert.Contains("Plumbing", vm.OtherServices.Select(c => c.Name));
             Assert.Equal(1, Server(s => s.FindUser(provider.Id).Statistics.TotalVisitProfile));
+
+            // Both gallery photos are shown, in their order.
+            var photos = Server(s => s.FindUser(provider.Id).Pictures.Where(p => p.Type == global::Server.PictureType.Gallery).OrderBy(p => p.Order).Select(p => p.URI).ToArray());
+            var gallery = FormsPlatform.Invoke(() => Tree(page).OfType<SwipeImages>().Single());
+            Assert.Equal(photos, FormsPlatform.Invoke(() => Tree(gallery).OfType<CachedImage>().Select(i => ((UriImageSource)i.Source).Uri.OriginalString).ToArray()));
         }
 
         [Theory]

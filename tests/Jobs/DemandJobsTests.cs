@@ -289,14 +289,17 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Shown<ClientDemandItem>(() => stack(), c => c.ClientDemand.Id == posted.Last().Id);
             Assert.False(Shows(posted[0]));
 
-            var scroll = FormsPlatform.Invoke(() => (ScrollView)stack().Parent.Parent);
+            // A quick scroll reaches the bottom with two scroll events in a row.
+            var scroll = FormsPlatform.Invoke(() => (IScrollViewController)stack().Parent.Parent);
             for (int i = 1; i <= 10 && !Shows(posted[0]); i++)
             {
-                FormsPlatform.Invoke(() => ((IScrollViewController)scroll).SetScrolledPosition(0, 100000 + i));
+                FormsPlatform.Invoke(() => { scroll.SetScrolledPosition(0, 100000 + 2 * i); scroll.SetScrolledPosition(0, 100001 + 2 * i); });
                 FormsPlatform.WaitFor(() => Shows(posted[0]), TimeSpan.FromSeconds(2));
             }
             Assert.True(Shows(posted[0]), "the next page never came");
             Assert.True(Shows(posted.Last()), "the first page is gone");
+            var listed = FormsPlatform.Invoke(() => stack().Children.OfType<ClientDemandItem>().Select(c => c.ClientDemand.Id).ToList());
+            Assert.All(posted, d => Assert.Single(listed, d.Id));
         }
 
         // ---- J31: contact a sales agent ----

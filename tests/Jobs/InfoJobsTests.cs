@@ -21,6 +21,7 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.Hom
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Notification_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.MyPromoViews;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.ProfileMenuViews;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.SheetViews;
 using Bridario.MobileApp.Client.ClientApp.Views.SharedPages;
 using Bridario.MobileApp.Client.ClientApp.Views.SharedPages.SharedViews;
@@ -132,14 +133,22 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var vm = FormsPlatform.Invoke(() => (NotificationViewModel)page.BindingContext);
             Assert.True(FormsPlatform.WaitFor(() => vm.NotificationList?.Count == 10));
 
-            for (int i = 0; i < 5; i++)
+            void ScrollToTheEnd()
             {
-                FormsPlatform.Invoke(() => NotificationViewModel.ProvideMoreCommandRef.Execute(null));
-                System.Threading.Thread.Sleep(1500);
+                for (int i = 0; i < 5; i++)
+                {
+                    FormsPlatform.Invoke(() => NotificationViewModel.ProvideMoreCommandRef.Execute(null));
+                    System.Threading.Thread.Sleep(1500);
+                }
+                var shown = FormsPlatform.Invoke(() => vm.NotificationList.Select(n => n.Description).ToArray());
+                Assert.Equal(Enumerable.Range(0, 45).Select(i => $"call {i}").OrderBy(d => d), shown.OrderBy(d => d));
             }
+            ScrollToTheEnd();
 
-            var shown = FormsPlatform.Invoke(() => vm.NotificationList.Select(n => n.Description).ToArray());
-            Assert.Equal(Enumerable.Range(0, 45).Select(i => $"call {i}").OrderBy(d => d), shown.OrderBy(d => d));
+            // Pulled to refresh: the list starts again from the first page and scrolls down through every page again.
+            FormsPlatform.Invoke(() => vm.RefreshCommand.Execute(null));
+            Assert.True(FormsPlatform.WaitFor(() => vm.NotificationList.Count == 10 && !vm.IsRunning), "the refresh did not start again from the first page");
+            ScrollToTheEnd();
         }
 
         // ---- J19 Promotions ----
@@ -340,6 +349,23 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         public void DocumentsOpenFromTheProfileMenu(string menuKey, string text)
         {
             Assert.Equal(text, OpenDocument(menuKey));
+        }
+
+        [Fact]
+        public void GuestSwipingBackFromTheHelpGetsTheSignUpPopupInsteadOfTheAddressForm()
+        {
+            session.Run(() => Bridario.MobileApp.Client.ClientApp.Services.GlobalServices.SignInAsTempUserAsync()).Wait();
+            OpenDocument("Help_FQA");
+            var page = (ProfileMenuPage)Top;
+
+            FormsPlatform.Invoke(() =>
+            {
+                var content = Tree(page).OfType<StackLayout>().First(l => l.GestureRecognizers.Count > 0);
+                content.GestureRecognizers.OfType<SwipeGestureRecognizer>().Single(r => r.Direction == SwipeDirection.Right).SendSwiped(content, SwipeDirection.Right);
+            });
+
+            Assert.True(FormsPlatform.WaitFor(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.LastOrDefault() is PopupView), "no sign-up popup");
+            Assert.False(FormsPlatform.WaitFor(() => Tree(page).OfType<ManageAddressesView>().Any(), TimeSpan.FromSeconds(2)), "the guest reached the address form");
         }
 
         [Theory]
