@@ -1,4 +1,4 @@
-// Replacement of the app's backend server (not available here): the REST API of shared/gaps/server-api.md under the
+// Replacement of the app's backend server (not available here): the REST API that the app calls, under the
 // path base /v2 (BaseConfig.CurrentVersion) and the chat hub at /v2/hubs/chat, computing every answer from the
 // in-memory ServerState. Start: dotnet run --project stubs/Server -- --urls http://127.0.0.1:5080
 using System.Text.Json;

@@ -1,6 +1,6 @@
 // Replacement of the app's backend server (not available here): its whole state, kept in memory and
 // seeded from seed.json beside it. The enums are written on the wire by member name; their order is
-// the one of shared/gaps/server-api.md §9 (the client sends them as numbers).
+// the one of the app's own enums (the client sends them as numbers).
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;

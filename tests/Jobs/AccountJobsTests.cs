@@ -279,7 +279,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.Invoke(() => AppConfigCurrentUser.CurrentUser.Id == Guid.Empty));
         }
 
-        /// <summary>Signs an existing account in with its phone and code, as J1 does; the routing then runs.</summary>
+        /// <summary>Signs an existing account in with its phone and code, as the phone sign-in does; the routing then runs.</summary>
         void SignInByPhone(string phone)
         {
             var setup = EnterPhone(OpenSignInPage(), phone);

@@ -26,7 +26,7 @@ using CategoryTaps = Bridario.MobileApp.Client.AppToolKit.Services.DataServices.
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
-    /// <summary>What the app does without the user (N1-N11): lifecycle, delayed start work, background jobs, push, tracking, usage statistics.</summary>
+    /// <summary>What the app does without the user: lifecycle, delayed start work, background jobs, push, tracking, usage statistics.</summary>
     [Collection("app")]
     public class BackgroundJobsTests : IDisposable
     {

@@ -49,7 +49,7 @@ using CommentItem = Bridario.MobileApp.Client.AppToolKit.Controls.ListView.ListI
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
-    /// <summary>Browsing jobs (J5-J14, J31): categories, search, banners, a provider's profile and what a client does there.</summary>
+    /// <summary>Browsing jobs: categories, search, banners, a provider's profile and what a client does there.</summary>
     [Collection("app")]
     public class BrowseJobsTests : IDisposable
     {

@@ -32,8 +32,8 @@ using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
-    /// <summary>Client demands (J21 a provider browses and unlocks them, J22 a client posts one, J23 manages his own)
-    /// and contacting a sales agent (J31).</summary>
+    /// <summary>Client demands (a provider browses and unlocks them, a client posts one and manages his own)
+    /// and contacting a sales agent.</summary>
     [Collection("app")]
     public class DemandJobsTests : IDisposable
     {
@@ -72,7 +72,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 UserCreatorId = clientId, DemandServiceCategoryId = categoryId, Pictures = new List<PostClientDemandPictureRequest>(),
             })).Result;
 
-        // ---- J21: a provider browses the client demands of his services and unlocks a client's contact ----
+        // ---- A provider browses the client demands of his services and unlocks a client's contact ----
 
         /// <summary>A client's demand in Gardening, then a provider of Gardening with the coins and plan given,
         /// who opens the Announce tab of his Souq; returns the demand's card there.</summary>
@@ -131,7 +131,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             lock (session.State.Sync) Assert.DoesNotContain((provider.Id, demand.Id), session.State.Unlocks);
         }
 
-        // ---- J22, J23: a client posts a demand, then manages his demands ----
+        // ---- A client posts a demand, then manages his demands ----
 
         static void Tap(Element root, object parameter = null) => FormsPlatform.Invoke(() =>
         {
@@ -262,7 +262,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.Invoke(() => card.FindByName<Xamarin.Forms.Switch>("visibilitySwitch").IsToggled));
         }
 
-        // ---- J21, J23: the demand lists go on page after page as the user scrolls down ----
+        // ---- The demand lists go on page after page as the user scrolls down ----
 
         [Theory]
         [InlineData(true)]
@@ -302,7 +302,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.All(posted, d => Assert.Single(listed, d.Id));
         }
 
-        // ---- J31: contact a sales agent ----
+        // ---- Contact a sales agent ----
 
         [Fact]
         public void SubscriptionPageListsTheSalesAgentsAndCallsTheOneTapped()

@@ -26,8 +26,8 @@ using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
-    /// <summary>Jobs where users exchange with each other or with the operator: chat (J15), addresses (J16, J17),
-    /// notifications (J18), promotions (J19, J20), client demands (J21-J23), contact us (J33), documents (J34).</summary>
+    /// <summary>Jobs where users exchange with each other or with the operator: chat, addresses,
+    /// notifications, promotions, client demands, contact us, documents.</summary>
     [Collection("app")]
     public class ExchangeJobsTests
     {

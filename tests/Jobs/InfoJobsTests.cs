@@ -37,8 +37,8 @@ using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
-    /// <summary>Informational jobs: notifications (J18), promotions (J19), Orange promo (J20), contact us (J33),
-    /// documents (J34), rate the app (J37).</summary>
+    /// <summary>Informational jobs: notifications, promotions, Orange promo, contact us,
+    /// documents, rate the app.</summary>
     [Collection("app")]
     public class InfoJobsTests : IDisposable
     {
@@ -87,7 +87,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             return vm;
         }
 
-        // ---- J18 Notifications ----
+        // ---- Notifications ----
 
         [Fact]
         public void CallShowsAmongTheNotificationsAndOpensTheCaller()
@@ -151,7 +151,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             ScrollToTheEnd();
         }
 
-        // ---- J19 Promotions ----
+        // ---- Promotions ----
 
         /// <summary>A promo posted by a provider as the add-promo page does.</summary>
         GetPromoDetailedByIdResponse PostPromo(User provider, string name, int categoryId) => session.Run(() =>
@@ -236,7 +236,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Contains(PromoItems(page), i => i.Promo.Id == hedges.Id);
         }
 
-        // ---- J20 Orange promo ----
+        // ---- Orange promo ----
 
         /// <summary>Opens the Orange promos from the home page's "see more"; returns the page and its view model.</summary>
         static (Page page, OrangePromoViewModel vm) OpenOrangePromos()
@@ -304,7 +304,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.False(Server(s => s.FindUser(client.Id).IsOrangeUser));
         }
 
-        // ---- J33 Contact us ----
+        // ---- Contact us ----
 
         [Fact]
         public void ContactUsMessageReachesTheOperator()
@@ -327,7 +327,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Contains(sent, m => m.Contains("\"Invoice\"") && m.Contains("Please send my invoice") && m.Contains(user.Id.ToString()) && m.Contains(user.PhoneNumber));
         }
 
-        // ---- J34 Documents ----
+        // ---- Documents ----
 
         /// <summary>Opens a document from the Profile tab's menu rows; returns the text it shows.</summary>
         static string OpenDocument(string menuKey)
@@ -390,7 +390,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             }
         }
 
-        // ---- J37 Rate the app ----
+        // ---- Rate the app ----
 
         /// <summary>Runs "Rate us" from the Profile tab with the last prompt's date as given (null: never); returns the date
         /// then recorded, and puts the device's own date back.</summary>

@@ -50,7 +50,7 @@ using static Bridario.MobileApp.Client.Tests.Ui;
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
 
-    /// <summary>The provider's jobs (J24-J30): becoming a provider, services, profile, promos, identity, wallet, subscription.</summary>
+    /// <summary>The provider's jobs: becoming a provider, services, profile, promos, identity, wallet, subscription.</summary>
     [Collection("app")]
     public class ProviderJobsTests : IDisposable
     {
@@ -187,7 +187,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             return vm;
         }
 
-        // J26: a provider completes the profile to 70 % and saves: the server holds it, the page closes.
+        // A provider completes the profile to 70 % and saves: the server holds it, the page closes.
         [Fact]
         public async Task ProviderSavesACompletedProfile()
         {
@@ -210,7 +210,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.NotSame(page, FormsPlatform.TopPage);
         }
 
-        // J26 rules: names are required; the 70 % rule holds for providers only.
+        // Profile rules: names are required; the 70 % rule holds for providers only.
         [Theory]
         [InlineData(UserType.Provider, "Nour", "you_must_complete_profile_at_least")]
         [InlineData(UserType.Provider, " ", "You_Must_Enter_First_Last_Name")]
@@ -230,7 +230,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 await session.Run(() => Application.Current.MainPage.Navigation.PopAsync());
         }
 
-        // J24: a client becomes a provider (type, services, profile) from his profile tab, then returns to client mode.
+        // A client becomes a provider (type, services, profile) from his profile tab, then returns to client mode.
         [Fact]
         public void ClientBecomesAProviderThenReturnsToClientMode()
         {
@@ -264,7 +264,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.False(vm.IsProvider);
         }
 
-        // J25: a provider adds a service to the one he has: both are saved, the picker closes.
+        // A provider adds a service to the one he has: both are saved, the picker closes.
         [Fact]
         public void ProviderAddsAServiceToHisServices()
         {
@@ -277,7 +277,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() => Top is HomePage), "the picker stayed open");
         }
 
-        // J27: a provider adds a promo from "My promos" (2 pictures, name, prices, description, category, place): its details open.
+        // A provider adds a promo from "My promos" (2 pictures, name, prices, description, category, place): its details open.
         [Fact]
         public void ProviderAddsAPromo()
         {
@@ -310,7 +310,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.DoesNotContain(FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray()), p => p is AddModifyPromo_Page);
         }
 
-        // J27: a provider hides his promo in "My promos", opens it and modifies it: the server holds the change, the new details show.
+        // A provider hides his promo in "My promos", opens it and modifies it: the server holds the change, the new details show.
         [Fact]
         public void ProviderHidesAndModifiesHisPromo()
         {
@@ -339,7 +339,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Single(FormsPlatform.Invoke(() => Application.Current.MainPage.Navigation.NavigationStack.ToArray()), p => p is PromoDetails_Page || p is AddModifyPromo_Page);
         }
 
-        // J27 gate: no promo before the profile is 70 % complete and the identity sent; "Complete" leads to what is missing.
+        // Promo gate: no promo before the profile is 70 % complete and the identity sent; "Complete" leads to what is missing.
         [Theory]
         [InlineData(0.5, true, typeof(ProfileMenuPage))]
         [InlineData(0.8, false, typeof(VerifyIdentityPage))]
@@ -360,7 +360,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() => next.IsInstanceOfType(Top)), "went to " + Top);
         }
 
-        // J28: a provider sends both sides of his ID card from the profile tab: the server has them, the verify button goes.
+        // A provider sends both sides of his ID card from the profile tab: the server has them, the verify button goes.
         [Fact]
         public void ProviderSendsHisIdCardForVerification()
         {
@@ -421,7 +421,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             return FormsPlatform.Invoke(() => (PaymentCoin_ViewModel)payment.BindingContext);
         }
 
-        // J29: a provider opens his balance, buys the 50-coin pack and the billing service is paid: Done credits the coins.
+        // A provider opens his balance, buys the 50-coin pack and the billing service is paid: Done credits the coins.
         // From the trial/expiry page, Done on an unpaid pack leaves him there without coins; once paid it opens his home.
         [Fact]
         public void ProviderBuysACoinPack()
@@ -476,7 +476,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             return FormsPlatform.Invoke(() => (PaymentSubs_ViewModel)payment.BindingContext);
         }
 
-        // J30: a provider on trial picks the half-year plan, the billing service is paid: Done starts it, his profile shows it.
+        // A provider on trial picks the half-year plan, the billing service is paid: Done starts it, his profile shows it.
         // From the trial/expiry page, Done on an unpaid plan leaves him there on trial; once paid it opens his home.
         [Fact]
         public void ProviderSubscribesToAPlan()
@@ -508,7 +508,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(FormsPlatform.WaitFor(() => Top is ProviderHomePage), "not on the provider home");
         }
 
-        // J25 rule: a provider keeps at least one service.
+        // Services rule: a provider keeps at least one service.
         [Fact]
         public void ProviderCannotDropHisLastService()
         {

@@ -22,7 +22,7 @@ using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
-    /// <summary>The profile tab's settings (J32-J40): phone number, language, theme, log out, delete account, small jobs.</summary>
+    /// <summary>The profile tab's settings: phone number, language, theme, log out, delete account, small jobs.</summary>
     [Collection("app")]
     public class SettingsJobsTests : IDisposable
     {

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
-    /// <summary>The start (N1, N2, J4): splash screen, then home as a guest, or as the cached user on the next start.</summary>
+    /// <summary>The start: splash screen, then home as a guest, or as the cached user on the next start.</summary>
     [Collection("app")]
     public class StartTests
     {
