@@ -60,8 +60,6 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
         {
             try
             {
-                var n = new Models.ImageItem();
-
                 if (Images != null)
                 {
                     stack.Children.Clear();
@@ -94,7 +92,6 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
         {
             try
             {
-                var n = new Models.ImageItem();
                 var total = Images.Count;
 
                 for (int i = 0; i < 2; i++)

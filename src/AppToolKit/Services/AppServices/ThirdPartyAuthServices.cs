@@ -49,13 +49,13 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                         };
 
                     case FacebookActionStatus.Canceled:
-                        await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["sorry_fb_login_cancelled"] as string, InfoType.Error);
+                        await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["sorry_fb_login_cancelled"], InfoType.Error);
                         break;
                     case FacebookActionStatus.Unauthorized:
-                        await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["sorry_fb_login_unauthorized"] as string, InfoType.Error);
+                        await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["sorry_fb_login_unauthorized"], InfoType.Error);
                         break;
                     case FacebookActionStatus.Error:
-                        await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["sorry_fb_login_error"] as string, InfoType.Error);
+                        await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["sorry_fb_login_error"], InfoType.Error);
                         break;
                 }
             }

@@ -39,7 +39,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Services.AppServices
                 // Network errors show a warning toast and are not sent to App Center.
                 if (ex is HttpRequestException)
                 {
-                    await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["please_open_ur_internet"] as string, InfoType.Warrning);
+                    await ToastServices.DisplayToastAsync(LanguageServices.Instance.Resources["please_open_ur_internet"], InfoType.Warrning);
                     return;
                 }
 

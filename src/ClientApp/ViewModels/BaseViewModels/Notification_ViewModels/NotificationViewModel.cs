@@ -95,8 +95,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Notifica
                         if (apiNotifsResult is not null)
                         {
                             if (apiNotifsResult.Data is not null && apiNotifsResult.Data.Count > 0)
-                                if (apiNotifsResult.Data is not null && apiNotifsResult.Data.Count > 0)
-                                    AllNotificationList.AddRange(apiNotifsResult.Data);
+                                AllNotificationList.AddRange(apiNotifsResult.Data);
                         }
                     }
                 }

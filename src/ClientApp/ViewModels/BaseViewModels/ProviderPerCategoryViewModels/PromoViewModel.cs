@@ -89,7 +89,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                     PromoStack.Children.Clear();
                     // An empty list is still passed on to build the stack. Only a null result
                     // skips the rebuild and leaves the previous views in place.
-                    IsEmpty = IsEmpty = promoList.Count <= 0;
+                    IsEmpty = promoList.Count <= 0;
                     await AppToolKit.Services.DataServices.PromoServices.InitPromoStackAsync(promoList, PromoStack, IsRunning);
                 }
                 else

@@ -171,7 +171,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.WalletVi
                     HasNextPage = pageResults.HasNextPage;
                     // IsEmpty is set from each page, so an empty later page also marks the list
                     // empty even when earlier rows are still shown.
-                    IsEmpty = IsEmpty = pageResults.Data.Count <= 0;
+                    IsEmpty = pageResults.Data.Count <= 0;
                     foreach (var item in pageResults.Data)
                     {
                         // Appending at Count keeps the server order across pages, e.g. page 2 rows

@@ -374,8 +374,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                    IsBusy = false;
                    IsRunning = false;
 
-                   Exception targetException = e;
-                   TrackServices.TrackException(targetException, nameof(AddPromo_ViewModel), nameof(ValidateCommand));
+                   TrackServices.TrackException(e, nameof(AddPromo_ViewModel), nameof(ValidateCommand));
 
                    await ToastServices.DisplayToastAsync(Resources["something_goes_wrong"], InfoType.Warrning);
                }
