@@ -168,7 +168,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
                 var added = false;
                 var position = 0;
                 StackLayout layout = null;
-                var n = new Models.ImageItem();
+                var unfinishedColumnPhoto = new Models.ImageItem();
                 var total = Images.Count;
 
                 for (int i = 0; i < totalShowedPictures; i++)
@@ -190,7 +190,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
                         {
                             layout = new StackLayout();
                             layout.Children.Add(GetImage(Images[i], false));
-                            n = Images[i];
+                            unfinishedColumnPhoto = Images[i];
                             position += 1;
                             added = false;
                             CompressedLayout.SetIsHeadless(layout, true);
@@ -248,7 +248,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
 
                 if (!added)
                 {
-                    stack.Children.Add(GetImage(n));
+                    stack.Children.Add(GetImage(unfinishedColumnPhoto));
                 }
             }
             catch (Exception e)
@@ -268,7 +268,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
                 var added = false;
                 var position = 0;
                 StackLayout layout = null;
-                var n = new Models.ImageItem();
+                var unfinishedColumnPhoto = new Models.ImageItem();
 
                 foreach (var p in Images)
                 {
@@ -286,7 +286,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
 
                         // Remembered so the fallback after the loop can show this photo if its
                         // column is never completed.
-                        n = p;
+                        unfinishedColumnPhoto = p;
                         position += 1;
                         added = false;
                         CompressedLayout.SetIsHeadless(layout, true);
@@ -304,7 +304,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
                 // column, 3 large, 4 large.
                 if (!added)
                 {
-                    stack.Children.Add(GetImage(n));
+                    stack.Children.Add(GetImage(unfinishedColumnPhoto));
                 }
             }
             catch (Exception e)

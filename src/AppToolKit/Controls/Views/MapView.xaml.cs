@@ -100,11 +100,11 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.Views
         {
             try
             {
-                var l = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
-                if (l != null)
+                var location = await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
+                if (location != null)
                 {
-                    InitPlacesMarks(l.Latitude, l.Longitude);
-                    map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(l.Latitude, l.Longitude), Distance.FromMeters(1500)));
+                    InitPlacesMarks(location.Latitude, location.Longitude);
+                    map.MoveToRegion(MapSpan.FromCenterAndRadius(new Position(location.Latitude, location.Longitude), Distance.FromMeters(1500)));
                 }
             }
             catch (Exception ex)

@@ -203,8 +203,8 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.MessagingServices
                     // Throws when the room list cache is empty or lacks this room. The catch only
                     // tracks it, so the server-side read still counts while the cache is
                     // unchanged.
-                    var cr = chatRooms.FirstOrDefault(ch => ch.Id == roomId);
-                    cr.IsReaded = true;
+                    var chatRoom = chatRooms.FirstOrDefault(ch => ch.Id == roomId);
+                    chatRoom.IsReaded = true;
                     await CacheServices<object>.PostDataAsync(chatRooms, DataTableName.ChatRooms);
                 }
             }

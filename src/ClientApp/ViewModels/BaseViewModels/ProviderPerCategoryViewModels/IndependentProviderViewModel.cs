@@ -210,8 +210,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                         await Task.Delay(100);
                         // Appends the next five items after those already shown. For example, with
                         // 15 shown out of 23, items 16 to 20 are added.
-                        var tl = AllProviderList.Skip(ProviderList.Count()).Take(5);
-                        foreach (var item in tl)
+                        var nextProviders = AllProviderList.Skip(ProviderList.Count()).Take(5);
+                        foreach (var item in nextProviders)
                         {
                             ProviderList.Add(item);
                         }

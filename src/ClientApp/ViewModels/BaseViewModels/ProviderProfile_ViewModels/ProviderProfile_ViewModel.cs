@@ -682,8 +682,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
                 IsPicturesAvailable = provider.Pictures.Count() > 1;
                 // Only one gallery picture is kept per Order value, namely the first one met, so
                 // duplicate orders do not produce duplicate slides.
-                var rates = provider.Pictures.Where(p => p.Type == PictureType.Gallery).DistinctBy(p => p.Order);
-                ProviderPictures = rates
+                var galleryPictures = provider.Pictures.Where(p => p.Type == PictureType.Gallery).DistinctBy(p => p.Order);
+                ProviderPictures = galleryPictures
                    .ToCastedList((p) => new ImageItem(p.Order, p.URI));
 
                 // Own-profile detection waits for the stored user. Until this completes, the

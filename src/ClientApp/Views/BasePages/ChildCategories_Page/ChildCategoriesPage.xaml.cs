@@ -41,7 +41,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ChildCategories_Pa
                         // Matching upper-cases both sides, so it ignores case; a category whose
                         // Name, Name_AR or Name_FR is null throws here and the list is left as it
                         // was.
-                        var temp = ChildCategories.Where(c => c.Name.ToUpper().Contains(searchBar.Text.ToUpper()) ||
+                        var matches = ChildCategories.Where(c => c.Name.ToUpper().Contains(searchBar.Text.ToUpper()) ||
                                                               c.Name_AR.ToUpper().Contains(searchBar.Text.ToUpper()) ||
                                                               c.Name_FR.ToUpper().Contains(searchBar.Text.ToUpper())).ToList();
 
@@ -51,9 +51,9 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ChildCategories_Pa
                         {
                             InitChildCatContainer(ChildCategories);
                         }
-                        else if (temp.Count > 0)
+                        else if (matches.Count > 0)
                         {
-                            InitChildCatContainer(temp);
+                            InitChildCatContainer(matches);
                         }
                         else
                         {

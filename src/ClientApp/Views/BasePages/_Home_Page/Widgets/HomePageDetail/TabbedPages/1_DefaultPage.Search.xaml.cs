@@ -13,40 +13,40 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets
     {
         private async void InitLoop()
         {
-            string[] slist = { LanguageServices.Instance.Resources["TenthousandProvider"], LanguageServices.Instance.Resources["TowHundredService"] };
+            string[] hints = { LanguageServices.Instance.Resources["TenthousandProvider"], LanguageServices.Instance.Resources["TowHundredService"] };
             // Starts from the last hint so the first pass erases it and then types the first hint,
             // keeping the rotation seamless.
-            string message = slist.LastOrDefault();
-            searchBar.Placeholder = LanguageServices.Instance.Resources["Search_on_Bridario"] + message;
+            string shownHint = hints.LastOrDefault();
+            searchBar.Placeholder = LanguageServices.Instance.Resources["Search_on_Bridario"] + shownHint;
 
-            var message0 = LanguageServices.Instance.Resources["Search_on_Bridario"];
+            var prefix = LanguageServices.Instance.Resources["Search_on_Bridario"];
             while (true)
             {
-                foreach (var message1 in slist)
+                foreach (var hint in hints)
                 {
-                    int counter = message1.Length;
-                    int iTemp = message.Length;
+                    int hintLength = hint.Length;
+                    int shownLength = shownHint.Length;
 
                     int i;
-                    // With message "abc", i goes 3,2,1,0 and shows "abc" (unchanged), "ab", "a",
+                    // With shownHint "abc", i goes 3,2,1,0 and shows "abc" (unchanged), "ab", "a",
                     // "". The first tick only waits, so the full text stays up for an extra 100
                     // ms.
-                    for (i = iTemp; i >= 0; i--)
+                    for (i = shownLength; i >= 0; i--)
                     {
-                        if (i < message.Length)
-                            searchBar.Placeholder = message0 + message.Remove(i);
+                        if (i < shownHint.Length)
+                            searchBar.Placeholder = prefix + shownHint.Remove(i);
                         await Task.Delay(100);
                     }
 
                     // Types one character per 100 ms, from Substring(0,0) (empty) up to the full
                     // hint.
-                    for (i = 0; i <= counter; i++)
+                    for (i = 0; i <= hintLength; i++)
                     {
-                        searchBar.Placeholder = message0 + message1.Substring(0, i);
+                        searchBar.Placeholder = prefix + hint.Substring(0, i);
                         await Task.Delay(100);
                     }
                     // The next erase pass starts from the hint that was just typed.
-                    message = message1;
+                    shownHint = hint;
                 }
                 await Task.Delay(200);
             }
