@@ -21,6 +21,7 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.Hom
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Notification_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.MyPromoViews;
+using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.PageViews.ProfileMenuViews;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProfileMenu_Page.SheetViews;
 using Bridario.MobileApp.Client.ClientApp.Views.SharedPages;
 using Bridario.MobileApp.Client.ClientApp.Views.SharedPages.SharedViews;
@@ -36,8 +37,8 @@ using static Bridario.MobileApp.Client.Tests.Ui;
 
 namespace Bridario.MobileApp.Client.Tests.Jobs
 {
-    /// <summary>Informational jobs: notifications (J18), promotions (J19), Orange promo (J20), contact us (J33),
-    /// documents (J34), rate the app (J37).</summary>
+    /// <summary>Informational jobs: notifications, promotions, Orange promo, contact us,
+    /// documents, rate the app.</summary>
     [Collection("app")]
     public class InfoJobsTests : IDisposable
     {
@@ -86,7 +87,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             return vm;
         }
 
-        // ---- J18 Notifications ----
+        // ---- Notifications ----
 
         [Fact]
         public void CallShowsAmongTheNotificationsAndOpensTheCaller()
@@ -132,17 +133,25 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var vm = FormsPlatform.Invoke(() => (NotificationViewModel)page.BindingContext);
             Assert.True(FormsPlatform.WaitFor(() => vm.NotificationList?.Count == 10));
 
-            for (int i = 0; i < 5; i++)
+            void ScrollToTheEnd()
             {
-                FormsPlatform.Invoke(() => NotificationViewModel.ProvideMoreCommandRef.Execute(null));
-                System.Threading.Thread.Sleep(1500);
+                for (int i = 0; i < 5; i++)
+                {
+                    FormsPlatform.Invoke(() => NotificationViewModel.ProvideMoreCommandRef.Execute(null));
+                    System.Threading.Thread.Sleep(1500);
+                }
+                var shown = FormsPlatform.Invoke(() => vm.NotificationList.Select(n => n.Description).ToArray());
+                Assert.Equal(Enumerable.Range(0, 45).Select(i => $"call {i}").OrderBy(d => d), shown.OrderBy(d => d));
             }
+            ScrollToTheEnd();
 
-            var shown = FormsPlatform.Invoke(() => vm.NotificationList.Select(n => n.Description).ToArray());
-            Assert.Equal(Enumerable.Range(0, 45).Select(i => $"call {i}").OrderBy(d => d), shown.OrderBy(d => d));
+            // Pulled to refresh: the list starts again from the first page and scrolls down through every page again.
+            FormsPlatform.Invoke(() => vm.RefreshCommand.Execute(null));
+            Assert.True(FormsPlatform.WaitFor(() => vm.NotificationList.Count == 10 && !vm.IsRunning), "the refresh did not start again from the first page");
+            ScrollToTheEnd();
         }
 
-        // ---- J19 Promotions ----
+        // ---- Promotions ----
 
         /// <summary>A promo posted by a provider as the add-promo page does.</summary>
         GetPromoDetailedByIdResponse PostPromo(User provider, string name, int categoryId) => session.Run(() =>
@@ -227,7 +236,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Contains(PromoItems(page), i => i.Promo.Id == hedges.Id);
         }
 
-        // ---- J20 Orange promo ----
+        // ---- Orange promo ----
 
         /// <summary>Opens the Orange promos from the home page's "see more"; returns the page and its view model.</summary>
         static (Page page, OrangePromoViewModel vm) OpenOrangePromos()
@@ -295,7 +304,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.False(Server(s => s.FindUser(client.Id).IsOrangeUser));
         }
 
-        // ---- J33 Contact us ----
+        // ---- Contact us ----
 
         [Fact]
         public void ContactUsMessageReachesTheOperator()
@@ -318,7 +327,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.Contains(sent, m => m.Contains("\"Invoice\"") && m.Contains("Please send my invoice") && m.Contains(user.Id.ToString()) && m.Contains(user.PhoneNumber));
         }
 
-        // ---- J34 Documents ----
+        // ---- Documents ----
 
         /// <summary>Opens a document from the Profile tab's menu rows; returns the text it shows.</summary>
         static string OpenDocument(string menuKey)
@@ -340,6 +349,23 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         public void DocumentsOpenFromTheProfileMenu(string menuKey, string text)
         {
             Assert.Equal(text, OpenDocument(menuKey));
+        }
+
+        [Fact]
+        public void GuestSwipingBackFromTheHelpGetsTheSignUpPopupInsteadOfTheAddressForm()
+        {
+            session.Run(() => Bridario.MobileApp.Client.ClientApp.Services.GlobalServices.SignInAsTempUserAsync()).Wait();
+            OpenDocument("Help_FQA");
+            var page = (ProfileMenuPage)Top;
+
+            FormsPlatform.Invoke(() =>
+            {
+                var content = Tree(page).OfType<StackLayout>().First(l => l.GestureRecognizers.Count > 0);
+                content.GestureRecognizers.OfType<SwipeGestureRecognizer>().Single(r => r.Direction == SwipeDirection.Right).SendSwiped(content, SwipeDirection.Right);
+            });
+
+            Assert.True(FormsPlatform.WaitFor(() => Rg.Plugins.Popup.Services.PopupNavigation.Instance.PopupStack.LastOrDefault() is PopupView), "no sign-up popup");
+            Assert.False(FormsPlatform.WaitFor(() => Tree(page).OfType<ManageAddressesView>().Any(), TimeSpan.FromSeconds(2)), "the guest reached the address form");
         }
 
         [Theory]
@@ -364,7 +390,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             }
         }
 
-        // ---- J37 Rate the app ----
+        // ---- Rate the app ----
 
         /// <summary>Runs "Rate us" from the Profile tab with the last prompt's date as given (null: never); returns the date
         /// then recorded, and puts the device's own date back.</summary>

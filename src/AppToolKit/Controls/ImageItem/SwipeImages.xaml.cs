@@ -44,6 +44,8 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
         {
             // Only a change to Images rebuilds the strip. ShowFew is read at that moment, so it
             // has to be set before Images for preview mode to apply.
+            base.OnPropertyChanged(propertyName);
+
             if (propertyName == ImagesProperty.PropertyName)
             {
                 Init();
@@ -58,11 +60,12 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
         {
             try
             {
-                var n = new Models.ImageItem();
-
                 if (Images != null)
                 {
-                    Images.OrderBy(i => i.Position);
+                    stack.Children.Clear();
+                    var sorted = Images.OrderBy(i => i.Position).ToList();
+                    Images.Clear();
+                    Images.AddRange(sorted);
                     if (ShowFew)
                     {
                         ShowFewPictures();
@@ -89,7 +92,6 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
         {
             try
             {
-                var n = new Models.ImageItem();
                 var total = Images.Count;
 
                 for (int i = 0; i < 2; i++)
@@ -166,14 +168,14 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
                 var added = false;
                 var position = 0;
                 StackLayout layout = null;
-                var n = new Models.ImageItem();
+                var unfinishedColumnPhoto = new Models.ImageItem();
                 var total = Images.Count;
 
                 for (int i = 0; i < totalShowedPictures; i++)
                 {
                     if (i + 1 > total)
                     {
-                        return;
+                        break;
                     }
                     else
                     {
@@ -188,7 +190,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
                         {
                             layout = new StackLayout();
                             layout.Children.Add(GetImage(Images[i], false));
-                            n = Images[i];
+                            unfinishedColumnPhoto = Images[i];
                             position += 1;
                             added = false;
                             CompressedLayout.SetIsHeadless(layout, true);
@@ -246,7 +248,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
 
                 if (!added)
                 {
-                    stack.Children.Add(GetImage(n));
+                    stack.Children.Add(GetImage(unfinishedColumnPhoto));
                 }
             }
             catch (Exception e)
@@ -266,7 +268,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
                 var added = false;
                 var position = 0;
                 StackLayout layout = null;
-                var n = new Models.ImageItem();
+                var unfinishedColumnPhoto = new Models.ImageItem();
 
                 foreach (var p in Images)
                 {
@@ -284,7 +286,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
 
                         // Remembered so the fallback after the loop can show this photo if its
                         // column is never completed.
-                        n = p;
+                        unfinishedColumnPhoto = p;
                         position += 1;
                         added = false;
                         CompressedLayout.SetIsHeadless(layout, true);
@@ -302,7 +304,7 @@ namespace Bridario.MobileApp.Client.AppToolKit.Controls.ImageItem
                 // column, 3 large, 4 large.
                 if (!added)
                 {
-                    stack.Children.Add(GetImage(n));
+                    stack.Children.Add(GetImage(unfinishedColumnPhoto));
                 }
             }
             catch (Exception e)

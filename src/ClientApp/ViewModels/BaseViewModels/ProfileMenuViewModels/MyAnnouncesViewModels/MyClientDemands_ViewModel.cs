@@ -34,8 +34,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
         #region
 
         /// <summary>
-        /// PageIndex starts at 1 and only increases here. HasNextPage stays false until a response
-        /// reports more pages.
+        /// PageIndex starts at 1, increases on load-more and returns to 1 on refresh. HasNextPage
+        /// stays false until a response reports more pages.
         /// </summary>
         private bool HasNextPage { get; set; } = false;
         private int PageIndex { get; set; } = 1;
@@ -140,8 +140,9 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                 {
 
                     //Load More Items
-                    if (HasNextPage)
+                    if (HasNextPage && !IsProviderMoreRunning)
                     {
+                        IsProviderMoreRunning = true;
 
                         //Increment page Number
                         await Task.Run(async () => 
@@ -153,8 +154,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                         
                         });
 
-                        // This call is not awaited, so another load-more can start before this
-                        // page has been added.
+                        // This call is not awaited; IsProviderMoreRunning keeps another load-more
+                        // from starting before this page has been added.
                         Init(PageIndex);
 
                     }
