@@ -17,9 +17,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
     internal static class ControllerRequests
     {
         /// <summary>
-        /// GET: the body is read as a bare Response for its status, then again as the type that
-        /// status calls for. 500 gives a SimpleErrorResponse, 200 the GlobalResponse of T, anything
-        /// else null.
+        /// GET: the body is read as Read does, with 200 as the success code.
         /// </summary>
         internal static async Task<Response> GetAsync<T>(string uri, string method, string controller)
         {
@@ -31,19 +29,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
                 // general catch.
                 var response = await httpClient.GetStringAsync(uri);
 
-                var result = JsonConvert.DeserializeObject<Response>(response);
-
-                if (result != null)
-                {
-                    if (result.Status.Code == 500)
-                    {
-                        return JsonConvert.DeserializeObject<SimpleErrorResponse>(response);
-                    }
-                    else if (result.Status.Code == (int)HttpErrorsCodes.Success)
-                    {
-                        return JsonConvert.DeserializeObject<GlobalResponse<T>>(response);
-                    }
-                }
+                return Read<T>(response, (int)HttpErrorsCodes.Success);
             }
             catch (TimeoutException e)
             {
@@ -66,8 +52,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
 
         /// <summary>
         /// POST, PUT or DELETE with an optional JSON body. A non-success HTTP status gives null
-        /// without reading the body; a 500 body gives a SimpleErrorResponse; the success code (or
-        /// the other accepted one) gives the GlobalResponse of T; anything else null.
+        /// without reading the body; otherwise the body is read as Read does.
         /// </summary>
         internal static async Task<Response> SendAsync<T>(HttpMethod httpMethod, string uri, object reqModel, int successCode, string method, string controller, int otherSuccessCode = 0)
         {
@@ -90,19 +75,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
 
                 var response = await res.Content.ReadAsStringAsync();
 
-                var result = JsonConvert.DeserializeObject<Response>(response);
-
-                if (result != null)
-                {
-                    if (result.Status.Code == 500)
-                    {
-                        return JsonConvert.DeserializeObject<SimpleErrorResponse>(response);
-                    }
-                    else if (result.Status.Code == successCode || (otherSuccessCode != 0 && result.Status.Code == otherSuccessCode))
-                    {
-                        return JsonConvert.DeserializeObject<GlobalResponse<T>>(response);
-                    }
-                }
+                return Read<T>(response, successCode, otherSuccessCode);
             }
             catch (TimeoutException e)
             {
@@ -118,6 +91,30 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
                 }
 
                 TrackServices.TrackException(e, controller, method);
+            }
+
+            return null;
+        }
+
+        /// <summary>
+        /// The body is read as a bare Response for its status, then again as the type that status
+        /// calls for: 500 gives a SimpleErrorResponse, the success code (or the other accepted one)
+        /// the GlobalResponse of T, anything else null.
+        /// </summary>
+        private static Response Read<T>(string response, int successCode, int otherSuccessCode = 0)
+        {
+            var result = JsonConvert.DeserializeObject<Response>(response);
+
+            if (result != null)
+            {
+                if (result.Status.Code == 500)
+                {
+                    return JsonConvert.DeserializeObject<SimpleErrorResponse>(response);
+                }
+                else if (result.Status.Code == successCode || (otherSuccessCode != 0 && result.Status.Code == otherSuccessCode))
+                {
+                    return JsonConvert.DeserializeObject<GlobalResponse<T>>(response);
+                }
             }
 
             return null;
