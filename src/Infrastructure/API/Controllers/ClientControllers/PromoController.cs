@@ -6,7 +6,6 @@ using Bridario.MobileApp.Client.Shared.Helpers;
 using Bridario.MobileApp.Client.Shared.Models;
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Net.Http;
 using System.Threading.Tasks;
 
@@ -49,7 +48,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
         /// Doubles are formatted with the invariant culture, as in the provider search.
         /// </summary>
         public static Task<GlobalResponse<GetPromoDetailedByIdResponse>> GetDetailedByIdAsync(int id, Guid userId, double longitude, double latitude)
-            => GetAsync<GetPromoDetailedByIdResponse>($"{BaseConfig.BaseURI}{BaseEndpoint}/{id}?userId={userId}&longitude={longitude.ToString(CultureInfo.InvariantCulture)}&latitude={latitude.ToString(CultureInfo.InvariantCulture)}", nameof(GetDetailedByIdAsync));
+            => GetAsync<GetPromoDetailedByIdResponse>(FormattableString.Invariant($"{BaseConfig.BaseURI}{BaseEndpoint}/{id}?userId={userId}&longitude={longitude}&latitude={latitude}"), nameof(GetDetailedByIdAsync));
 
         public static Task<GlobalResponse<GetPromoDetailedByIdResponse>> PutPromoAsync(PutPromoRequest reqModel)
             => SendAsync<GetPromoDetailedByIdResponse>(HttpMethod.Put, $"{BaseConfig.BaseURI}{BaseEndpoint}", reqModel, (int)HttpErrorsCodes.Success, nameof(PutPromoAsync));

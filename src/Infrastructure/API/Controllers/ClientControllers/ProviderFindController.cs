@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Threading.Tasks;
 using Bridario.MobileApp.Client.AppToolKit.Enums;
 using Bridario.MobileApp.Client.AppToolKit.Services.AppServices;
@@ -90,7 +89,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
                 client.Timeout = TimeSpan.FromSeconds(300);
                 // Doubles are formatted with the invariant culture, so 12.5 stays "12.5" in the
                 // query string whatever the device locale.
-                var res = await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/FindProviderByKeyword/{keyword}?longitude={longitude.ToString(CultureInfo.InvariantCulture)}&latitude={latitude.ToString(CultureInfo.InvariantCulture)}");
+                var res = await client.GetStringAsync(FormattableString.Invariant($"{BaseConfig.BaseURI}{BaseEndpoint}/FindProviderByKeyword/{keyword}?longitude={longitude}&latitude={latitude}"));
 
                 var response = JsonConvert.DeserializeObject<Models.Response>(res);
                 if (response != null)
@@ -132,7 +131,7 @@ namespace Bridario.MobileApp.Client.Infrastructure.API.Controllers.ClientControl
             try
             {
                 var client = await Constants.GetHttpAsync();
-                var res = await client.GetStringAsync($"{BaseConfig.BaseURI}{BaseEndpoint}/FindProviderByCategory/{catId}?longitude={longitude.ToString(CultureInfo.InvariantCulture)}&latitude={latitude.ToString(CultureInfo.InvariantCulture)}");
+                var res = await client.GetStringAsync(FormattableString.Invariant($"{BaseConfig.BaseURI}{BaseEndpoint}/FindProviderByCategory/{catId}?longitude={longitude}&latitude={latitude}"));
 
                 var response = JsonConvert.DeserializeObject<Models.Response>(res);
                 if (response != null)
