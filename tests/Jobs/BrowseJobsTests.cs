@@ -206,8 +206,12 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         public void TracedCallIsRecordedAndTheFollowUpStoresWhetherTheProviderWasGot(bool got)
         {
             var provider = SignUpProvider();
+            var other = SignUpProvider("Nabil");
             var client = SignUpClient();
             var (profile, vm) = OpenProfile(provider.Id);
+            // Another profile opened without a category and closed: the call is still the first one's.
+            OpenProfile(other.Id, fromCategory: false);
+            session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false)).Wait();
 
             FormsPlatform.Invoke(() => vm.CallCommand.Execute(null));
             var followUp = FormsPlatform.WaitForPage<CallFollowUpPage>();
@@ -366,8 +370,12 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         public void FavouredProviderIsListedAmongTheFavouritesAndCanBeRemovedThere()
         {
             var provider = SignUpProvider();
+            var other = SignUpProvider("Nabil");
             var client = SignUpClient();
             var (_, vm) = OpenProfile(provider.Id);
+            // Another profile opened and closed: the favourite is still the first one.
+            OpenProfile(other.Id);
+            session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false)).Wait();
             Printed.Watch();
 
             FormsPlatform.Invoke(() => vm.FavouriteCommand.Execute(null));

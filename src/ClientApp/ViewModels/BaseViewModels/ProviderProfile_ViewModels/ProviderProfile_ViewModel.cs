@@ -411,14 +411,14 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
 
         public static Command SetProfileSettingCommandRef { get; set; }
         /// <summary>
-        /// This is static, so it holds the provider loaded last across all instances. Every command
-        /// below reads it, so it must be set by SetProfileSetting before any command runs.
+        /// The provider this instance shows. Every command below reads it, so it must be set by
+        /// SetProfileSetting before any command runs.
         /// </summary>
-        private static ProviderProfileResponse LastProviderRef { get; set; }
+        private ProviderProfileResponse LastProviderRef { get; set; }
         /// <summary>
         /// Set from outside this class. The call follow-up path only runs when it is non-null.
         /// </summary>
-        public static ServiceCategory CategoryRef { get; set; }
+        public ServiceCategory CategoryRef { get; set; }
         private List<string> ProviderImages { get; set; }
         private List<ImageSource> ProviderImageSources { get; set; }
         private bool IsAlreadyRated { get; set; }
@@ -882,10 +882,9 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Provider
             {
                 IsBusy = true;
                 IsRefreshing = true;
-                // Execute returns as soon as SetProfileSetting reaches its first await. The flags
-                // below are therefore cleared before the own-profile check and promo loading
-                // finish.
-                SetProfileSettingCommandRef.Execute(LastProviderRef);
+                // SetProfileSetting returns as soon as it reaches its first await. The flags below
+                // are therefore cleared before the own-profile check and promo loading finish.
+                SetProfileSetting(LastProviderRef);
                 IsRefreshing = false;
                 IsBusy = false;
             }

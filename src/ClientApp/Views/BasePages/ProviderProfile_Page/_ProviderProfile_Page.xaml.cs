@@ -36,7 +36,7 @@ namespace Bridario.MobileApp.Client.ClientApp.Views.BasePages.ProviderProfile_Pa
             // The category must be set before the command runs, because it is the only way the
             // view model receives it. It may be null, in which case the job title label is left
             // unset.
-            ProviderProfile_ViewModel.CategoryRef = category;
+            ((ProviderProfile_ViewModel)BindingContext).CategoryRef = category;
             (ProviderProfile_ViewModel.SetProfileSettingCommandRef).Execute(provider);
             // Sheet is assigned after the command runs, so code reached from that command still
             // sees the previous page's sheet, or null.
