@@ -76,6 +76,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             await other.StartAsync();
             await other.InvokeAsync("JoinChannel", roomId, provider.Id);
             Assert.True(FormsPlatform.WaitFor(() => vm.MessagesList != null && vm._chatController?.IsConnected == true));
+            var offMainThread = false;
+            FormsPlatform.Invoke(() => vm.MessagesList.CollectionChanged += (s, e) => offMainThread |= Device.IsInvokeRequired);
 
             FormsPlatform.Invoke(() => { vm.Message = "  Bonjour Karim "; vm.SendMessageCommend.Execute(null); });
             Assert.True(FormsPlatform.WaitFor(() => texts.Any(m => m.SenderId == client.Id)), "the provider got no text");
@@ -90,6 +92,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
                 vm.MessagesList.Any(m => m.SenderId == provider.Id && m.Content == "Salut")
                 && vm.MessagesList.Any(m => m.SenderId == provider.Id && m.Image?.SequenceEqual(new byte[] { 9 }) == true))),
                 "the client's room shows no message of the provider");
+            Assert.False(offMainThread, "a received message was added to the shown list off the main thread");
             lock (session.State.Sync)
                 Assert.Equal(4, session.State.ChatRooms.Single(r => r.Id == roomId).Messages.Count);
 
@@ -97,6 +100,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             for (int i = 0; i < 20; i++)
                 await other.InvokeAsync("SendTextMessage", roomId, new ChatTextMessage { Content = "More " + i, SenderId = provider.Id, RecverId = client.Id });
             await session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false));
+            var left = vm;
             await session.Run(() => ProviderServices.OpenChatRoomAsync(false, provider.Id, "Karim Ben Salah", "", provider.PhoneNumber));
             Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.TopPage is ChatRoomPage again && again != page));
             page = (ChatRoomPage)FormsPlatform.TopPage;
@@ -107,6 +111,11 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             lock (session.State.Sync)
                 all = session.State.ChatRooms.Single(r => r.Id == roomId).Messages.Select(m => m.Content).ToArray();
             Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => vm.MessagesList.Select(m => m.Content).SequenceEqual(all))), "the older page is not above");
+
+            // The room left before gets no more messages: only the open one shows the next.
+            await other.InvokeAsync("SendTextMessage", roomId, new ChatTextMessage { Content = "Still there?", SenderId = provider.Id, RecverId = client.Id });
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Invoke(() => vm.MessagesList.Any(m => m.Content == "Still there?"))));
+            Assert.DoesNotContain(FormsPlatform.Invoke(() => left.MessagesList.ToArray()), m => m.Content == "Still there?");
         }
 
         [Fact]

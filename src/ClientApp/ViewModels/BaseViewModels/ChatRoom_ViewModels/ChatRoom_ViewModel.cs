@@ -392,9 +392,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ChatRoom
             _chatController.Init();
             _chatController.IsConnected = false;
             await _chatController.ConnectAsync();
-            // Handlers are attached after the connection and never detached here, so entering the
-            // room again adds a second subscription and each message is appended once per
-            // subscription.
+            // Handlers are attached after the connection; LeaveChatRoomAsync detaches them.
             _chatController.OnReceivedTextMessage += OnReceivedTextMessageEvent;
             _chatController.OnReceivedImageMessage += OnReceivedImageMessageEvent;
         }
@@ -413,6 +411,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ChatRoom
         {
             try
             {
+                _chatController.OnReceivedTextMessage -= OnReceivedTextMessageEvent;
+                _chatController.OnReceivedImageMessage -= OnReceivedImageMessageEvent;
                 await _chatController.DisconnectAsync();
             }
             catch (Exception ex)
@@ -505,27 +505,27 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ChatRoom
             });
         }
 
-        /// <summary>
-        /// Unlike the text path, this runs on whatever thread raised the event, not via MainThread.
-        /// </summary>
         private void SendImageMessageInLocal(ChatImageMessage chatMsg)
         {
-            try
+            MainThread.BeginInvokeOnMainThread(() =>
             {
-                MessagesList.Add(new GetMessageResponse()
+                try
                 {
-                    Image = chatMsg.Content,
-                    ContentType = chatMsg.ContentType,
-                    RecverId = chatMsg.RecverId,
-                    SenderId = chatMsg.SenderId,
-                    SendedDateTime = chatMsg.SendedDateTime
-                });
-                ChatRoomPage.ScrollToEndCommend.Execute(true);
-            }
-            catch (Exception ex)
-            {
-                TrackServices.TrackException(ex, nameof(ChatRoom_ViewModel), "SendMessageInLocal");
-            }
+                    MessagesList.Add(new GetMessageResponse()
+                    {
+                        Image = chatMsg.Content,
+                        ContentType = chatMsg.ContentType,
+                        RecverId = chatMsg.RecverId,
+                        SenderId = chatMsg.SenderId,
+                        SendedDateTime = chatMsg.SendedDateTime
+                    });
+                    ChatRoomPage.ScrollToEndCommend.Execute(true);
+                }
+                catch (Exception ex)
+                {
+                    TrackServices.TrackException(ex, nameof(ChatRoom_ViewModel), "SendMessageInLocal");
+                }
+            });
         }
 
         private async void GetProviderProfile()
