@@ -88,9 +88,9 @@ namespace Bridario.MobileApp.Client.Tests
 
         /// <summary>Signs a new account up through the app's own services (OTP, then sign-up), as the sign-up
         /// pages do, and leaves it signed in (no longer a guest); returns the user as the server holds it.</summary>
-        public Task<User> SignUpAsync(UserType type, string firstName = "Amel") => Run(async () =>
+        public Task<User> SignUpAsync(UserType type, string firstName = "Amel", string phone = null) => Run(async () =>
         {
-            var phone = NewPhone();
+            phone ??= NewPhone();
             Assert.True(await AuthServices.RequestOTPAsync(phone));
             Assert.True(await AuthServices.ConfirmOTPAsync(phone, OtpOf(phone), null, null));
             Assert.True(await UserServices.SignUpAsync(new SignUpUserRequest

@@ -7,7 +7,7 @@ public static class AuthEndpoints
     public record ConfirmOTPRequest(string PhoneNumber, string CodeOTP, string AppleId, string Email);
     public record ConfirmChangePhoneNumebrOTPRequest(string PreviousPhoneNumber, string NewPhoneNumber, string CodeOTP);
     public record AuthPerAttributeRequest(string Attribute, AuthType AuthType);
-    public record SignInByPreviousUserModelRequest(long PhoneNumber);
+    public record SignInByPreviousUserModelRequest(string PhoneNumber);
     public record RenewUserTokenRequest(Guid Id, string PhoneNumber, string OldToken);
 
     const string WrongSecret = "Unauthorized request";
@@ -93,9 +93,7 @@ public static class AuthEndpoints
             var body = await Api.Body<SignInByPreviousUserModelRequest>(ctx.Request);
             lock (s.Sync)
             {
-                // The legacy profile keeps the phone as an int, so leading zeros are lost.
-                var user = s.Users.FirstOrDefault(u => u.IsActive
-                    && long.TryParse(ServerState.Digits(u.PhoneNumber), out var p) && p == body.PhoneNumber);
+                var user = s.FindByPhone(body.PhoneNumber);
                 return user == null ? Api.Error(400, "User not found") : Api.Ok(s.SignIn(user));
             }
         });

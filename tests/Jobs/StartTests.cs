@@ -5,6 +5,8 @@ using Bridario.MobileApp.Client.ClientApp.Configs;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
+using Bridario.MobileApp.Client.Infrastructure.Cache;
+using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 using Host;
 using Host.Forms;
 using Xamarin.Forms;
@@ -39,6 +41,22 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             AppHost.Start();
             Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.Screen.ShownPages.OfType<HomePage>().Any(h => h != guestHome)
                 && !AppConfigCurrentUser.IsTempAccount && AppConfigCurrentUser.CurrentUser.Id == user.Id, TimeSpan.FromSeconds(60)));
+        }
+
+        [Fact]
+        public void AUserOfThePreviousVersionIsSignedInAtTheNextStartFromTheProfileItKept()
+        {
+            var user = session.SignUpAsync(UserType.User, phone: "216" + AppSession.NewPhone()).Result;
+            session.Run(async () =>
+            {
+                await CacheServices<object>.RemoveDataAsync(DataTableName.User);
+                // The previous version kept the phone as a number.
+                await CacheServices<object>.PostDataAsync(new { PhoneNumber = long.Parse(user.PhoneNumber) }, DataTableName.userProfile);
+            }).Wait();
+            AppConfigCurrentUser.RestCurrentUser();
+            AppHost.Start();
+            Assert.True(FormsPlatform.WaitFor(() => !AppConfigCurrentUser.IsTempAccount && AppConfigCurrentUser.CurrentUser.Id == user.Id, TimeSpan.FromSeconds(60)),
+                "not signed in as the previous version's user");
         }
     }
 }

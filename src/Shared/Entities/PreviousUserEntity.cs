@@ -5,9 +5,6 @@ namespace Bridario.MobileApp.Client.Shared.Entities
     /// </summary>
     public class PreviousUserEntity
     {
-        /// <summary>
-        /// An int, as SignInByPreviousUserModelRequest takes it.
-        /// </summary>
-        public int PhoneNumber { get; set; }
+        public string PhoneNumber { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using DeviceType = Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregat
 namespace Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Auth.SignIn
 {
     /// <summary>
-    /// Sign-in from a stored user, keyed here by a phone number typed as int.
+    /// Sign-in from a stored user, keyed by its phone number.
     /// </summary>
     public class SignInByPreviousUserModelRequest : SignInBase
     {
@@ -14,15 +14,12 @@ namespace Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Auth.SignIn
         /// SignInBase has already set DeviceType by this point; it is parsed again the same way,
         /// with the same ArgumentException risk.
         /// </summary>
-        public SignInByPreviousUserModelRequest(int phoneNumber)
+        public SignInByPreviousUserModelRequest(string phoneNumber)
         {
             PhoneNumber = phoneNumber;
             DeviceType = (DeviceType)Enum.Parse(typeof(DeviceType), DeviceInfo.Idiom.ToString(), true);
         }
 
-        /// <summary>
-        /// Being an int, this cannot hold a leading zero or a "+" prefix.
-        /// </summary>
-        public int PhoneNumber { get; set; }
+        public string PhoneNumber { get; set; }
     }
 }
