@@ -469,8 +469,25 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(Listed(() => first.ProviderList.Select(p => p.Id), SearchProvider_ViewModel.ProviderMoreCommandRef, provider.Id));
             session.Run(() => Application.Current.MainPage.Navigation.PopAsync(false)).Wait();
 
-            var (_, again) = Search("plumbing");
+            var (page, again) = Search("plumbing");
             Assert.True(Listed(() => again.ProviderList.Select(p => p.Id), SearchProvider_ViewModel.ProviderMoreCommandRef, provider.Id), "the second search shows nothing");
+
+            // The search pages' typing pauses (a second after their text was set) run out first.
+            System.Threading.Thread.Sleep(1100);
+            // An emptied search, then the word again: the providers come back.
+            var search = FormsPlatform.Invoke(() => (SearchViewModel)page.BindingContext);
+            FormsPlatform.Invoke(() => { search.SearchKeywords = ""; search.SearchCommand.Execute(null); });
+            Assert.True(FormsPlatform.WaitFor(() => !again.IsRefreshing && again.ProviderList.Count == 0));
+            FormsPlatform.Invoke(() => { search.SearchKeywords = "plumbing"; search.SearchCommand.Execute(null); });
+            Assert.True(Listed(() => again.ProviderList.Select(p => p.Id), SearchProvider_ViewModel.ProviderMoreCommandRef, provider.Id), "nothing found after an empty search");
+
+            // A pull to refresh asks the server again: the provider, whose description now holds the word, is found.
+            FormsPlatform.Invoke(() => { search.SearchKeywords = "heaters"; search.SearchCommand.Execute(null); });
+            Assert.True(FormsPlatform.WaitFor(() => !again.IsRefreshing && !again.IsProviderMoreRunning));
+            Assert.DoesNotContain(provider.Id, FormsPlatform.Invoke(() => again.ProviderList.Select(p => p.Id).ToArray()));
+            Server(s => s.FindUser(provider.Id).SkillsDescription = "Plumbing and solar heaters");
+            FormsPlatform.Invoke(() => again.RefreshCommand.Execute(null));
+            Assert.True(Listed(() => again.ProviderList.Select(p => p.Id), SearchProvider_ViewModel.ProviderMoreCommandRef, provider.Id), "the refresh did not search again");
         }
 
         [Fact]

@@ -95,9 +95,16 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_V
                 {
                     IsRefreshing = true;
                     // Execute does not await the search, so IsRefreshing is reset right away. The
-                    // search sets it again itself. Refresh passes the same keyword, which
-                    // FindProvidersAsync returns early on.
-                    FindProvidersCommandRef.Execute(LastSearchKeyword);
+                    // search sets it again itself, which runs this command again through the
+                    // RefreshView: only a pull with no search under way asks again. The last
+                    // keyword is forgotten first, so the duplicate check in FindProvidersAsync
+                    // lets the same keyword run again.
+                    if (!IsProviderMoreRunning)
+                    {
+                        var keyword = LastSearchKeyword;
+                        LastSearchKeyword = null;
+                        FindProvidersCommandRef.Execute(keyword);
+                    }
                     IsRefreshing = false;
                 }
                 catch (Exception ex)
@@ -195,14 +202,15 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_V
                     if (keyword == LastSearchKeyword)
                         return;
 
+                    IsProviderMoreRunning = true;
                     IsRefreshing = true;
                     IsEmpty = false;
-                    IsProviderMoreRunning = true;
 
                     ProviderList.Clear();
-                    AllProviderList.Clear();
+                    AllProviderList?.Clear();
                     // The keyword is recorded before the lookup, so if the lookup fails, the same
-                    // keyword is not retried until another one is searched.
+                    // keyword is not retried until another one is searched or the list is
+                    // refreshed.
                     LastSearchKeyword = keyword;
 
                     // The address is fetched once and reused for later searches by this instance.
