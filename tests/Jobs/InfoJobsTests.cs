@@ -194,6 +194,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         {
             var provider = SignUp(UserType.Provider, "Karim");
             var promo = PostPromo(provider, "Boiler check", 2);
+            // Rated 4.5 overall for his other work; this promotion has no rating of its own yet.
+            Server(s => s.FindUser(provider.Id).Statistics.FinalRate = 4.5);
             SignUp(UserType.User, "Hela");
             var page = OpenPromotions(promo.Id);
 
@@ -203,8 +205,8 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.NotNull(details);
             var vm = FormsPlatform.Invoke(() => (PromoDetails_ViewModel)details.BindingContext);
             Assert.True(FormsPlatform.WaitFor(() => vm.PromoName == "Boiler check"));
-            Assert.Equal((50d, 80d, true, "Done within the week", "Karim Ben Salah", false),
-                (vm.PromoPrice, vm.RegularPrice, vm.IsRegularPriceVisible, vm.Description, vm.Provider?.Name, vm.IsMyPromo));
+            Assert.Equal((50d, 80d, true, "Done within the week", "Karim Ben Salah", (double?)4.5, false),
+                (vm.PromoPrice, vm.RegularPrice, vm.IsRegularPriceVisible, vm.Description, vm.Provider?.Name, vm.Provider?.Rate, vm.IsMyPromo));
             Assert.Equal(1, Server(s => s.Promos.Single(p => p.Id == promo.Id).TotalView));
         }
 

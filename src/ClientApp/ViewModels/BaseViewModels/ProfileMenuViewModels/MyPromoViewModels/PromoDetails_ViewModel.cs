@@ -426,8 +426,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                 // Rounding only affects the value shown; 4.256 is displayed as 4.26.
                 Rate = Math.Round(promo.FinalRate, 2);
 
-                // The provider card takes its rating from the promotion's FinalRate, while its
-                // note count comes from ProviderTotalNotes.
+                // The provider card shows the provider's own rating and note count.
                 Provider = new Core.DTOs.ClientDTO.UserDTOs.Provider.ProviderItemResponse()
                 {
                     Id = promo.ProviderId,
@@ -436,7 +435,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.ProfileM
                     IsIdentityVerified = promo.ProviderIsIdentityVerified,
                     Name = promo.ProviderName,
                     PictureURI = promo.ProviderPictureURI,
-                    Rate = promo.FinalRate,
+                    Rate = promo.ProviderRate,
                     TotalNotes = promo.ProviderTotalNotes
                 };
 
