@@ -258,6 +258,7 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
         [InlineData("1.0.1", true)]
         [InlineData("1.1.0", true)]
         [InlineData("2.0.0", true)]
+        [InlineData("0.5.0", false)]
         public void TheProfileFlagsAnUpdateWhenTheStoreHasANewerVersion(string published, bool flagged)
         {
             Assert.Equal("1.0.0", Xamarin.Essentials.VersionTracking.CurrentVersion);

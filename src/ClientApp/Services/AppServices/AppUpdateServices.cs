@@ -81,7 +81,8 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
 
         /// <summary>
         /// Compares single characters of the version strings by position, so 0 is the first
-        /// character, 2 the third and 4 the fifth, not version parts.
+        /// character, 2 the third and 4 the fifth, not version parts. A later character counts
+        /// only while the earlier ones are equal.
         /// </summary>
         public static async Task<bool> IsThereNewUpdateAsync()
         {
@@ -95,11 +96,12 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.AppServices
                     {
                         return true;
                     }
-                    else if (update.Version[2] > VersionTracking.CurrentVersion[2])
+                    else if (update.Version[0] == VersionTracking.CurrentVersion[0] && update.Version[2] > VersionTracking.CurrentVersion[2])
                     {
                         return true;
                     }
-                    else if (update.Version[4] > VersionTracking.CurrentVersion[4])
+                    else if (update.Version[0] == VersionTracking.CurrentVersion[0] && update.Version[2] == VersionTracking.CurrentVersion[2]
+                        && update.Version[4] > VersionTracking.CurrentVersion[4])
                     {
                         return true;
                     }
