@@ -222,14 +222,13 @@ namespace Bridario.MobileApp.Client.ClientApp.Services.ClientServices
                 {
                     //Save the token in the cache again and will use in the future
                     await CacheServices<TokenProperties>.PostDataAsync(((GlobalResponse<TokenProperties>)response).Object, DataTableName.Token);
+                    return true;
                 }
             }
             catch (Exception ex)
             {
                 AppServices.TrackServices.TrackException(ex, "AuthServices", "ConfirmOTPAsync");
             }
-            // The result is always false, even after a new token is saved, so callers cannot use
-            // it to tell renewal worked.
             return false;
         }
 
