@@ -228,11 +228,11 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             FormsPlatform.Invoke(() => vm.ChooseCategoryIdCommand.Execute(null));
             Assert.NotNull(FormsPlatform.WaitForPage<Choose_Service_Categories_Page>());
             FormsPlatform.Invoke(() => Choose_Service_Categories_Page.SaveOneCatCommandRef.Execute(gardening));
-            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.TopPage == page && PromoItems(page).Any(i => i.Promo.Id == hedges.Id)
+            Assert.True(FormsPlatform.WaitFor(() => FormsPlatform.TopPage == page && !vm.IsProviderMoreRunning && PromoItems(page).Any(i => i.Promo.Id == hedges.Id)
                 && PromoItems(page).All(i => i.Promo.PromoServiceCategoryId == 8)), "the list is not filtered");
 
             FormsPlatform.Invoke(() => vm.RemoveCatCommand.Execute(null));
-            Assert.True(FormsPlatform.WaitFor(() => PromoItems(page).Any(i => i.Promo.Id == pipes.Id)), "the filter stays");
+            Assert.True(FormsPlatform.WaitFor(() => !vm.IsProviderMoreRunning && PromoItems(page).Any(i => i.Promo.Id == pipes.Id)), "the filter stays");
             Assert.Equal(PromoItems(page).Length, PromoItems(page).Select(i => i.Promo.Id).Distinct().Count());
             Assert.True(ScrollsTo(page, SouqBridarioPage.PromoStack, () => vm.IsProviderMoreRunning, older[0].Id), "the next page never came after the filter");
             Assert.Contains(PromoItems(page), i => i.Promo.Id == hedges.Id);
