@@ -208,9 +208,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_V
 
                     ProviderList.Clear();
                     AllProviderList?.Clear();
-                    // The keyword is recorded before the lookup, so if the lookup fails, the same
-                    // keyword is not retried until another one is searched or the list is
-                    // refreshed.
+                    // The keyword is recorded before the lookup; a failed lookup forgets it again,
+                    // so the same keyword can be retried.
                     LastSearchKeyword = keyword;
 
                     // The address is fetched once and reused for later searches by this instance.
@@ -233,6 +232,10 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_V
                             }
                             IsEmpty = AllProviderList.Count == 0;
                         }
+                        else
+                        {
+                            LastSearchKeyword = null;
+                        }
                     }
                     else
                     {
@@ -247,6 +250,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_V
                 }
                 catch (Exception ex)
                 {
+                    LastSearchKeyword = null;
                     IsProviderMoreRunning = false;
                     IsRefreshing = false;
                     AppServices.TrackServices.TrackException(ex, "SearchProvider_ViewModel", "FindProvidersAsync");
