@@ -110,8 +110,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                             await ToastServices.DisplayToastAsync(Resources["something_goes_wrong"], InfoType.Error);
                         }
 
-                        // Not reset if VerifyOrangePromoCodeAsync throws, so the indicator stays
-                        // on after an exception.
+                        // Also reset in the catch, so the indicator goes off after a failed call.
                         IsRunning = false;
                     }
                     else
@@ -121,6 +120,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
                 }
                 catch (Exception ex)
                 {
+                    IsRunning = false;
                     TrackServices.TrackException(ex, nameof(OrangePromoViewModel), nameof(VerifyOrangePromoCodeCommand));
                 }
             });
