@@ -320,7 +320,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
             }
             catch (Exception ex)
             {
-                IsEmpty = true;
+                IsEmpty = OrangePromoPage.PromoStack.Children.Count <= 0;
                 IsProviderMoreRunning = false;
                 TrackServices.TrackException(ex, nameof(OrangePromoViewModel), nameof(InitPromos));
             }

@@ -157,7 +157,8 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
 
         /// <summary>
         /// Fire-and-forget loader: callers do not await it, so several calls can overlap and append
-        /// to PromoStack in any order. Only page 1 may set IsEmpty to true.
+        /// to PromoStack in any order. Only page 1, or a failure while no offer is shown, may set
+        /// IsEmpty to true.
         /// </summary>
         private async void Init(int pageIndex = 1)
         {
@@ -190,7 +191,7 @@ namespace Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels._HomePag
             }
             catch (Exception ex)
             {
-                IsEmpty = true;
+                IsEmpty = PromoStack.Children.Count <= 0;
                 IsProviderMoreRunning = false;
                 TrackServices.TrackException(ex, nameof(SouqBridario_ViewModel), "Init");
             }
