@@ -11,6 +11,7 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page.Widgets.HomePageDetail.TabbedPages;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTO.Auth.SignUpOTP;
+using Bridario.MobileApp.Client.Infrastructure.API.Configs;
 using Host;
 using Host.Forms;
 using Rg.Plugins.Popup.Services;
@@ -82,6 +83,18 @@ namespace Bridario.MobileApp.Client.Tests
         public string OtpOf(string phone)
         {
             lock (State.Sync) return State.SignInOtps[phone].Code;
+        }
+
+        /// <summary>Runs the steps while the app's server address points at a closed loopback port, as when the server cannot be reached.</summary>
+        public void WhileUnreachable(Action steps)
+        {
+            var reachable = BaseConfig.BaseURI;
+            try
+            {
+                BaseConfig.BaseURI = "http://127.0.0.1:9/v2";
+                steps();
+            }
+            finally { BaseConfig.BaseURI = reachable; }
         }
 
         public static string NewPhone() => "2" + new Random().Next(0, 10000000).ToString("D7");

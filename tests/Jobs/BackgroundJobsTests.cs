@@ -14,7 +14,6 @@ using Bridario.MobileApp.Client.ClientApp.Views.BasePages._Home_Page;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.ServiceCategoryDTOs;
 using Bridario.MobileApp.Client.Core.Models;
-using Bridario.MobileApp.Client.Infrastructure.API.Configs;
 using Bridario.MobileApp.Client.Infrastructure.Cache;
 using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 using Host.Forms;
@@ -154,15 +153,12 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var clicks = Clicks();
             session.Run(() => BannersServices.StoreBannerStatisticsAsync(banner, 0, 0, 1, 0)).Wait();
             var top = FormsPlatform.TopPage;
-            var reachable = BaseConfig.BaseURI;
             var mark = Toasts.Count;
-            try
+            session.WhileUnreachable(() =>
             {
-                BaseConfig.BaseURI = "http://127.0.0.1:9/v2";
                 FormsPlatform.Invoke(() => Application.Current.SendSleep());
                 Assert.True(Toasts.ShownSince(mark, "please_open_ur_internet"));
-            }
-            finally { BaseConfig.BaseURI = reachable; }
+            });
             Assert.NotNull(Cached<object>(DataTableName.BannersStatistics));
             Assert.Equal(clicks, Clicks());
 

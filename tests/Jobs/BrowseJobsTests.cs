@@ -36,7 +36,6 @@ using Bridario.MobileApp.Client.ClientApp.ViewModels.BaseViewModels.Search_ViewM
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Search_Page;
 using Bridario.MobileApp.Client.ClientApp.Views.BasePages.Search_Page.TabbedPages;
 using Bridario.MobileApp.Client.Core.DTOs.AppDTOs.BannersDTOs;
-using Bridario.MobileApp.Client.Infrastructure.API.Configs;
 using Bridario.MobileApp.Client.Infrastructure.Cache;
 using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 using Host.Forms;
@@ -483,15 +482,12 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             Assert.True(Listed(() => again.ProviderList.Select(p => p.Id), SearchProvider_ViewModel.ProviderMoreCommandRef, provider.Id), "nothing found after an empty search");
 
             // A word searched while the server cannot be reached, then the same word once it can: the providers come.
-            var reachable = BaseConfig.BaseURI;
-            try
+            session.WhileUnreachable(() =>
             {
-                BaseConfig.BaseURI = "http://127.0.0.1:9/v2";
                 FormsPlatform.Invoke(() => { search.SearchKeywords = "plumb"; search.SearchCommand.Execute(null); });
                 System.Threading.Thread.Sleep(1100);
                 Assert.True(FormsPlatform.WaitFor(() => !again.IsProviderMoreRunning && again.ProviderList.Count == 0));
-            }
-            finally { BaseConfig.BaseURI = reachable; }
+            });
             FormsPlatform.Invoke(() => search.SearchCommand.Execute(null));
             Assert.True(Listed(() => again.ProviderList.Select(p => p.Id), SearchProvider_ViewModel.ProviderMoreCommandRef, provider.Id), "the word is not searched again after a failed search");
 

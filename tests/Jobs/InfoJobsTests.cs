@@ -28,7 +28,6 @@ using Bridario.MobileApp.Client.ClientApp.Views.SharedPages.SharedViews;
 using Bridario.MobileApp.Client.Core.AggregateModels.ClientAggregateModels.UserAggregate;
 using Bridario.MobileApp.Client.Core.DTOs.ClientDTO.UserDTOs.Provider;
 using Bridario.MobileApp.Client.Core.DTOs.PromoDTOs;
-using Bridario.MobileApp.Client.Infrastructure.API.Configs;
 using Bridario.MobileApp.Client.Infrastructure.Cache;
 using Bridario.MobileApp.Client.Infrastructure.Cache.Services;
 using Host.Forms;
@@ -271,14 +270,11 @@ namespace Bridario.MobileApp.Client.Tests.Jobs
             var (page, vm) = OpenOrangePromos();
 
             // Sent while the server cannot be reached: the busy indicator goes off and the code can be sent again.
-            var reachable = BaseConfig.BaseURI;
-            try
+            session.WhileUnreachable(() =>
             {
-                BaseConfig.BaseURI = "http://127.0.0.1:9/v2";
                 EnterOrangeCode(page, "ORNG2026");
                 Assert.True(FormsPlatform.WaitFor(() => !vm.IsRunning), "the busy indicator stays on");
-            }
-            finally { BaseConfig.BaseURI = reachable; }
+            });
             EnterOrangeCode(page, "ORNG2026");
 
             Assert.True(FormsPlatform.WaitFor(() => !vm.IsNotOrangeUser && PromoItems(page).Any(i => i.Promo.Id == orangePromo.Id)), "no Orange promos");
